@@ -1,0 +1,39 @@
+using System;
+using System.Globalization;
+using System.Text.RegularExpressions;
+
+namespace System.Resources {
+    public static class ResourceManagerExtensions {
+        
+        /// <summary>
+        /// Matches every character that is not an ASCII letter or digit.
+        /// </summary>
+        private static Regex resourceKeyReplaceRegex = new Regex(@"[^a-zA-Z0-9]|\s+");
+        
+        public static String GetEnumString<T>(this ResourceManager resources, T target, CultureInfo culture) where T: struct, IConvertible {
+            
+            Type resourceType = typeof(T);
+            
+            if(!resourceType.IsEnum) {
+                throw new ArgumentException(CalvaVo.FieldSoftware.Properties.Resources.T_must_be_an_enumerated_type);
+            }
+            
+            // Falls back to the enum's own name when no resource string exists.
+            return resources.GetString(resourceType.GetResourceKey(target.ToString()), culture) ?? target.ToString();
+        }
+        
+        /// <summary>
+        /// Maps each disallowed character to an underscore, e.g. "Not set!" gives "Not_set_".
+        /// </summary>
+        public static String SanitizeResourceKey(String value) {
+            return 
+                ResourceManagerExtensions
+                    .resourceKeyReplaceRegex
+                    .Replace(value, "_");
+        }
+        
+        public static String LookupString(this ResourceManager resources, String value) {
+            return resources.GetString(ResourceManagerExtensions.SanitizeResourceKey(value));	
+        }
+    }
+}

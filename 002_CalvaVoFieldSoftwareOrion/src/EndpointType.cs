@@ -1,0 +1,38 @@
+namespace CalvaVo.FieldSoftware.Orion
+{
+    /// <summary>
+    /// Uses int so negative values can exist. Negative values are types with no non-negative code.
+    /// Values 12 and 19 are unassigned. Dual types are the single type plus 10, except Valve.
+    /// </summary>
+    public enum EndpointType : int //changed from byte to int - Dev#291
+    {
+        WMM = -3,
+        Unknown = -2,
+        Gas = -1,
+
+        RTR = 0,
+        ADE = 1,
+        GasIntegral = 2,
+        ELCD = 3,
+        Permalog = 4,
+        GasRemote = 5,
+        MagMeter = 6,
+        ReedSwitch = 7,
+        HRE = 8,
+        Valve = 9,
+
+        DualRTR = 10,
+        DualADE = 11,
+        DualELCD = 13,
+        DualPermalog = 14,
+        DualGasRemote = 15,
+        DualMagMeter = 16,
+        DualReedSwitch = 17,
+        DualHRE = 18,
+
+        Repeater = 20,
+        RepeatedGas = 21,
+        RepeatedWater = 22,
+        RepeatedPermalog = 23,
+    }
+}

@@ -1,0 +1,17 @@
+using System;
+using CalvaVo.FieldSoftware.Communications.IO;
+
+namespace CalvaVo.FieldSoftware.Orion
+{
+    /// <summary>
+    /// Source of packets from the probe. Handlers should be removed before Dispose so they do not
+    /// fire afterwards.
+    /// </summary>
+    public interface IVersaProbeCommunications : IDisposable
+    {
+        /// <summary>
+        /// Raised once for each packet that has been received and parsed.
+        /// </summary>
+        event EventHandler<EventArgs<VersaProbePacket>> PacketReceived;
+    }
+}

@@ -1,0 +1,71 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Resources;
+using CalvaVo.FieldSoftware.View;
+using CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter;
+using CalvaVo.FieldSoftware.OrionEndpointUtility.Model;
+using CalvaVo.FieldSoftware.OrionEndpointUtility.View;
+using CalvaVo.FieldSoftware.Orion;
+using CalvaVo.FieldSoftware.View.Shell;
+using CalvaVo.FieldSoftware.Presenter.Shell;
+using CalvaVo.FieldSoftware.Orion.Properties;
+using CalvaVo.FieldSoftware.IocContainer;
+using CalvaVo.FieldSoftware.Communications;
+using CalvaVo.FieldSoftware.Collections;
+using CalvaVo.FieldSoftware.OrionEndpointUtility.Properties;
+using System.IO.Ports;
+using System.Security.Cryptography;
+
+namespace CalvaVo.FieldSoftware.OrionEndpointUtility
+{
+    public class OrionEndpointUtilityConfiguration : ConfigurationExpression
+    {
+        /// <summary>
+        /// Status panel shown for endpoints without a dedicated panel.
+        /// </summary>
+        private static IStatusPanelPresenter CreateUnknownStatusPanelPresenter(string key)
+        {
+            return new EmptyStatusPanelPresenter("Unable to display status for Unknown endpoint.");
+        }
+
+        /// <summary>
+        /// Resource manager of this application.
+        /// </summary>
+        private static ResourceManager GetResourceManager()
+        {
+            return Properties.Resources.ResourceManager;
+        }
+
+        /// <summary>
+        /// Creates the IR head communications from the configured device settings.
+        /// </summary>
+        private static ConfiguredRawIRSerialCommunications CreateIRSerialCommunications(IContainer context)
+        {
+            // Takes the first device entry whose "Type" is exactly "IR Head". The string
+            // comparison is ordinal and case-sensitive, and entries without a "Type" key are
+            // skipped.
+            IDictionary<string, string> settings = context.GetInstance<CalvaVo.FieldSoftware.Model.Settings>().DeviceSettings
+                .FirstOrDefault(item => item.ContainsKey("Type") && string.Equals(item["Type"], "IR Head"));
+
+            // Without an IR head entry there is no port to open, so construction fails here rather
+            // than later.
+            if (settings == null)
+            {
+                throw new ApplicationException("Error");
+            }
+
+            string port = settings["Port"];
+            // Falls back to 9600 baud when the setting does not convert to an integer.
+            int baudRate = settings["BaudRate"].ToInt32() ?? 9600;
+            // Parity and stop bits are looked up by the trimmed setting text in container-provided
+            // dictionaries.
+            Parity parity = context.GetInstance<LazyDictionary<string, Parity>>()[settings["Parity"].NullableTrim()];
+            // Falls back to 8 data bits when the setting does not convert to an integer.
+            int dataBits = settings["DataBits"].ToInt32() ?? 8;
+
+            return new ConfiguredRawIRSerialCommunications(port, baudRate, parity, dataBits,
+                context.GetInstance<LazyDictionary<string, StopBits>>()[settings["StopBits"].NullableTrim()]);
+        }
+    }
+}

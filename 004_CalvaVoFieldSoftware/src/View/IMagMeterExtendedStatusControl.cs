@@ -1,0 +1,16 @@
+using CalvaVo.FieldSoftware.Model.ConnectionModel;
+
+namespace CalvaVo.FieldSoftware.View
+{
+   /// <summary>
+   /// Display-only panel with no events. It is fed only through DataContext.
+   /// </summary>
+   public interface IMagMeterExtendedStatusControl : IChildView
+   {
+      #region Properties
+
+      object DataContext { set; }
+
+      #endregion
+   }
+}
