@@ -17,7 +17,7 @@ namespace OrionEndpointUtility.Laptop.Launcher
 			Application.SetCompatibleTextRenderingDefault(false);
 			// Registered before the shell runs so failures inside it are logged.
 			AppDomain.CurrentDomain.UnhandledException += OnUnhandledException;
-			new ModuleApplication().Run(args);
+			new ModuleApplication("OrionEndpointUtility.Laptop").Run(args, typeof(Program).Assembly);
 		}
 
 		/// <summary>

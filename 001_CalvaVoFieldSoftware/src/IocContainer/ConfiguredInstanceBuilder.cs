@@ -37,7 +37,7 @@ namespace CalvaVo.FieldSoftware.IocContainer
                             };
         }
 
-        public ConfiguredInstanceBuilder() : this(null)
+        public ConfiguredInstanceBuilder() : this((Func<IContainer, T>)null)
         {
         }
 

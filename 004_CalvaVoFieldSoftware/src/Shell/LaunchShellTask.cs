@@ -1,6 +1,5 @@
 namespace CalvaVo.FieldSoftware.Shell {
     using System;
-    using CalvaVo.FieldSoftware.ArgumentsParser;
     using CalvaVo.FieldSoftware.Shell.Messages;
     using CalvaVo.FieldSoftware.Shell.Presenter;
 

@@ -3,7 +3,6 @@ namespace CalvaVo.FieldSoftware.Shell.Presenter {
     using System.Collections.Generic;
     using System.Linq;
     using CalvaVo.FieldSoftware;
-    using CalvaVo.FieldSoftware.ArgumentsParser;
     using CalvaVo.FieldSoftware.Collections;
     using CalvaVo.FieldSoftware.IocContainer;
     using CalvaVo.FieldSoftware.Presenter;
