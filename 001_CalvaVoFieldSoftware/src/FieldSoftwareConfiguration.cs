@@ -6,10 +6,8 @@ using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 
-using CalvaVo.FieldSoftware.Basic;
 using CalvaVo.FieldSoftware.Collections;
 using CalvaVo.FieldSoftware.Communications;
-using CalvaVo.FieldSoftware.Functional;
 using CalvaVo.FieldSoftware.IocContainer;
 using CalvaVo.FieldSoftware.Media;
 using CalvaVo.FieldSoftware.Model;

@@ -83,7 +83,7 @@ namespace CalvaVo.FieldSoftware.Shell
             if (Marshal.GetLastWin32Error() != NativeMethods.ERROR_ALREADY_EXISTS)
             {
                 // Set our current directory to the path that contains our executeable
-                string entryFileName = entryAssembly.GetName().CodeBase;
+                string entryFileName = new Uri(entryAssembly.GetName().CodeBase).LocalPath;
                 // entryPath is the folder holding the entry assembly; Modules and External are
                 // resolved against it.
                 string entryPath = new FileInfo(entryFileName).DirectoryName;

@@ -11,7 +11,7 @@ namespace System.IO
         public static DirectoryInfo EnsureDirectoryLocation(params string[] paths)
         {
             // The path segments are joined in the order given.
-            string path = paths.CombinePaths();
+            string path = PathExtensions.CombinePaths(paths);
             DirectoryInfo locateDirectory = new DirectoryInfo(path);
             // Only creates the folder when it is missing, so calling again for an existing folder
             // is harmless.

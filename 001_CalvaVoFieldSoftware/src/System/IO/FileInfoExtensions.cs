@@ -17,5 +17,13 @@ namespace System.IO
             }
             return information;
         }
+
+        /// <summary>
+        /// The same, called on the array of path parts.
+        /// </summary>
+        public static FileInfo EnsureFileLocation(this Collections.Generic.IEnumerable<string> paths)
+        {
+            return EnsureFileLocation(Linq.Enumerable.ToArray(paths));
+        }
     }
 }

@@ -6,7 +6,6 @@ namespace CalvaVo.FieldSoftware.Shell.Presenter
     using System.Threading;
     using CalvaVo.FieldSoftware.IocContainer;
     using CalvaVo.FieldSoftware.Presenter;
-    using CalvaVo.FieldSoftware.Shell.Static;
     using CalvaVo.FieldSoftware.Shell.View;
     using Microsoft.Win32;
 

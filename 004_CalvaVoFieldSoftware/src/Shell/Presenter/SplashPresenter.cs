@@ -2,6 +2,7 @@ namespace CalvaVo.FieldSoftware.Shell.Presenter
 {
     using System;
     using System.ComponentModel;
+    using System.Globalization;
     using System.Linq;
     using System.Reflection;
     using System.Threading;
