@@ -27,7 +27,7 @@ namespace CalvaVo.FieldSoftware
         /// <summary>Initializes a new instance of the PropertyChangeTracker class.</summary>
         /// <param name="toTrack">The object whose properties are tracked.</param>
         public PropertyChangeTracker(INotifyPropertyChanged toTrack)
-            : this(toTrack, new NullGraphManipulator())
+            : this(toTrack, new NullGraphTracker())
         {
         }
 

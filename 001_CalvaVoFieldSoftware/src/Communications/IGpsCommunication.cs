@@ -3,7 +3,7 @@ using CalvaVo.FieldSoftware.Model;
 
 namespace CalvaVo.FieldSoftware.Communications
 {
-    public interface IGpsCommunication
+    public interface IGpsCommunication : IDisposable
     {
         GpsLocation CurrentLocation { get; }
         DateTime? CurrentTime { get; }

@@ -86,7 +86,7 @@ namespace CalvaVo.FieldSoftware.Communications {
             this.rawData.Seek(0, SeekOrigin.Begin);
             this.PacketReceived = DateTime.UtcNow;
 
-            var rawString = Encoding.UTF8.GetString(this.RawData.ToArray(), 0, (int)this.RawData.Length);
+            var rawString = Encoding.UTF8.GetString(this.rawData.ToArray(), 0, (int)this.rawData.Length);
 
             var starIndex = rawString.LastIndexOf('*');
             // Substring(1) drops the leading start character; content stops before '*', so the

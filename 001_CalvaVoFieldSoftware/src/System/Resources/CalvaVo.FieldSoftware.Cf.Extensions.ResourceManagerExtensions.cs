@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.Reflection;
 using System.Text.RegularExpressions;
 
 namespace System.Resources {
