@@ -6,18 +6,18 @@ namespace CalvaVo.FieldSoftware.Collections
 {
 	public class AdjacencyList<TVertex, TEdge> where TEdge : IEdge<TVertex>
 	{
-		MultiDictionary<TVertex, TEdge> outEdges;
+		Dictionary<TVertex, IList<TEdge>> outEdges;
 
 		public AdjacencyList()
 		{
-			this.outEdges = new MultiDictionary<TVertex, TEdge>();
+			this.outEdges = new Dictionary<TVertex, IList<TEdge>>();
 		}
 
 		public bool AddEdge(TEdge e)
 		{
 			bool containsVertex = ContainsVertex(e.Source) && ContainsVertex(e.Target);
 			if(containsVertex)        
-				outEdges.AddValue(e.Source, e);
+				outEdges[e.Source].Add(e);
 			return containsVertex;
 		}
 
@@ -31,7 +31,7 @@ namespace CalvaVo.FieldSoftware.Collections
 
 		public bool ContainsEdge(TVertex source, TVertex target)
 		{
-			return ContainsVertex(source) && ContainsVertex(target) && outEdges[source].Contains(edge => Equals(target, edge.Target));
+			return ContainsVertex(source) && ContainsVertex(target) && outEdges[source].Any(edge => Equals(target, edge.Target));
 		}
 
 		public bool ContainsVertex(TVertex v)
@@ -68,6 +68,11 @@ namespace CalvaVo.FieldSoftware.Collections
 		public void RemoveEdges(IEnumerable<TEdge> edges)
 		{
 			edges.ForEach(edge => RemoveEdge(edge));
+		}
+
+		public void RemoveEdges(Func<TEdge, bool> predicate)
+		{
+			RemoveEdges(Edges.Where(predicate).ToList());
 		}
 
 		/// <summary>
