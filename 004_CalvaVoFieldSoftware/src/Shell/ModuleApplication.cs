@@ -87,6 +87,7 @@ namespace CalvaVo.FieldSoftware.Shell
                 // entryPath is the folder holding the entry assembly; Modules and External are
                 // resolved against it.
                 string entryPath = new FileInfo(entryFileName).DirectoryName;
+                Directory.SetCurrentDirectory(entryPath);
 
                 // Loads all assemblies that are referenced from the Module/External directory
                 AssemblyExtensions.Load(Path.Combine(entryPath, "Modules"));
