@@ -1,7 +1,7 @@
 namespace CalvaVo.FieldSoftware
 {
     /// <summary>
-    /// Severity of an Error. None is declared last, so its value is 3.
+    /// Severity of an Error. None has the value 3; Fatal and Error come after it.
     /// </summary>
     public enum ErrorType
     {
@@ -9,5 +9,8 @@ namespace CalvaVo.FieldSoftware
         Warning,
         Information,
         None,
+        // Added after None so None keeps the value 3.
+        Fatal,
+        Error,
     }
 }

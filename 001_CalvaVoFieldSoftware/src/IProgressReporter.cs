@@ -6,7 +6,12 @@ namespace CalvaVo.FieldSoftware
     {
         Blocks,
         Continuous,
-        Marquee
+        Marquee,
+        // Further names the progress displays are set to.
+        None,
+        StepProgress,
+        Gradient,
+        Indetermined
     }
 
     public interface IProgressReporter

@@ -1,5 +1,4 @@
 using CalvaVo.FieldSoftware.Communications;
-using CalvaVo.FieldSoftware.Orion.SerializedDataParser;
 
 namespace CalvaVo.FieldSoftware.Orion
 {

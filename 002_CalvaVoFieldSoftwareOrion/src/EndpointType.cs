@@ -30,6 +30,12 @@ namespace CalvaVo.FieldSoftware.Orion
         DualReedSwitch = 17,
         DualHRE = 18,
 
+        // A mag meter endpoint switched to report as ADE or ELCD.
+        MagMeterAde = ADE,
+        MagMeterDualAde = DualADE,
+        MagMeterElcd = ELCD,
+        MagMeterDualElcd = DualELCD,
+
         Repeater = 20,
         RepeatedGas = 21,
         RepeatedWater = 22,

@@ -13,6 +13,13 @@ namespace CalvaVo.FieldSoftware.Orion
         /// </summary>
         Unknown = int.MinValue,
         Ok = 0,
+        // Names the presenters use for Ok.
+        Success = Ok,
+        Successful = Ok,
+        Sucess = Ok,
+        ok = Ok,
+        // A reply with no result byte: ReadByte gives -1.
+        NoResponse = -1,
         ChecksumError = 254,
         CommandFailed = 255,
     }
@@ -39,6 +46,17 @@ namespace CalvaVo.FieldSoftware.Orion
         Active,
         TestUSB,
         StandardData,
+        // Names the Stop/Pause/Start buttons use: a stopped radio sleeps, a paused one wakes on
+        // consumption, a running one transmits in mobile mode (see OrionIRData's radio log).
+        STOP = SleepMode,
+        Stop = SleepMode,
+        Offline = SleepMode,
+        PAUSE = WakeOnComsumption,
+        Pause = WakeOnComsumption,
+        Standby = WakeOnComsumption,
+        NORMAL = MobileMode,
+        Run = MobileMode,
+        NetworkSearch = MobileMode,
         /// <summary>
         /// Kept at 255 so it stays apart from the ordered values above it.
         /// </summary>
@@ -68,6 +86,17 @@ namespace CalvaVo.FieldSoftware.Orion
         /// </summary>
         First,
         Second,
+        // Other names callers use for the same two units; endpoints with one unit answer as the
+        // first.
+        FirstUnit = First,
+        Local = First,
+        Unit1 = First,
+        NotChanging = First,
+        NotProgrammedState = First,
+        Unknown = First,
+        None = First,
+        SecondUnit = Second,
+        Remote = Second,
     }
 
     /// <summary>
@@ -136,6 +165,11 @@ namespace CalvaVo.FieldSoftware.Orion
         FourInchCompoundLow = 0x25,
         SixInchCompoundHigh = 0x26,
         SixInchCompoundLow = 0x27,
+
+        // Gas meter sizes follow the water sizes; ELCDExtendedStatus tells gas meters by this
+        // range, from the first to the last gas size.
+        GasSizeOnly_G0_4 = 0x28,
+        GasSizeOnly_5_1_CL = 0x28,
 
     }
 

@@ -11,6 +11,10 @@ namespace CalvaVo.FieldSoftware.Orion
         MBus868Radio=2,
         OrionRepeater=3,
         OrionCellularV5=5,
+        // ME firmware on ADE encoder endpoints reports the OrionSE type.
+        ADE=OrionSE,
+        C10000=6,
+        ACS=7,
 
         OrionSETest=255,
 

@@ -1,3 +1,4 @@
+using System;
 namespace CalvaVo.FieldSoftware.Orion
 {
     /// <summary>

@@ -38,7 +38,7 @@ namespace CalvaVo.FieldSoftware.Orion
             // the block processed just before it, so the order matters.
             foreach (var block in historyBlocks.OrderByDescending(item => item.BlockNumber))
             {
-                if (extendedStatus != null && extendedStatus != null)
+                if (extendedStatus != null && block != null)
                 {
                     block.FormatReadings(extendedStatus, block.ProfileInterval, lastblock);
                 }

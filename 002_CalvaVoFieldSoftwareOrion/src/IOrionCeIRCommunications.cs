@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using CalvaVo.FieldSoftware.Communications;
-using CalvaVo.FieldSoftware.Maestro.Definitions;
 using System;
 
 namespace CalvaVo.FieldSoftware.Orion

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using CalvaVo.FieldSoftware.Communications;
-using CalvaVo.FieldSoftware.Communications.RF;
 
 namespace CalvaVo.FieldSoftware.Orion
 {

@@ -1,5 +1,4 @@
 using System;
-using CalvaVo.FieldSoftware.Communications.IO;
 
 namespace CalvaVo.FieldSoftware.Orion
 {

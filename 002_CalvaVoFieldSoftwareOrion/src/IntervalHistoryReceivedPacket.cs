@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using CalvaVo.FieldSoftware.Ie.Packets;
-using CalvaVo.FieldSoftware.Me;
 using CalvaVo.FieldSoftware.Orion.MeIRCommands;
 
 namespace CalvaVo.FieldSoftware.Orion

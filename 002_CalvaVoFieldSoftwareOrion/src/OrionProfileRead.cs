@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using CalvaVo.FieldSoftware.Orion.Analysis;
 using CalvaVo.IO;
 
 namespace CalvaVo.FieldSoftware.Orion

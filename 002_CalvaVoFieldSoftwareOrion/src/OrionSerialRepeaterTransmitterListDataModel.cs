@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Text;
-using CalvaVo.FieldSoftware.Controller;
 using CalvaVo.FieldSoftware.Presenter;
 using CalvaVo.FieldSoftware.View;
 using CalvaVo.FieldSoftware.Model;

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO.Ports;
 using CalvaVo.FieldSoftware.Communications;
-using CalvaVo.FieldSoftware.Ie.IR;
-using CalvaVo.FieldSoftware.Me;
 using CalvaVo.FieldSoftware.Orion.MeIRCommands;
 using CalvaVo.FieldSoftware.Orion.wMBusIRCommands;
 

@@ -1,9 +1,5 @@
 using CalvaVo.FieldSoftware.Communications;
 using CalvaVo.FieldSoftware.Collections;
-using CalvaVo.FieldSoftware.Orion.ReceivedPackets;
-using CalvaVo.FieldSoftware.Utility;
-using CalvaVo.FieldSoftware.Orion.ReceivedPackets.SSP;
-using CalvaVo.FieldSoftware.Orion.ReceivedPackets.TransceiverLevel;
 using System;
 using System.Collections.Generic;
 

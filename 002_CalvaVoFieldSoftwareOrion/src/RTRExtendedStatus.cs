@@ -1,5 +1,5 @@
+using System;
 using System.Resources;
-using CalvaVo.FieldSoftware.Adapter;
 using CalvaVo.FieldSoftware.Orion.Properties;
 
 namespace CalvaVo.FieldSoftware.Orion

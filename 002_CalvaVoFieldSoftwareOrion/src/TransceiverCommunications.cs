@@ -1,6 +1,5 @@
 using CalvaVo.FieldSoftware.Communications;
 using CalvaVo.FieldSoftware.Collections;
-using CalvaVo.FieldSoftware.Utility;
 using CalvaVo.FieldSoftware;
 using System.Security.Cryptography;
 

@@ -25,7 +25,7 @@ namespace CalvaVo.FieldSoftware.Communications
             // Fixed zero byte between length and message type.
             rolingchecksumstrem.WriteByte(0);
             rolingchecksumstrem.WriteByte(this.MessageType);
-            StreamExtensions.CopyTo(this.requestStream, rolingchecksumstrem);
+            global::System.IO.StreamExtensions.CopyTo(this.requestStream, rolingchecksumstrem);
             // Checksum covers every byte written before it, header included.
             rolingchecksumstrem.WriteCheckSum();
             return rolingchecksumstrem.ToArray();

@@ -40,7 +40,9 @@ namespace CalvaVo.FieldSoftware.Communications
             // 12.
             ms.WriteByte((byte)(this.requestStream.Length + 2));
             ms.WriteByte(this.MessageType);
-            this.requestStream.CopyTo(ms);
+            // Stream.CopyTo would start at the position left after writing the body, that is at
+            // its end; the helper copies the whole body.
+            global::System.IO.StreamExtensions.CopyTo(this.requestStream, ms);
             ms.WriteCheckSum();
             return ms.ToArray();
         }

@@ -2,7 +2,7 @@ using CalvaVo.FieldSoftware.Communications;
 
 namespace CalvaVo.FieldSoftware.Communications
 {
-	public static class IRawCommunicationsExtensions
+	public static partial class IRawCommunicationsExtensions
 	{
 		/// <summary>
 		/// Reads repeatedly until exactly length bytes have arrived, since a single Read may return

@@ -57,6 +57,14 @@ namespace System {
 			return s;
 		}
 		
+		/// <summary>
+		/// String.Format with the invariant culture, so numbers written into messages and
+		/// protocol text keep '.' as the decimal point.
+		/// </summary>
+		public static String FormatWith(this String format, params Object[] args) {
+			return String.Format(CultureInfo.InvariantCulture, format, args);
+		}
+
 		public static String NullableTrim(this String s) {
 			// Null and empty both return an empty string, never null.
 			return (!String.IsNullOrEmpty(s)) ? s.Trim() : String.Empty;

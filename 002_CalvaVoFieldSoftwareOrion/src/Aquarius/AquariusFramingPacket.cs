@@ -7,7 +7,6 @@ using CalvaVo;
 using CalvaVo.IO;
 using CalvaVo.FieldSoftware.Communications;
 using CalvaVo.FieldSoftware.IO;
-using CalvaVo.Communications;
 using CalvaVo.FieldSoftware.Orion.Integrity;
 
 namespace CalvaVo.FieldSoftware.Orion.Aquarius

@@ -3,7 +3,6 @@ using System.Linq;
 using CalvaVo.FieldSoftware.Orion;
 using System.IO;
 using CalvaVo.IO;
-using CalvaVo.FieldSoftware.Utility;
 
 namespace CalvaVo.FieldSoftware.Orion.Aquarius
 {

@@ -28,8 +28,7 @@ namespace CalvaVo.FieldSoftware.Orion.MeIRCommands
 
         public virtual ushort GetAvailableBlocks()
         {
-            // This returns 90 even when a subclass overrides MaxBlockNumber.
-            return 90;
+            return MaxBlockNumber;
         }
 
         public HistoryBlock Get(Unit unit, ushort index)

@@ -1,6 +1,6 @@
+using System.IO;
 using System;
 using CalvaVo.FieldSoftware.Communications;
-using CalvaVo.FieldSoftware.InfoRay.RepeaterDriver.Exceptions;
 using CalvaVo.FieldSoftware.Orion.Properties;
 using CalvaVo.FieldSoftware.Presenter;
 

@@ -1,6 +1,5 @@
 namespace CalvaVo.FieldSoftware.Orion.Messages
 {
-	using CalvaVo.FieldSoftware.Instances;
 
 	/// <summary>
 	/// Created when a <see cref="CalvaVo.FieldSoftware.Orion.ITransceiverProtocol"/> is opened.

@@ -2,8 +2,6 @@ using CalvaVo.FieldSoftware.Model;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using CalvaVo.FieldSoftware.Model.Presenter;
-using CalvaVo.FieldSoftware.Controller;
 using CalvaVo.FieldSoftware.Presenter;
 using CalvaVo.FieldSoftware.View;
 

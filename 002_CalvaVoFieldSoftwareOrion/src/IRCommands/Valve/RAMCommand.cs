@@ -1,3 +1,4 @@
+using System.IO;
 using CalvaVo.FieldSoftware.Communications;
 using System;
 

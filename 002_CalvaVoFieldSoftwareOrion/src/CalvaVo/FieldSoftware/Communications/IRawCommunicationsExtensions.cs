@@ -2,7 +2,7 @@ using System.Diagnostics;
 
 namespace CalvaVo.FieldSoftware.Communications
 {
-    public static class IRawCommunicationsExtensions
+    public static partial class IRawCommunicationsExtensions
     {
         public static bool ReadUntil(this IRawCommunications coms, byte value)
         {

@@ -1,4 +1,3 @@
-using CalvaVo.FieldSoftware.Adapter;
 using CalvaVo.FieldSoftware.Orion;
 
 namespace CalvaVo.FieldSoftware.Model
