@@ -45,6 +45,8 @@ namespace CalvaVo.FieldSoftware
 			// Reflected form with initial and final value all ones; look it up through Create by
 			// this name.
 			WellKonwn.Add("Cellular" , () => new CRC32(0xEDB88320u, 0xFFFFFFFFu, 0xFFFFFFFFu, true));
+			// CRC32IntegrityStrategy asks for "Aquarius": the same standard CRC-32.
+			WellKonwn.Add("Aquarius" , () => new CRC32(0xEDB88320u, 0xFFFFFFFFu, 0xFFFFFFFFu, true));
 		}
 
 		public static CRC32 Create(string name)
@@ -55,8 +57,9 @@ namespace CalvaVo.FieldSoftware
 
         private void HashCore(byte value)
         {
-            // Combines the next byte with bits 8 to 15 of the running value to pick a table entry.
-            var index = (byte)(value ^ this.runningCrc >> 8);
+            // Combines the next byte with the top byte (bits 24 to 31) of the running value to pick
+            // a table entry.
+            var index = (byte)(value ^ this.runningCrc >> 24);
             this.runningCrc = (this.runningCrc << 8) ^ this.precomputedTable[index];
         }
 
@@ -75,7 +78,7 @@ namespace CalvaVo.FieldSoftware
                 var value = (uint)i << 24;
                 for (var j = 0; j < 8; j++)
                 {
-                    if ((value & 0x8000) != 0)
+                    if ((value & 0x80000000) != 0)
                     {
                         value = (value << 1) ^ key;
                     }

@@ -23,7 +23,7 @@ namespace CalvaVo.FieldSoftware.Orion.Integrity
             return CRC32.Create("Aquarius").ComputeHash(data);
         }
 
-        public byte[] Read(IO.StreamBase stream)
+        public byte[] Read(CalvaVo.IO.StreamBase stream)
         {
             uint a = stream.ReadUInt32();
             
@@ -32,7 +32,7 @@ namespace CalvaVo.FieldSoftware.Orion.Integrity
             return BitConverter.GetBytes(a);
         }
 
-        public void Write(IO.StreamBase stream, byte[] data)
+        public void Write(CalvaVo.IO.StreamBase stream, byte[] data)
         {
             var hash = Calculate(data);
             stream.WriteUInt32(BitConverter.ToUInt32(hash, 0));

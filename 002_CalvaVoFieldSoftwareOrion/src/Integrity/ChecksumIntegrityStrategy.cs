@@ -31,12 +31,12 @@ namespace CalvaVo.FieldSoftware.Orion.Integrity
             return new byte[] { (byte)total };
         }
 
-        public byte[] Read(IO.StreamBase stream)
+        public byte[] Read(CalvaVo.IO.StreamBase stream)
         {
             return new byte[] { stream.ReadByte() };
         }
 
-        public void Write(IO.StreamBase stream, byte[] data)
+        public void Write(CalvaVo.IO.StreamBase stream, byte[] data)
         {
             var hash = Calculate(data);
             stream.WriteByte(hash[0]);
