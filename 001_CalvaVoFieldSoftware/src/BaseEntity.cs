@@ -1,11 +1,12 @@
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Runtime.CompilerServices;
 
 namespace CalvaVo.FieldSoftware
 {
     /// <summary>
     /// A model that tells its listeners before and after a property changes; Set does both, and
-    /// only when the value really changes.
+    /// only when the value really changes. Without a name, Set tells of the property that calls it.
     /// </summary>
     public abstract class BaseEntity : INotifyPropertyChanged, INotifyPropertyChanging
     {
@@ -13,7 +14,7 @@ namespace CalvaVo.FieldSoftware
 
         public event PropertyChangingEventHandler PropertyChanging;
 
-        protected bool Set<T>(ref T field, T value, string propertyName)
+        protected bool Set<T>(ref T field, T value, [CallerMemberName] string propertyName = null)
         {
             if (EqualityComparer<T>.Default.Equals(field, value))
             {
