@@ -1,0 +1,283 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using CalvaVo.FieldSoftware.Communications;
+using CalvaVo.FieldSoftware.Orion;
+using EndpointStandIn;
+using Xunit;
+
+namespace CalvaVo.FieldSoftware.Tests.Ce
+{
+    public class CeIRProtocolTests
+    {
+        [Fact]
+        public void CeCrcIsEn13757AndRequestsCarryItHighByteFirst()
+        {
+            // CRC-16/EN-13757 check value of "123456789" is 0xC2B7; ComputeHash gives it low byte first.
+            var hash = CRC16.Create("CE").ComputeHash(Encoding.ASCII.GetBytes("123456789"));
+            Assert.Equal(new byte[] { 0xB7, 0xC2 }, hash);
+
+            // GetStatus's read of memory 0x213: 87, CRC of type and body (high, low), type, body.
+            var req = new OrionCeIRRequest(new ScriptedLink(), 3);
+            req.MessageType = 8;
+            req.GetRequestStream().Write(new byte[] { 0x13, 0x02, 0x00, 0x00, 0x01 }, 0, 5);
+            Assert.Equal(new byte[] { 0x87, 0xD6, 0xC4, 0x08, 0x13, 0x02, 0x00, 0x00, 0x01 }, req.BuildPacket());
+        }
+
+        [Fact]
+        public void RepliesAreCheckedAgainstHeaderAndCrc()
+        {
+            // A good reply: 78, CRC of the data (high, low), data; the response stream skips the CRC.
+            var link = new ScriptedLink(new byte[] { 0x78, 0x85, 0x35, 0x02 });
+            var req = new OrionCeIRRequest(link, 3) { MessageType = 8 };
+            Assert.Equal(0x02, req.GetResponse().GetResponseStream().ReadByte());
+
+            // A Set reads nothing after the header.
+            link = new ScriptedLink(new byte[] { 0x78 });
+            new OrionCeIRRequest(link, 0) { MessageType = 9 }.GetResponse();
+
+            // A CRC error is reported at once (not retried) as a checksum mismatch.
+            link = new ScriptedLink(new byte[] { 0x78, 0x85, 0x36, 0x02 });
+            req = new OrionCeIRRequest(link, 3) { MessageType = 8 };
+            var crcError = Assert.Throws<ApplicationException>(() => req.GetResponse());
+            Assert.Contains("Checksum", crcError.Message);
+            Assert.Equal(1, link.Writes);
+
+            // No 78 within two seconds: the reader gives up on the stream.
+            link = new ScriptedLink();
+            link.Feed(new byte[] { 0x4B, 0x02, 0x00, 0x4D });
+            Assert.Throws<ApplicationException>(() => new OrionCeIRResponseReader(link, 0x78, 3).ReadResponse());
+
+            // Profile frames come back whole (CRC, length, data) and unchecked: the caller checks them.
+            link = new ScriptedLink();
+            link.Feed(new byte[] { 0x00, 0x78, 0x12, 0x34, 0x02, 0xAA, 0xBB, 0x78 });
+            Assert.Equal(new byte[] { 0x12, 0x34, 0x02, 0xAA, 0xBB }, new OrionCeVariableIRResponseReader(link, 0x78).ReadResponse());
+        }
+
+        [Fact]
+        public void ProgrammingExchangeWithCeEndpoint()
+        {
+            var state = CeEndpointState.CreateDefault((int)EndpointType.GasIntegral, 70123456, 12345);
+            state.Status |= 0x80; // tamper
+            using (var rig = new StandInRig(state))
+            using (var coms = new OrionCeIRCommunications(rig.Link))
+            {
+                var status = coms.GetStatus();
+                var gas = Assert.IsType<CeGasStatus>(status);
+                Assert.Equal(EndpointType.GasIntegral, gas.EndpointType);
+                Assert.True(gas.Tamper);
+                Assert.Equal(1, gas.CounterNumerator);
+                Assert.Equal(1000000u, gas.Rollover);
+                Assert.Equal(70123456u, coms.GetSerialNumber(gas.EndpointType));
+
+                // As the CE programming presenter and the gas panel do.
+                gas.Tamper = false;
+                coms.SetStatus(gas.ToArray()[0]);
+                coms.SetReading(4321, gas.EndpointType);
+                coms.SetReadingRatioNumerator(5);
+                coms.SetReadingRatioDenominator(2);
+                coms.SetReadingRollover(666666);
+                var after = (CeGasStatus)coms.GetStatus();
+                Assert.False(after.Tamper);
+                Assert.Equal(new object[] { (byte)5, (byte)2, 666666u }, new object[] { after.CounterNumerator, after.CounterDenominator, after.Rollover });
+                Assert.Equal(4321u, coms.GetReading(gas.EndpointType));
+
+                coms.StopRadio();
+                Assert.Equal(OperatingMode.SleepMode, coms.GetOperatingMode(gas.EndpointType, 70123456));
+                coms.PauseRadio();
+                Assert.Equal(OperatingMode.WakeOnComsumption, coms.GetOperatingMode(gas.EndpointType, 70123456));
+                coms.StartRadio();
+                Assert.Equal(OperatingMode.MobileMode, coms.GetOperatingMode(gas.EndpointType, 70123456));
+            }
+            Assert.Equal(0x02, state.Status);
+            Assert.Equal(4321u, state.Reading);
+        }
+
+        [Fact]
+        public void ProfileReadsFromCeEndpoint()
+        {
+            var state = CeEndpointState.CreateDefault((int)EndpointType.GasIntegral, 70123456, 12345);
+            state.ProfileCount = 50;
+            using (var rig = new StandInRig(state))
+            using (var coms = new OrionCeIRCommunications(rig.Link))
+            {
+                Assert.True(coms.GetProfilingAbility());
+                Assert.Equal(15, coms.GetProfileInterval());
+                var reads = coms.GetProfileReads(-1, 15, 1000000).ToList();
+
+                Assert.Equal(50, reads.Count);
+                Assert.Equal(12345u - 49 * 3, reads.First().FullReading);
+                Assert.Equal(12345u, reads.Last().FullReading);
+                Assert.Equal(TimeSpan.FromMinutes(15), reads[1].ReadingDate.Value - reads[0].ReadingDate.Value);
+            }
+        }
+
+        /// <summary>The CE stand-in core on a thread, joined to the program by an in-memory pipe.</summary>
+        private sealed class StandInRig : IDisposable
+        {
+            private readonly CeEndpoint endpoint;
+            private readonly BlockingCollection<byte> toEndpoint = new BlockingCollection<byte>();
+            private readonly BlockingCollection<byte> fromEndpoint = new BlockingCollection<byte>();
+            private readonly Thread thread;
+
+            public StandInRig(CeEndpointState state)
+            {
+                endpoint = new CeEndpoint(state) { RequireWakeup = true, FrameGap = TimeSpan.FromMilliseconds(20) };
+                var stream = new PipeStream(toEndpoint, fromEndpoint);
+                thread = new Thread(() => endpoint.Run(stream, stream)) { IsBackground = true };
+                thread.Start();
+                Link = new PipeLink(fromEndpoint, toEndpoint);
+            }
+
+            public PipeLink Link { get; private set; }
+
+            public void Dispose()
+            {
+                endpoint.Stop();
+                toEndpoint.CompleteAdding();
+                thread.Join(2000);
+            }
+        }
+
+        /// <summary>The program's side: reads time out as a serial port's do; wakes the endpoint before the first write.</summary>
+        private sealed class PipeLink : ISuspendedCommunications
+        {
+            private readonly BlockingCollection<byte> incoming;
+            private readonly BlockingCollection<byte> outgoing;
+            private readonly object locker = new object();
+            private IWakupSender wakeupSender;
+            private bool awake;
+
+            public PipeLink(BlockingCollection<byte> incoming, BlockingCollection<byte> outgoing)
+            {
+                this.incoming = incoming;
+                this.outgoing = outgoing;
+            }
+
+            public string Address { get { return "pipe"; } }
+            public object Locker { get { return locker; } }
+            public int WakeupDelay { get; set; }
+            public IWakupSender WakeupSender { set { wakeupSender = value; awake = false; } }
+
+            public int ReadByte()
+            {
+                byte b;
+                if (!incoming.TryTake(out b, 1500)) throw new TimeoutException();
+                return b;
+            }
+
+            public int Read(byte[] buffer, int offset, int count)
+            {
+                int n = 0;
+                byte b;
+                if (count == 0) return 0;
+                if (!incoming.TryTake(out b, 1500)) throw new TimeoutException();
+                buffer[offset + n++] = b;
+                while (n < count && incoming.TryTake(out b)) buffer[offset + n++] = b;
+                return n;
+            }
+
+            public void Write(byte[] buffer)
+            {
+                if (!awake && wakeupSender != null)
+                {
+                    awake = true;
+                    if (!wakeupSender.Wakeup(this)) throw new ApplicationException("no reply to the wake-up");
+                }
+                foreach (var b in buffer) outgoing.Add(b);
+            }
+
+            public event EventHandler ConnectionClosed { add { } remove { } }
+            public event EventHandler<EventArgs<byte[]>> DataReceived { add { } remove { } }
+
+            public void Dispose() { }
+        }
+
+        /// <summary>The stand-in's side of the pipe.</summary>
+        private sealed class PipeStream : Stream
+        {
+            private readonly BlockingCollection<byte> incoming;
+            private readonly BlockingCollection<byte> outgoing;
+
+            public PipeStream(BlockingCollection<byte> incoming, BlockingCollection<byte> outgoing)
+            {
+                this.incoming = incoming;
+                this.outgoing = outgoing;
+            }
+
+            public override int Read(byte[] buffer, int offset, int count)
+            {
+                int n = 0;
+                byte b;
+                try { buffer[offset + n++] = incoming.Take(); }
+                catch (InvalidOperationException) { return 0; }
+                while (n < count && incoming.TryTake(out b)) buffer[offset + n++] = b;
+                return n;
+            }
+
+            public override void Write(byte[] buffer, int offset, int count)
+            {
+                for (int i = 0; i < count; i++) outgoing.Add(buffer[offset + i]);
+            }
+
+            public override bool CanRead { get { return true; } }
+            public override bool CanSeek { get { return false; } }
+            public override bool CanWrite { get { return true; } }
+            public override long Length { get { throw new NotSupportedException(); } }
+            public override long Position { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
+            public override void Flush() { }
+            public override long Seek(long offset, SeekOrigin origin) { throw new NotSupportedException(); }
+            public override void SetLength(long value) { throw new NotSupportedException(); }
+        }
+
+        /// <summary>Answers each write with the next canned reply; reads past the end give -1 / 0.</summary>
+        private sealed class ScriptedLink : IRawCommunications
+        {
+            private readonly Queue<byte[]> replies;
+            private readonly Queue<byte> pending = new Queue<byte>();
+
+            public ScriptedLink(params byte[][] replies)
+            {
+                this.replies = new Queue<byte[]>(replies);
+            }
+
+            public int Writes { get; private set; }
+
+            public void Feed(byte[] bytes)
+            {
+                foreach (var b in bytes) pending.Enqueue(b);
+            }
+
+            public string Address { get { return "scripted"; } }
+            public object Locker { get { return this; } }
+
+            public int ReadByte()
+            {
+                return pending.Count > 0 ? pending.Dequeue() : -1;
+            }
+
+            public int Read(byte[] buffer, int offset, int count)
+            {
+                if (pending.Count == 0) throw new TimeoutException();
+                int n = 0;
+                while (n < count && pending.Count > 0) buffer[offset + n++] = pending.Dequeue();
+                return n;
+            }
+
+            public void Write(byte[] buffer)
+            {
+                Writes++;
+                if (replies.Count > 0) Feed(replies.Dequeue());
+            }
+
+            public event EventHandler ConnectionClosed { add { } remove { } }
+            public event EventHandler<EventArgs<byte[]>> DataReceived { add { } remove { } }
+
+            public void Dispose() { }
+        }
+    }
+}
