@@ -9,5 +9,16 @@ namespace CalvaVo.FieldSoftware.Orion
             : base(endpointType, rawData)
         {
         }
+
+        /// <summary>
+        /// The serial number of the endpoint whose message carried this status, once the message
+        /// has been read to the end (MobileMessageReceivedPacket).
+        /// </summary>
+        public uint SerialNumber { get; private set; }
+
+        public void UpdateFromSerialNumber(uint serialNumber)
+        {
+            SerialNumber = serialNumber;
+        }
     }
 }

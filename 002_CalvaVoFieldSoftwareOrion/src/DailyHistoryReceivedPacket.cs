@@ -30,7 +30,7 @@ namespace CalvaVo.FieldSoftware.Orion {
         /// <param name="other">if not null will use other to gather enough information to parse the packet</param>
         public DailyHistoryReceivedPacket(MeFramingPacket framingPacket, DailyHistoryReceivedPacket other)
             : base(framingPacket) {
-            IO.Stream s = framingPacket.Payload;
+            System.IO.Stream s = framingPacket.Payload;
 
             // When another packet is given, no leading byte is read and its block number is
             // reused, so both packets of a pair share one block number. On an empty stream

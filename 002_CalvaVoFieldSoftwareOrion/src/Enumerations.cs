@@ -203,6 +203,7 @@ namespace CalvaVo.FieldSoftware.Orion
         Actuation,
         SetMaintenanceIntervalRespose,
         ForceValveUpdate,
+        Extended,
     }
 
     /// <summary>

@@ -1,3 +1,5 @@
+using System.IO;
+
 namespace CalvaVo.FieldSoftware.Orion
 {
     /// <summary>

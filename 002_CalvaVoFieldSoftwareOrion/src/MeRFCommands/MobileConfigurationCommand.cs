@@ -1,3 +1,4 @@
+using System.IO;
 using System;
 using System.Threading;
 using CalvaVo.FieldSoftware.IO;

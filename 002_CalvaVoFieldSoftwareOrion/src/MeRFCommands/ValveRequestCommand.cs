@@ -1,3 +1,4 @@
+using System.IO;
 using System.Threading;
 
 namespace CalvaVo.FieldSoftware.Orion.MeRFCommands

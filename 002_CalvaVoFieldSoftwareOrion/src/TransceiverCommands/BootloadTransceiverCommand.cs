@@ -1,5 +1,6 @@
 namespace CalvaVo.FieldSoftware.Orion.TransceiverCommands
 {
+    using System.IO;
     using System;
     using CalvaVo.FieldSoftware.IO;
 

@@ -1,3 +1,4 @@
+using System.IO;
 using System;
 using System.Linq;
 using CalvaVo.FieldSoftware.IO;
