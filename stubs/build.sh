@@ -8,3 +8,4 @@ out=${1:-$here/lib}
 "$here/modemshim/build.sh" "$out"
 (cd "$here/EndpointStandIn" && dotnet build -nologo -v q)
 echo "built $here/EndpointStandIn/bin/Debug/net48/EndpointStandIn.exe"
+(cd "$here/TransceiverStandIn" && dotnet build -nologo -v q) && echo "built $here/TransceiverStandIn/bin/Debug/net48/TransceiverStandIn.exe"
