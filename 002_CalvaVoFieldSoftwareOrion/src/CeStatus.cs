@@ -75,16 +75,5 @@ namespace CalvaVo.FieldSoftware.Orion
             RawData.SetFlag(0, 5, Leak);
             RawData.SetFlag(0, 7, Tamper);
         }
-
-        /// <summary>
-        /// The serial number of the endpoint whose message carried this status, once the message
-        /// has been read to the end (MobileMessageReceivedPacket).
-        /// </summary>
-        public uint SerialNumber { get; private set; }
-
-        public void UpdateFromSerialNumber(uint serialNumber)
-        {
-            SerialNumber = serialNumber;
-        }
     }
 }
