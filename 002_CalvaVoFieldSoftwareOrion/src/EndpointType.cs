@@ -40,5 +40,8 @@ namespace CalvaVo.FieldSoftware.Orion
         RepeatedGas = 21,
         RepeatedWater = 22,
         RepeatedPermalog = 23,
+
+        // The five type bits all set: a V5 cellular endpoint with no meter attached.
+        NoEndPoint = 31,
     }
 }

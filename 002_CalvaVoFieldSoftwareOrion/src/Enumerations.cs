@@ -180,7 +180,12 @@ namespace CalvaVo.FieldSoftware.Orion
     {
         Encoder,
         RTR,
-        ReadSwitch
+        ReadSwitch,
+        // V5 cellular meter interface (OrionCellularV5IRCommunications, the V5 advanced page):
+        // an encoder is the standard input, a PT500 pulse input and a test input follow.
+        Standard = Encoder,
+        Pt500 = 3,
+        Test = 4,
     }
 
     /// <summary>

@@ -32,7 +32,7 @@ namespace CalvaVo.FieldSoftware.Orion
         public OrionCellularV5IRCommunications(CalvaVo.FieldSoftware.Communications.ISuspendedCommunications coms)
         {
             this.rawComs = coms;
-            this.session = new AquariusSerialPacketSession(coms);
+            this.session = new AquariusSerialPacketSession(coms, new IPacketEncryptionStrategy[] { new ClearTextEncryptionStrategy() });
         }
         #endregion
 

@@ -24,7 +24,7 @@ namespace CalvaVo.FieldSoftware.Orion
                 ExtendedIRResponseReader reader = new ExtendedIRResponseReader(communications, 0x4B);
                 // A reply timeout is taken to mean no cellular module answered and is reported as
                 // false instead of throwing.
-                IResponse response = reader.ReadResponse();
+                byte[] response = reader.ReadResponse();
                 
                 // we want to send the 0x4b as an extended response however
                 ExtendedIRResponse extendedResponse = new ExtendedIRResponse(response);

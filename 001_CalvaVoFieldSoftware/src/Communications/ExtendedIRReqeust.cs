@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.IO.Ports;
 using CalvaVo.FieldSoftware.IO;
 

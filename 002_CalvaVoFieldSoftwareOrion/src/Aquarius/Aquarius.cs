@@ -66,7 +66,7 @@ namespace CalvaVo.FieldSoftware.Orion.Aquarius {
         /// </summary>
         /// <param name="key">Parameter key.</param>
         /// <param name="parameters">Subkey parameters.</param>
-        public LittleEndianAquariusParameter(AquariusDataKey key, byte keyLength, params AquariusParameter[] parameters) : this((byte)2) {
+        public LittleEndianAquariusParameter(AquariusDataKey key, byte keyLength, params AquariusParameter[] parameters) : this(keyLength) {
             this.KeyValue = (ushort)key;
             foreach (AquariusParameter parameter in parameters) {
                 // Each child's raw form is appended in argument order, so the parent's Length is
