@@ -22,6 +22,8 @@ namespace EndpointStandIn
 
         public static int Main(string[] args)
         {
+            int family = Array.IndexOf(args, "--family");
+            if (family >= 0 && family + 1 < args.Length && args[family + 1] == "v5") return V5Program.Serve(args);
             string port = null, stateFile = null;
             string type = "ADE";
             uint serial = 40123456, reading = 45678;
