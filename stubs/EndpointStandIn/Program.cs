@@ -25,6 +25,7 @@ namespace EndpointStandIn
         {
             int family = Array.IndexOf(args, "--family");
             if (family >= 0 && family + 1 < args.Length && args[family + 1] == "ce") return CeProgram.Run(args);
+            if (family >= 0 && family + 1 < args.Length && args[family + 1] == "v5") return V5Program.Serve(args);
             string port = null, stateFile = null;
             string type = "ADE";
             uint serial = 40123456, reading = 45678;
