@@ -55,7 +55,7 @@ namespace CalvaVo.FieldSoftware.Native
         /// Compare against Marshal.GetLastWin32Error after CreateMutex. SetLastError on that import
         /// keeps the code available.
         /// </summary>
-        public const int NATIVE_ERROR_ALREADY_EXISTS = 183;
+        public const int ERROR_ALREADY_EXISTS = 183;
 
         [DllImport("coredll.dll", SetLastError = true)]
         public static extern IntPtr CreateMutex(IntPtr lpMutexAttributes, bool InitialOwner, string MutexName);

@@ -64,7 +64,7 @@ namespace CalvaVo.FieldSoftware.Native
         {
             // Memory comes back zero-filled. A zero handle is turned into OutOfMemoryException
             // rather than returned.
-            IntPtr localMem = NativeMethods.LocalAlloc(IntNativeConstants.LMEM_ZEROINIT, byteCount);
+            IntPtr localMem = NativeMethods.LocalAlloc(NativeMethods.LMEM_ZEROINIT, byteCount);
             if (localMem == IntPtr.Zero)
             {
                 throw new OutOfMemoryException();

@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.Reflection;
 using System.Text.RegularExpressions;
 
 namespace System.Resources {
@@ -25,7 +26,7 @@ namespace System.Resources {
         /// <summary>
         /// Maps each disallowed character to an underscore, e.g. "Not set!" gives "Not_set_".
         /// </summary>
-        public static String SanitizeResourceKey(String value) {
+        public static String SanitizeResourceKey(this String value) {
             return 
                 ResourceManagerExtensions
                     .resourceKeyReplaceRegex
