@@ -80,7 +80,19 @@ namespace CalvaVo.FieldSoftware.View {
         /// <summary>
         /// Not used.
         /// </summary>
-        KeyDown = 3
+        KeyDown = 3,
+        /// <summary>
+        /// An action should be performed when a key is held down (the key repeats).
+        /// </summary>
+        Hold = 4,
+        /// <summary>
+        /// Same as <see cref="KeyPress"/>.
+        /// </summary>
+        KeyPressed = KeyPress,
+        /// <summary>
+        /// Same as <see cref="KeyDown"/>.
+        /// </summary>
+        Down = KeyDown
     }
 
     /// <summary>
