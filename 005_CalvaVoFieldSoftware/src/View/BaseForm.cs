@@ -12,7 +12,7 @@ namespace CalvaVo.FieldSoftware.View
     /// Base for top-level windows; the constructor registers a window-wide hold shortcut for every
     /// subclass.
     /// </summary>
-    public class BaseForm : Form, IParentView, ISynchronizer
+    public class BaseForm : GlassForm, IParentView, ISynchronizer
     {
         private FormKeyHandler keyHandler;
 
