@@ -16,7 +16,7 @@ namespace CalvaVo.FieldSoftware.View
     /// Shell window that hosts child screens in pChildren and drives two soft keys: the left opens
     /// a menu of configured items, the right is a plain button.
     /// </summary>
-    public class MenuHost : BaseForm, IApplicationShell
+    public class MenuHost : BaseForm, IMenuHostShell
     {
         private System.ComponentModel.IContainer components = null;
         private MainMenu mainMenu;
@@ -368,7 +368,7 @@ namespace CalvaVo.FieldSoftware.View
 
         #region Events
 
-        event EventHandler IApplicationShell.Left
+        event EventHandler IMenuHostShell.Left
         {
             add
             {
@@ -380,7 +380,7 @@ namespace CalvaVo.FieldSoftware.View
             }
         }
 
-        event EventHandler IApplicationShell.Right
+        event EventHandler IMenuHostShell.Right
         {
             add
             {
@@ -415,14 +415,14 @@ namespace CalvaVo.FieldSoftware.View
             base.OnActivated(e);
         }
 
-        #region IApplicationShell
+        #region IMenuHostShell
 
-        void IApplicationShell.Activate()
+        void IMenuHostShell.Activate()
         {
             this.Activate();
         }
 
-        event EventHandler IApplicationShell.Activated
+        event EventHandler IMenuHostShell.Activated
         {
             add
             {

@@ -48,7 +48,7 @@ namespace CalvaVo.FieldSoftware.Shell.Presenter
             }
         }
 
-            private IApplicationShell view;
+            private IMenuHostShell view;
     private IMediator mediator;
     private IContainer container;
     private CultureHelper cultureHelper;
@@ -57,7 +57,7 @@ namespace CalvaVo.FieldSoftware.Shell.Presenter
     private IPagePresenter currentMenu;
     private string currentMenuName;
     private ApplicationShellViewModel model;
-    public MenuHostPresenter(IApplicationShell view, IMediator mediator, IContainer container, CultureHelper cultureHelper, ITextDialogDisplayer textDialogDisplayer)
+    public MenuHostPresenter(IMenuHostShell view, IMediator mediator, IContainer container, CultureHelper cultureHelper, ITextDialogDisplayer textDialogDisplayer)
         {
             this.view = view;
             this.mediator = mediator;

@@ -4,9 +4,9 @@ using CalvaVo.FieldSoftware.View;
 namespace CalvaVo.FieldSoftware.Shell.View
 {
     /// <summary>
-    /// Represents the fundimental view that beholds all the user view
+    /// Represents the fundimental view that beholds all the user view (the menu host's shell)
     /// </summary>
-    public interface IApplicationShell : IParentView, IView, ISynchronizer
+    public interface IMenuHostShell : IParentView, IView, ISynchronizer
     {
         /// <summary>
         /// Set the application title.  This should not be called from a non-synchronized thread.
@@ -84,5 +84,45 @@ namespace CalvaVo.FieldSoftware.Shell.View
         /// </summary>
         event EventHandler Left;
         event EventHandler Right;
+    }
+
+    /// <summary>
+    /// The main window of the tabbed shell: a home screen of module applications, each opened in
+    /// its own named visual context, and a settings button.
+    /// </summary>
+    public interface IApplicationShell : IParentView, IView, ISynchronizer
+    {
+        System.Drawing.Icon Icon { get; set; }
+
+        string Text { get; set; }
+
+        bool SettingsEnabled { get; set; }
+
+        /// <summary>
+        /// display the view (blocks until it closes)
+        /// </summary>
+        void Display();
+
+        IParentView AllocateVisualContext(string name);
+
+        void ActivateVisualContext(string name);
+
+        void RemoveVisualContext(string name);
+
+        void AddHomeScreenOption(string name, System.Drawing.Image image);
+
+        void RemoveHomeScreenOption(string name);
+
+        /// <summary>
+        /// Raised before a visual context closes; setting Cancel keeps it open.
+        /// </summary>
+        event EventHandler<CancelEventArgs<string>> CloseModuleApplication;
+
+        /// <summary>
+        /// Raised with the position of the chosen home screen option.
+        /// </summary>
+        event EventHandler<EventArgs<int>> OpenModuleApplication;
+
+        event EventHandler OpenSetting;
     }
 }
