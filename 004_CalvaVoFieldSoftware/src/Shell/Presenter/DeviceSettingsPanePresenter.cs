@@ -6,7 +6,6 @@ namespace CalvaVo.FieldSoftware.Shell.Presenter {
     using CalvaVo.FieldSoftware.Collections;
     using CalvaVo.FieldSoftware.IocContainer;
     using CalvaVo.FieldSoftware.Presenter;
-    using CalvaVo.FieldSoftware.Serial.IO;
     using CalvaVo.FieldSoftware.Shell;
     using CalvaVo.FieldSoftware.Shell.Messages;
     using CalvaVo.FieldSoftware.Shell.Model;
