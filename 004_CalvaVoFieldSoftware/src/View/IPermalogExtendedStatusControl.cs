@@ -1,4 +1,3 @@
-using CalvaVo.FieldSoftware.Model.ConnectionModel;
 
 namespace CalvaVo.FieldSoftware.View
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using CalvaVo.FieldSoftware.Platform.Interfaces;
 
 namespace CalvaVo.FieldSoftware.View
 {

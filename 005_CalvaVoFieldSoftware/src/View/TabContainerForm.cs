@@ -14,7 +14,7 @@ namespace CalvaVo.FieldSoftware.View
    /// <summary>
    /// Container for the visual components of modules. Each tab in this container will represent one module.
    /// </summary>
-   public class TabContainerForm : BaseForm, ITabContainerForm
+   public class TabContainerForm : BaseForm, ITabContainerForm, IApplicationShell
    {
       #region Private Fields
 

@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using Microsoft.WindowsMobile.Gestures;
 using CalvaVo.FieldSoftware.WinForms.Properties;
 
 namespace CalvaVo.FieldSoftware.View

@@ -4,7 +4,7 @@ using CalvaVo.FieldSoftware.Shell.View;
 
 namespace CalvaVo.FieldSoftware.View
 {
-    public class WinFormsConfiguration : ConfigurationExpression
+    public partial class WinFormsConfiguration : ConfigurationExpression
     {
         public WinFormsConfiguration()
         {
@@ -17,16 +17,19 @@ namespace CalvaVo.FieldSoftware.View
             For<ITextDialogDisplayer>().Use<TextDialogDisplayer>();
             For<ITextEntryDialogDisplayer>().Use<TextEntryDialogDisplayer>();
 
-            // The shell is the only registration here marked Singleton, so every resolve shares
-            // one menu host.
-            For<IApplicationShell>().Use<MenuHost>().Singleton();
+            // The shells are the only registrations here marked Singleton, so every resolve shares
+            // one main window (the tabbed shell of this program; the menu host of the handheld one).
+            For<IApplicationShell>().Use<TabbedMdiApplicationShell>().Singleton();
+            For<IMenuHostShell>().Use<MenuHost>().Singleton();
             For<ITextDialog>().Use<TextDialog>();
-            For<IProgressReporterForm>().Use<ProgressReporterForm>();
             For<ITextEntryDialog>().Use<TextEntryDialog>();
-            For<IMenuSelectionPage>().Use<MenuSelectionPage>();
-            For<IDeviceSettingPage>().Use<DeviceSettingsPage>();
             For<ITimeVerificationPage>().Use<TimeVerificationPage>();
-            For<IKioskPage>().Use<KioskPage>();
+            ConfigureMenuListBoxViews();
+
+            // The settings area of the tabbed shell.
+            For<IVerticalTabControl>().Use<VerticalTabControl>();
+            For<IDeviceSettingsPane>().Use<DeviceSettingsPane>();
+            For<IAddDeviceForm>().Use<AddDeviceForm>();
 
             For<IExtendedStatusForm>().Use<ExtendedStatusForm>();
             For<IAdeExtendedStatusControl>().Use<ADEExtendedStatusControl>();
@@ -42,5 +45,11 @@ namespace CalvaVo.FieldSoftware.View
             // sits alongside other modules.
             For<IModule>().Add<ExitApplicationModule>().Named("ExitApplication");
         }
+
+        /// <summary>
+        /// Registers the views built on MenuListBox (WinFormsConfiguration.MenuListBox.cs); it
+        /// stays out of the build until MenuListBox compiles.
+        /// </summary>
+        partial void ConfigureMenuListBoxViews();
     }
 }

@@ -4,7 +4,6 @@ using System.Linq;
 using System.IO.Ports;
 using System.Windows.Forms;
 using CalvaVo.FieldSoftware.Collections;
-using CalvaVo.FieldSoftware.Membership.MMI;
 using CalvaVo.FieldSoftware.Security;
 using CalvaVo.FieldSoftware.View;
 using CalvaVo.FieldSoftware.Presenter;

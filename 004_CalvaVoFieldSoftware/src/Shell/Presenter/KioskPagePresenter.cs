@@ -84,7 +84,7 @@ namespace CalvaVo.FieldSoftware.Shell.Presenter
                         string.Format(Properties.Resources.Exception_Details,
                             Environment.NewLine, selected.Title, e.Message, e.StackTrace),
                         Properties.Resources.Unexpected_Error_Encountered,
-                        TextDialogButtons.Ok);
+                        TextDialogButtons.OK);
                 }
             });
         }

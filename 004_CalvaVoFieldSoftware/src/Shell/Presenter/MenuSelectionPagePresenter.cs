@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using CalvaVo.FieldSoftware.Collections;
 using CalvaVo.FieldSoftware.Messages;
 using CalvaVo.FieldSoftware.Model;
-using CalvaVo.FieldSoftware.Membership.MMI;
 using CalvaVo.FieldSoftware.Presenter;
 using CalvaVo.FieldSoftware.Shell.Messages;
 using CalvaVo.FieldSoftware.Shell.Model;
