@@ -59,10 +59,14 @@ namespace CalvaVo.FieldSoftware.Shell.View
 
         private void OnOkClick(object sender, EventArgs e)
         {
-            // The typed port is written to the model before the presenter looks at it.
-            foreach (Binding binding in port.DataBindings)
+            // The chosen type and typed port are written to the model before the presenter looks
+            // at them.
+            foreach (var control in new Control[] { type, port })
             {
-                binding.WriteValue();
+                foreach (Binding binding in control.DataBindings)
+                {
+                    binding.WriteValue();
+                }
             }
             Events.CallEvent(okKey, this, EventArgs.Empty);
         }

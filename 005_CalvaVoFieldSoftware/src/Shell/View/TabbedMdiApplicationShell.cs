@@ -594,6 +594,17 @@ namespace CalvaVo.FieldSoftware.Shell.View
             base.OnActivated(e);
         }
 
+        protected override void OnShown(EventArgs e)
+        {
+            // Without a window manager (Xvfb) the shown form is never activated; the home panel
+            // is then sized here.
+            if (panelToResize != null)
+            {
+                OnActivated(e);
+            }
+            base.OnShown(e);
+        }
+
         protected override void OnKeyDown(KeyEventArgs e)
         {
             base.OnKeyDown(e);
