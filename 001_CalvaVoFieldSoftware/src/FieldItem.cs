@@ -5,10 +5,10 @@ namespace CalvaVo.FieldSoftware
 	public class FieldItem<T>
 	{
 		public FieldItem() { }
-		public FieldItem(T value, String displayName)
+		public FieldItem(T field, String label)
 		{
-			Value = value;
-			DisplayName = displayName;
+			Value = field;
+			DisplayName = label;
 		}
 		public T Value { get; set; }
 		public String DisplayName { get; set; }

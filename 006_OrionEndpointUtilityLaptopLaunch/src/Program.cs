@@ -17,7 +17,11 @@ namespace OrionEndpointUtility.Laptop.Launcher
 			Application.SetCompatibleTextRenderingDefault(false);
 			// Registered before the shell runs so failures inside it are logged.
 			AppDomain.CurrentDomain.UnhandledException += OnUnhandledException;
-			new ModuleApplication("OrionEndpointUtility.Laptop").Run(args, typeof(Program).Assembly);
+			// This program's console task is the Splash then the tabbed shell; ModuleApplication's own
+			// task stays the fallback behind it.
+			new ModuleApplication("OrionEndpointUtility.Laptop")
+				.Configure(config => config.For<IConsoleTask>().Add<LaunchShellTask>().Named("LaunchShellTask"))
+				.Run(args, typeof(Program).Assembly);
 		}
 
 		/// <summary>

@@ -27,6 +27,9 @@ namespace CalvaVo.FieldSoftware.View
             ConfigureMenuListBoxViews();
 
             // The settings area of the tabbed shell.
+            For<ISplashForm>().Use<SplashForm>();
+            For<IRichTextLicenseForm>().Use<RichTextLicenseForm>();
+            For<IRichTextMessageDisplayer>().Use<RichTextMessageDisplayer>();
             For<IVerticalTabControl>().Use<VerticalTabControl>();
             For<IDeviceSettingsPane>().Use<DeviceSettingsPane>();
             For<IAddDeviceForm>().Use<AddDeviceForm>();
