@@ -47,6 +47,7 @@ namespace CalvaVo.FieldSoftware.Shell.View
             {
                 requiresAcceptance = value;
                 accept.Visible = value;
+                AcceptButton = value ? accept : null;
                 accept.Text = Resources.Accept;
                 decline.Text = value ? Resources.Decline : Resources.Ok;
             }
@@ -61,7 +62,7 @@ namespace CalvaVo.FieldSoftware.Shell.View
             // Closing without accepting while acceptance is required leaves the program.
             if (ShowDialog() != DialogResult.OK && requiresAcceptance)
             {
-                Application.Exit();
+                Environment.Exit(0);
             }
         }
 
