@@ -2,6 +2,7 @@ using CalvaVo.FieldSoftware.Model;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Resources;
 using CalvaVo.FieldSoftware.Presenter;
 using CalvaVo.FieldSoftware.View;
 

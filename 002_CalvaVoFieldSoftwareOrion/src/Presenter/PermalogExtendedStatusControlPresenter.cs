@@ -1,3 +1,4 @@
+using System;
 using CalvaVo.FieldSoftware.Model;
 using CalvaVo.FieldSoftware.Orion.Properties;
 using CalvaVo.FieldSoftware.Presenter;

@@ -27,8 +27,7 @@ namespace CalvaVo.FieldSoftware.Orion.Presenter
 
     private void OnChangeMeterSizeAndType(object sender, EventArgs e)
     {
-      var items = Resources.ResourceManager
-        .ToFieldItem<MeterSizeAndType>(Resources.Culture)
+      var items = EnumExtensions.ToFieldItem<MeterSizeAndType>(Resources.ResourceManager, Resources.Culture)
         .ToList();
 
       // The current value is passed as the preselected item, so it is null when the status holds a
@@ -52,8 +51,7 @@ namespace CalvaVo.FieldSoftware.Orion.Presenter
 
     private void OnChangeUnitOfMeasure(object sender, EventArgs e)
     {
-      var items = Resources.ResourceManager
-        .ToFieldItem<UnitOfMeasure>(Resources.Culture)
+      var items = EnumExtensions.ToFieldItem<UnitOfMeasure>(Resources.ResourceManager, Resources.Culture)
         .ToList();
 
       var selected = selectionDialogDisplayer.Select(view,
