@@ -75,14 +75,15 @@ namespace CalvaVo.FieldSoftware.Orion
         }
 
         /// <summary>
-        /// Returns the Bootbin with the highest MinorVersion for the given hardware and major
-        /// version, or null if none matches.
+        /// Returns the bootloader file (a .gwbin, whose parser reads HardwareType, MajorVersion and
+        /// MinorVersion) with the highest MinorVersion for the given hardware and major version, or
+        /// null if none matches.
         /// </summary>
         private BootloaderFile FindLegacyFile(byte majorVersion, HardwareType type)
         {
             return this
                 .bootloaderFiles
-                .Where(item => item.Type == BootloaderFileType.Bootbin && item.Get<HardwareType>("HardwareType") == type && item.Get<byte>("MajorVersion") == majorVersion)   
+                .Where(item => item.Type == BootloaderFileType.Gwbin && item.Get<HardwareType>("HardwareType") == type && item.Get<byte>("MajorVersion") == majorVersion)   
                 .OrderBy(item => item.Get<byte>("MinorVersion"))
                 .LastOrDefault();                 
         }
@@ -106,7 +107,8 @@ namespace CalvaVo.FieldSoftware.Orion
             if (!locationPath.Exists)
             {
                 string installFile = entryAssembly.GetName().CodeBase;
-                string directoryPathName = new FileInfo(installFile).DirectoryName;
+                // CodeBase is a file: URI; its local path gives the folder.
+                string directoryPathName = new FileInfo(new Uri(installFile).LocalPath).DirectoryName;
                 locationPath = new FileInfo(Path.Combine(directoryPathName, "Latest.fwpkg"));
             }
 

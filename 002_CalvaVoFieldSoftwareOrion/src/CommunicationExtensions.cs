@@ -40,7 +40,7 @@ namespace CalvaVo.FieldSoftware.Orion
 			if (displayError)
 				{
 				Container.Instance.GetInstance<ITextDialogDisplayer>()
-					.ShowOn(synchronizer, Properties.Resources.Serial_Number_Mismatch_Text, Properties.Resources.Serial_Number_Mismatch_Caption, TextDialogButtons.Ok);
+					.ShowOn(synchronizer, Properties.Resources.Serial_Number_Mismatch_Text, Properties.Resources.Serial_Number_Mismatch_Caption, TextDialogButtons.OK);
 				}
 			}
 
@@ -94,7 +94,7 @@ namespace CalvaVo.FieldSoftware.Orion
 				if (retry)
 					{
 					retry = Container.Instance.GetInstance<ITextDialogDisplayer>()
-						.ShowOn(synchronizer, messages.DelimitStrings(Environment.NewLine), Properties.Resources.Retry_Action_Caption, TextDialogButtons.Cancel_RetryIgnore) == TextDialogResult.Retry;
+						.ShowOn(synchronizer, messages.DelimitStrings(Environment.NewLine), Properties.Resources.Retry_Action_Caption, TextDialogButtons.RetryCancel) == TextDialogResult.Retry;
 					// Retry loops again; Cancel or Ignore ends the loop and reports the attempt as
 					// abandoned.
 					abandoned = !retry;
@@ -119,17 +119,17 @@ namespace CalvaVo.FieldSoftware.Orion
 			catch (UnauthorizedAccessException)
 				{
 				Container.Instance
-					.GetInstance<ITextDialogDisplayer>().ShowOn(synchronizer, Properties.Resources.Another_Application_Using_IR_Com_Port_Text, Properties.Resources.Another_Application_Using_Com_Port_Caption, TextDialogButtons.Ok);
+					.GetInstance<ITextDialogDisplayer>().ShowOn(synchronizer, Properties.Resources.Another_Application_Using_IR_Com_Port_Text, Properties.Resources.Another_Application_Using_Com_Port_Caption, TextDialogButtons.OK);
 				}
 			catch (IOException)
 				{
 				Container.Instance
-					.GetInstance<ITextDialogDisplayer>().ShowOn(synchronizer, Properties.Resources.IO_Error_Encountered_Text, Properties.Resources.IO_Error_Encountered_Caption, TextDialogButtons.Ok);
+					.GetInstance<ITextDialogDisplayer>().ShowOn(synchronizer, Properties.Resources.IO_Error_Encountered_Text, Properties.Resources.IO_Error_Encountered_Caption, TextDialogButtons.OK);
 				}
 			catch (ApplicationException appEx)
 				{
 				Container.Instance
-					.GetInstance<ITextDialogDisplayer>().ShowOn(synchronizer, appEx.Message, Properties.Resources.Exception_Encountered_Caption, TextDialogButtons.Ok);
+					.GetInstance<ITextDialogDisplayer>().ShowOn(synchronizer, appEx.Message, Properties.Resources.Exception_Encountered_Caption, TextDialogButtons.OK);
 				}
 
 			// Null whenever one of the handled exceptions occurred.
@@ -200,7 +200,7 @@ namespace CalvaVo.FieldSoftware.Orion
 						}
 
 					retry = Container.Instance
-						.GetInstance<ITextDialogDisplayer>().ShowOn(synchronizer, Properties.Resources.Another_Application_Using_RF_Com_Port_Text, Properties.Resources.Another_Application_Using_Com_Port_Caption, TextDialogButtons.Cancel_RetryIgnore) == TextDialogResult.Retry;
+						.GetInstance<ITextDialogDisplayer>().ShowOn(synchronizer, Properties.Resources.Another_Application_Using_RF_Com_Port_Text, Properties.Resources.Another_Application_Using_Com_Port_Caption, TextDialogButtons.RetryCancel) == TextDialogResult.Retry;
 					}
 				catch (TimeoutException)
 					{
@@ -212,7 +212,7 @@ namespace CalvaVo.FieldSoftware.Orion
 						}
 
 					retry = Container.Instance.GetInstance<ITextDialogDisplayer>()
-						.ShowOn(synchronizer, Properties.Resources.Transceiver_Communications_Timeout_Text, Properties.Resources.Transceiver_Communications_Timeout_Caption, TextDialogButtons.Cancel_RetryIgnore) == TextDialogResult.Retry;
+						.ShowOn(synchronizer, Properties.Resources.Transceiver_Communications_Timeout_Text, Properties.Resources.Transceiver_Communications_Timeout_Caption, TextDialogButtons.RetryCancel) == TextDialogResult.Retry;
 					}
 				catch (Exception)
 					{
@@ -224,7 +224,7 @@ namespace CalvaVo.FieldSoftware.Orion
 						}
 
 					retry = Container.Instance.GetInstance<ITextDialogDisplayer>()
-						.ShowOn(synchronizer, Properties.Resources.Unexpected_Transceiver_Connection_Exception_Text, Properties.Resources.Exception_Encountered_Caption, TextDialogButtons.Cancel_RetryIgnore) == TextDialogResult.Retry;
+						.ShowOn(synchronizer, Properties.Resources.Unexpected_Transceiver_Connection_Exception_Text, Properties.Resources.Exception_Encountered_Caption, TextDialogButtons.RetryCancel) == TextDialogResult.Retry;
 					}
 				}
 
@@ -277,7 +277,7 @@ namespace CalvaVo.FieldSoftware.Orion
 						}
 
 					retry = Container.Instance
-						.GetInstance<ITextDialogDisplayer>().ShowOn(synchronizer, Properties.Resources.Another_Application_Using_RF_Com_Port_Text, Properties.Resources.Another_Application_Using_Com_Port_Caption, TextDialogButtons.Cancel_RetryIgnore) == TextDialogResult.Retry;
+						.GetInstance<ITextDialogDisplayer>().ShowOn(synchronizer, Properties.Resources.Another_Application_Using_RF_Com_Port_Text, Properties.Resources.Another_Application_Using_Com_Port_Caption, TextDialogButtons.RetryCancel) == TextDialogResult.Retry;
 					}
 				catch (TimeoutException)
 					{
@@ -289,7 +289,7 @@ namespace CalvaVo.FieldSoftware.Orion
 						}
 
 					retry = Container.Instance.GetInstance<ITextDialogDisplayer>()
-						.ShowOn(synchronizer, Properties.Resources.Transceiver_Communications_Timeout_Text, Properties.Resources.Transceiver_Communications_Timeout_Caption, TextDialogButtons.Cancel_RetryIgnore) == TextDialogResult.Retry;
+						.ShowOn(synchronizer, Properties.Resources.Transceiver_Communications_Timeout_Text, Properties.Resources.Transceiver_Communications_Timeout_Caption, TextDialogButtons.RetryCancel) == TextDialogResult.Retry;
 					}
 				catch (Exception)
 					{
@@ -301,7 +301,7 @@ namespace CalvaVo.FieldSoftware.Orion
 						}
 
 					retry = Container.Instance.GetInstance<ITextDialogDisplayer>()
-						.ShowOn(synchronizer, Properties.Resources.Unexpected_Transceiver_Connection_Exception_Text, Properties.Resources.Exception_Encountered_Caption, TextDialogButtons.Cancel_RetryIgnore) == TextDialogResult.Retry;
+						.ShowOn(synchronizer, Properties.Resources.Unexpected_Transceiver_Connection_Exception_Text, Properties.Resources.Exception_Encountered_Caption, TextDialogButtons.RetryCancel) == TextDialogResult.Retry;
 					}
 				}
 

@@ -6,6 +6,24 @@ namespace CalvaVo.FieldSoftware.Orion
     /// </summary>
     public enum EndpointType : int //changed from byte to int - Dev#291
     {
+        // Base register and Solid types, which BootloaderFileLoader maps to legacy bootloader
+        // files; no status carries a code for them.
+        SolidEconomyLCD = -19,
+        SolidLCD = -18,
+        SolidFireLine = -17,
+        SolidGas = -16,
+        SolidECL = -15,
+        SolidEconomy = -14,
+        Solid = -13,
+        BaseRegisterReedSwitch = -12,
+        BaseRegisterEncoderLCD = -11,
+        BaseRegisterEncoder = -10,
+        BaseRegisterGasRemote = -9,
+        BaseRegisterWaterTemp = -8,
+        BaseRegisterWater = -7,
+        BaseRegisterGas = -6,
+        BaseRegisterNoLCD = -5,
+        BaseRegisterLCD = -4,
         WMM = -3,
         Unknown = -2,
         Gas = -1,

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Text;
 using CalvaVo.FieldSoftware.Communications;
 
@@ -12,7 +13,7 @@ namespace CalvaVo.FieldSoftware.Orion.CellularIRCommands
 
 		public SetResponse Abort()
 		{
-			return SendRequest(CellularIRCommand.BootloaderAbort);
+			return SendRequest(CellularIRCommand.BootloadAbort);
 		}
 
 		/// <summary>
@@ -22,7 +23,7 @@ namespace CalvaVo.FieldSoftware.Orion.CellularIRCommands
 		public BootloadCommandResponse Enter(UInt32 productCode, string firmwareVersion, UInt32 fileSize, UInt32 fileCrc, Byte[] hash)
 		{
 			BootloadCommandResponse response =
-				SendRequest<BootloadCommandResponse>(CellularIRCommand.BootloaderEnter,
+				SendRequest<BootloadCommandResponse>(CellularIRCommand.BootloadEnter,
 					body => 
 					{
 						body.WriteLittleEndian(productCode);
@@ -47,7 +48,7 @@ namespace CalvaVo.FieldSoftware.Orion.CellularIRCommands
 		/// </summary>
 		public BootloadCommandResponse Program(UInt32 fileIndex, Byte[] data, int length)
 		{
-			return SendRequest<BootloadCommandResponse>(CellularIRCommand.BootloaderProgram,
+			return SendRequest<BootloadCommandResponse>(CellularIRCommand.BootloadProgram,
 					body =>
 					{
 						body.WriteLittleEndian(fileIndex);

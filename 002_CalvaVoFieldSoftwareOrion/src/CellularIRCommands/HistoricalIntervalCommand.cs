@@ -2,6 +2,7 @@ namespace CalvaVo.FieldSoftware.Orion.CellularIRCommands
 {
     using System;
     using System.Collections.Generic;
+    using System.IO;
     using Communications;
     using Properties;
 
