@@ -358,11 +358,10 @@ namespace CalvaVo.FieldSoftware.View
             // Adding them again would put duplicate bindings on the same controls.
             if (!dataBindingSetup)
             {
-                // These two bind properties of this control itself, not of a child control. The
-                // data object must expose properties with these names, or the binding fails when
-                // it reads them.
-                this.DataBindings.Add(new System.Windows.Forms.Binding("EncoderProgrammedVisible", this.bsDataContext, "EncoderProgrammedVisible", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged));
-                this.DataBindings.Add(new System.Windows.Forms.Binding("ExceedingMaxFlowVisible", this.bsDataContext, "ExceedingMaxFlowVisible", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged));
+                // Only MagMeterExtendedStatusViewModel's names are bound: the ELCD panel's
+                // EncoderProgrammedVisible/ExceedingMaxFlowVisible (properties this control lacks),
+                // removal text, and second Checked bindings (Tamper, Programmed) on the alarm boxes
+                // made binding throw.
                 // Every binding uses formatting and OnPropertyChanged, so values refresh as the
                 // data object raises change notifications. The check boxes have AutoCheck off and
                 // are disabled, so they only display values and never write back.
@@ -371,16 +370,13 @@ namespace CalvaVo.FieldSoftware.View
                 this.lblMagMeterSize.DataBindings.Add(new System.Windows.Forms.Binding("Text", this.bsDataContext, "MagMeterSize", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged));
                 this.lblSecondayFlowTotal.DataBindings.Add(new System.Windows.Forms.Binding("Text", this.bsDataContext, "SecondaryFlowTotal", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged));
                 this.lblDialsValue.DataBindings.Add(new System.Windows.Forms.Binding("Text", this.bsDataContext, "Dials", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged));
-                this.chkEmptyPipe.DataBindings.Add(new System.Windows.Forms.Binding("Checked", this.bsDataContext, "EncdoerRemoval", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged));
-                this.chkEmptyPipe.DataBindings.Add(new System.Windows.Forms.Binding("Text", this.bsDataContext, "EncoderRemovalText", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged));
+                this.chkEmptyPipe.DataBindings.Add(new System.Windows.Forms.Binding("Checked", this.bsDataContext, "Removal", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged));
                 this.chkLeak.DataBindings.Add(new System.Windows.Forms.Binding("Checked", this.bsDataContext, "Leak", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged));
-                this.chkDetectorAlarm.DataBindings.Add(new System.Windows.Forms.Binding("Checked", this.bsDataContext, "Tamper", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged));
-                this.chkADERangeAlarm.DataBindings.Add(new System.Windows.Forms.Binding("Checked", this.bsDataContext, "Programmed", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged));
                 this.lblProductCode.DataBindings.Add(new System.Windows.Forms.Binding("Text", this.bsDataContext, "ProductCode", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged));
                 this.chkADERangeAlarm.DataBindings.Add(new System.Windows.Forms.Binding("Checked", this.bsDataContext, "ADERangeAlarm", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged));
                 this.chkDetectorAlarm.DataBindings.Add(new System.Windows.Forms.Binding("Checked", this.bsDataContext, "DetectorAlarm", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged));
                 this.chkFlowSimulationStatus.DataBindings.Add(new System.Windows.Forms.Binding("Checked", this.bsDataContext, "FlowSimulationStatus", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged));
-                this.chkFullScaleFlow.DataBindings.Add(new System.Windows.Forms.Binding("Checked", this.bsDataContext, "FullScaleFlow", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged));
+                this.chkFullScaleFlow.DataBindings.Add(new System.Windows.Forms.Binding("Checked", this.bsDataContext, "FullScale", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged));
                 this.chkRolloverStatus.DataBindings.Add(new System.Windows.Forms.Binding("Checked", this.bsDataContext, "RolloverStatus", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged));
                 this.chkRolloverError.DataBindings.Add(new System.Windows.Forms.Binding("Checked", this.bsDataContext, "RolloverError", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged));
                 this.lblResolution.DataBindings.Add(new System.Windows.Forms.Binding("Text", this.bsDataContext, "Resolution", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged));
