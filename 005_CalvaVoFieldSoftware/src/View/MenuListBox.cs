@@ -6,9 +6,7 @@ using System.Drawing.Drawing2D;
 using System.Linq;
 using System.Windows.Forms;
 using CalvaVo.FieldSoftware.Collections;
-using CalvaVo.FieldSoftware.Extensions;
 using CalvaVo.FieldSoftware.Native;
-using CalvaVo.FieldSoftware.Windows.Forms;
 using Microsoft.WindowsMobile.Gestures;
 
 namespace CalvaVo.FieldSoftware.View

@@ -50,8 +50,7 @@ namespace CalvaVo.FieldSoftware.View
         }
 
         /// <summary>
-        /// Registers the views built on MenuListBox (WinFormsConfiguration.MenuListBox.cs); it
-        /// stays out of the build until MenuListBox compiles.
+        /// Registers the views built on MenuListBox (WinFormsConfiguration.MenuListBox.cs).
         /// </summary>
         partial void ConfigureMenuListBoxViews();
     }

@@ -12,6 +12,7 @@ using CalvaVo.FieldSoftware.Shell.Model;
 using CalvaVo.FieldSoftware.Shell.Properties;
 using CalvaVo.FieldSoftware.Shell.View;
 using CalvaVo.FieldSoftware.View;
+using IContainer = CalvaVo.FieldSoftware.IocContainer.IContainer;
 
 namespace CalvaVo.FieldSoftware.Shell.Presenter
 {
