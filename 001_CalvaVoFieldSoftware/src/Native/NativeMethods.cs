@@ -8,7 +8,7 @@ namespace CalvaVo.FieldSoftware.Native
     /// Native entry points. Several are imported by ordinal, so each number must match the export
     /// of the DLL on the device.
     /// </summary>
-    public static class NativeMethods
+    public static partial class NativeMethods
     {
         internal const Int32 S_OK = 0;
         //Network adapter max name length

@@ -4,6 +4,7 @@ namespace CalvaVo.FieldSoftware.View
    using System.ComponentModel;
    using System.Drawing;
    using System.Linq;
+   using System.Reflection;
    using System.Resources;
    using System.Runtime.InteropServices;
    using System.Windows.Forms;

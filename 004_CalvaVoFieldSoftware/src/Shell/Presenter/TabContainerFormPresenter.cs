@@ -1,5 +1,6 @@
 namespace CalvaVo.FieldSoftware.Shell.Presenter {
     using System;
+    using System.Collections.Generic;
     using CalvaVo.FieldSoftware;
     using CalvaVo.FieldSoftware.Collections;
     using CalvaVo.FieldSoftware.IocContainer;
