@@ -38,6 +38,9 @@ namespace CalvaVo.FieldSoftware.Orion
 			EncoderRemoval = rawData.ReadFlag(9, 0);
 			EncoderTemperature = rawData.ReadFlag(9, 1);
 			EncoderEndOfLife = rawData.ReadFlag(9, 2);
+			// The pressure flag of E-Series meters: bit 3, the first bit of byte 9 the other flags
+			// leave free (no layout names its place).
+			Pressure = rawData.ReadFlag(9, 3);
 			EncoderProgrammed = rawData.ReadFlag(9, 6);
 			EncoderTamper = rawData.ReadFlag(9, 7);
 		}
@@ -51,6 +54,11 @@ namespace CalvaVo.FieldSoftware.Orion
 		/// Gets the protocol of the endpoint.
 		/// </summary>
 		public EncoderProtocol EncoderProtocol { get; set; }
+
+		/// <summary>
+		/// Gets the pressure flag of an E-Series meter.
+		/// </summary>
+		public bool Pressure { get; set; }
 
 		/// <summary>
 		/// Gets whether the meter has exceeded its maximum flow rate.

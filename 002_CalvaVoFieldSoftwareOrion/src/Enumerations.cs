@@ -156,6 +156,9 @@ namespace CalvaVo.FieldSoftware.Orion
         OneInchESeries = 0x1D,
         OneAndOneHalfInchESeries = 0x1E,
         TwoInchESeries = 0x1F,
+        // The E-Series range by the names the ELCD status panel uses (5/8" to 2", all kinds).
+        ESeries_5_8_All = FiveEighthInchESeries,
+        ESeries_2_All = TwoInchESeries,
 
         TwoInchCompoundHigh = 0x20,
         TwoInchCompoundLow = 0x21,

@@ -24,7 +24,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility
             ISynchronizer synchronizer,
             Action<T, IList<string>> action,
             uint expectedSerialNumber,
-            Action onError)
+            Action onError = null)
             where T : class, IOrionCeIRCommunications
         {
             var displayError = false;
@@ -70,7 +70,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility
             Action<T, IList<string>> action,
             uint expectedSerialNumber,
             Unit unit,
-            Action onError)
+            Action onError = null)
             where T : class, IOrionMeIRBaseCommunications
         {
             var displayError = false;
@@ -109,7 +109,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility
             this Func<T> communicationsFactory,
             ISynchronizer synchronizer,
             Action<T, IList<string>> action,
-            Action onError)
+            Action onError = null)
             where T : class
         {
             var communications = communicationsFactory.OpenIRCommunications(synchronizer);
@@ -127,7 +127,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility
             {
                 // communications can be null here when the factory threw, so SafeDispose has to
                 // accept null.
-                communications.SafeDispose();
+                (communications as IDisposable).SafeDispose();
             }
         }
 
@@ -316,7 +316,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility
             ISynchronizer synchronizer,
             Action<T, IList<string>> action,
             uint expectedSerialNumber,
-            Action onError)
+            Action onError = null)
             where T : class, IOrionCellularV5IRCommunications
         {
             var displayError = false;

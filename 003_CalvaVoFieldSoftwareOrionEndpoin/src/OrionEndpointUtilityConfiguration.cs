@@ -7,8 +7,7 @@ using CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter;
 using CalvaVo.FieldSoftware.OrionEndpointUtility.Model;
 using CalvaVo.FieldSoftware.OrionEndpointUtility.View;
 using CalvaVo.FieldSoftware.Orion;
-using CalvaVo.FieldSoftware.View.Shell;
-using CalvaVo.FieldSoftware.Presenter.Shell;
+using CalvaVo.FieldSoftware.Presenter;
 using CalvaVo.FieldSoftware.Orion.Properties;
 using CalvaVo.FieldSoftware.IocContainer;
 using CalvaVo.FieldSoftware.Communications;
@@ -21,6 +20,42 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility
 {
     public class OrionEndpointUtilityConfiguration : ConfigurationExpression
     {
+        public OrionEndpointUtilityConfiguration()
+        {
+            // Keeps this module's resource culture in step with the application-wide culture.
+            GlobalResources.OnCultureChangedActions.Add(value => Properties.Resources.Culture = value);
+
+            For<CalvaVo.FieldSoftware.Shell.IModule>().Add<OrionEndpointUtilityModule>().Named("OrionEndpointUtility");
+            For<EndpointUtilitySettings>().Use<EndpointUtilitySettings>();
+
+            // The IR head: a fresh serial link per IR session, from the "IR Head" device settings.
+            For<ISuspendedCommunications>().Use<ConfiguredRawIRSerialCommunications>(CreateIRSerialCommunications);
+            For<IOrionMeIRCommunications>().Use<OrionMeIRCommunications>();
+
+            // The module's applications by the names the module configures them under.
+            For<IChildPresenter>().Add<OrionIRProgrammingPagePresenter>().Named("IR Programming");
+            For<IChildPresenter>().OnMissing(name => new UnavailableApplicationPresenter(name));
+
+            // Status panels by endpoint type name (StatusExtensions.GetEndpointTypeString).
+            For<IStatusPanelPresenter>().Add<OrionMeAdeStatusPanelPresenter>().Named("ME ADE");
+            For<IStatusPanelPresenter>().Add<OrionMeAdeStatusPanelPresenter>().Named("ME Dual ADE");
+            For<IStatusPanelPresenter>().Add<OrionMeAdeStatusPanelPresenter>().Named("ME HRE");
+            For<IStatusPanelPresenter>().Add<OrionMeAdeStatusPanelPresenter>().Named("ME Dual HRE");
+            For<IStatusPanelPresenter>().Add<OrionMeRtrStatusPanelPresenter>().Named("ME RTR");
+            For<IStatusPanelPresenter>().Add<OrionMeRtrStatusPanelPresenter>().Named("ME Dual RTR");
+            For<IStatusPanelPresenter>().Add<OrionMeELCDStatusPanelPresenter>().Named("ME ELCD");
+            For<IStatusPanelPresenter>().Add<OrionMeELCDStatusPanelPresenter>().Named("ME Dual ELCD");
+            For<IStatusPanelPresenter>().Add<OrionMeELCDStatusPanelPresenter>().Named("ME Valve");
+            For<IStatusPanelPresenter>().OnMissing(CreateUnknownStatusPanelPresenter);
+
+            // Views.
+            For<IOrionIRProgrammingPage>().Use<OrionIRProgrammingPage>();
+            For<IOrionMeAdeStatusPanel>().Use<OrionMeAdeStatusPanel>();
+            For<IOrionMeRtrStatusPanel>().Use<OrionMeRtrStatusPanel>();
+            For<IOrionMeElcdStatusPanel>().Use<OrionMeElcdStatusPanel>();
+            For<IBasicSettingsPane>().Use<BasicSettingsPane>();
+        }
+
         /// <summary>
         /// Status panel shown for endpoints without a dedicated panel.
         /// </summary>

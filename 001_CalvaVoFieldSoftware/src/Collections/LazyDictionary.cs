@@ -7,7 +7,7 @@ namespace CalvaVo.FieldSoftware.Collections
     /// A dictionary whose indexer answers a missing key with OnMissing(key) instead of throwing.
     /// The answer is not stored, so reading never adds entries.
     /// </summary>
-    public class LazyDictionary<TKey, TValue> : Dictionary<TKey, TValue>
+    public class LazyDictionary<TKey, TValue> : Dictionary<TKey, TValue>, IDictionary<TKey, TValue>
     {
         public LazyDictionary()
         {
@@ -42,6 +42,16 @@ namespace CalvaVo.FieldSoftware.Collections
             {
                 base[key] = value;
             }
+        }
+
+        /// <summary>
+        /// The lazy lookup also through IDictionary (e.g. a device settings entry), where the
+        /// hiding indexer above would not be called.
+        /// </summary>
+        TValue IDictionary<TKey, TValue>.this[TKey key]
+        {
+            get { return this[key]; }
+            set { this[key] = value; }
         }
     }
 }

@@ -60,7 +60,14 @@ namespace CalvaVo.FieldSoftware.Model
 
         public void Add(IDictionary<string, string> item)
         {
-            this.list.Add(item);
+            // Held like the loaded entries: a key the entry lacks (BaudRate, Parity ...) reads as
+            // empty, so readers fall back to their defaults in this session as after a restart.
+            var entry = new LazyDictionary<string, string>(key => string.Empty);
+            foreach (var pair in item)
+            {
+                entry[pair.Key] = pair.Value;
+            }
+            this.list.Add(entry);
             this.Update(this.list.Count - 1);
         }
 

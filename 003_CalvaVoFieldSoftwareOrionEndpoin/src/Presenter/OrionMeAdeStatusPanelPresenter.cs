@@ -1,4 +1,5 @@
 using System;
+using System.Resources;
 using CalvaVo.FieldSoftware.Orion;
 using CalvaVo.FieldSoftware.OrionEndpointUtility.Messages;
 using CalvaVo.FieldSoftware.OrionEndpointUtility.Model;

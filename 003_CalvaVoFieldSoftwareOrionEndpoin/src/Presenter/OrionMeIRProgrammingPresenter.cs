@@ -91,6 +91,49 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter {
             }
         }
 
+        /// <summary>
+        /// Reads an ME endpoint into data: serial number, current reading, extended status,
+        /// endpoint type and firmware version, and the second unit's values for a dual endpoint.
+        /// Throws when the firmware is not of the ME family, so the page tries the next family.
+        /// </summary>
+        public static void Read(IOrionMeIRCommunications coms, OrionIRData data) {
+            var firmwareVersion = coms.GetFirmwareVersion();
+            if (!firmwareVersion.IsOrionME) {
+                throw new ApplicationException("Not an ORION ME endpoint (firmware " + firmwareVersion + ").");
+            }
+
+            var radioStatus = Properties.Resources.ResourceManager.GetEnumString(coms.GetOperatingMode(), Properties.Resources.Culture);
+            ReadUnit(coms, data, data.EndpointUnit, firmwareVersion, radioStatus);
+
+            if (data.Status.IsDual) {
+                var other = data.NextUnitData ?? new OrionIRData(Unit.Second);
+                other.NextUnitData = data;
+                data.NextUnitData = other;
+                ReadUnit(coms, other, other.EndpointUnit, firmwareVersion, radioStatus);
+            }
+        }
+
+        private static void ReadUnit(IOrionMeIRCommunications coms, OrionIRData data, Unit unit, FirmwareVersion firmwareVersion, string radioStatus) {
+            data.SerialNumber = coms.GetSerialNumber(unit);
+            data.Reading = coms.GetCurrentReading(unit);
+            data.Status = coms.GetExtendedStatus(unit);
+            data.FirmwareVersion = firmwareVersion;
+            data.FirmwareVersionVisible = true;
+            data.EndpointType = data.Status.GetEndpointTypeString(firmwareVersion, data.SerialNumber);
+            data.IsDual = data.Status.IsDual;
+            data.RadioStatus = radioStatus;
+            data.Time = DateTime.Now;
+            // ME endpoints have no high power command; the reading can be typed in only where the
+            // type allows it, and types that need a forced read program by forcing one.
+            data.HighPowerVisible = false;
+            data.DailyReadingVisible = false;
+            data.ReadingReadOnly = !data.Status.EndpointType.CanEditReading();
+            data.ActionText = data.Status.EndpointType.RequiresForceRead() ? Properties.Resources.Force_Read : Properties.Resources.Program;
+            data.InputBackColor = SystemColors.Window;
+            data.ActionsEnabled = true;
+            data.ReadActionEnabled = true;
+        }
+
         private void OnProgram(object sender, EventArgs e) {
             AttemptIRActionWithRead((coms, errors) => {
                 // The reading is written before the status is changed, and the status is fetched,

@@ -54,6 +54,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
         private System.Windows.Forms.GroupBox groupBox2;
         private System.Windows.Forms.Label label1;
         private OrionReadingControl orionReadingControl1;
+        private BindingRefresher refresher;
 
         #endregion
 
@@ -62,6 +63,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
         public OrionIRProgrammingDetailsUserControl()
         {
             InitializeComponent();
+            refresher = new BindingRefresher(this, bsDataContext);
             // These bindings use DataSourceUpdateMode.Never, so the visibility properties below
             // only follow the data item and never write back to it. They depend on bsDataContext,
             // so they must come after InitializeComponent.
@@ -93,6 +95,12 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
         public bool UnitVisible { get { return btnUnit.Visible; } set { btnUnit.Visible = value; } }
 
         public bool ListenVisible { get { return btnListen.Visible; } set { btnListen.Visible = value; } }
+
+        /// <summary>
+        /// The OrionIRData shown; set from worker threads too, so it changes on the control's
+        /// thread.
+        /// </summary>
+        public object DataContext { set { InvokeIfRequired(() => refresher.SetDataSource(value)); } }
 
         #endregion
 
@@ -160,6 +168,11 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
         }
 
         #endregion
+
+        public void SetReadingInputBackColor(Color color)
+        {
+            InvokeIfRequired(() => orionReadingControl1.InputBackColor = color);
+        }
 
         /// <summary>
         /// Button clicks are relayed as view events so the presenter does the work; the control

@@ -53,7 +53,12 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
         /// Update may be called from a worker thread, so the new data source is set on the UI
         /// thread. Setting it rebinds every bound control at once.
         /// </summary>
-        public override void Update(object value)
+        public object DataContext
+        {
+            set { Update(value); }
+        }
+
+        public void Update(object value)
         {
             if (InvokeRequired)
             {

@@ -19,8 +19,28 @@ namespace System.Resources {
                 throw new ArgumentException(CalvaVo.FieldSoftware.Properties.Resources.T_must_be_an_enumerated_type);
             }
             
+            String text = resources.GetString(resourceType.GetResourceKey(target.ToString()), culture);
+            if (text != null) {
+                return text;
+            }
+
+            // Aliased members share a value, and ToString may give any of their names (Mono gives
+            // e.g. MagMeterAde for EndpointType.ADE): the first member with that value that has a
+            // resource string is used, else the first member's name.
+            String firstName = null;
+            foreach (FieldInfo field in resourceType.GetFields(BindingFlags.Public | BindingFlags.Static)) {
+                if (!Equals(field.GetValue(null), target)) {
+                    continue;
+                }
+                firstName = firstName ?? field.Name;
+                text = resources.GetString(resourceType.GetResourceKey(field.Name), culture);
+                if (text != null) {
+                    return text;
+                }
+            }
+
             // Falls back to the enum's own name when no resource string exists.
-            return resources.GetString(resourceType.GetResourceKey(target.ToString()), culture) ?? target.ToString();
+            return firstName ?? target.ToString();
         }
         
         /// <summary>

@@ -1,0 +1,244 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using CalvaVo.FieldSoftware.Orion;
+using CalvaVo.FieldSoftware.OrionEndpointUtility.Messages;
+using CalvaVo.FieldSoftware.OrionEndpointUtility.Model;
+using CalvaVo.FieldSoftware.OrionEndpointUtility.View;
+using CalvaVo.FieldSoftware.Presenter;
+using CalvaVo.FieldSoftware.View;
+
+namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
+{
+    /// <summary>
+    /// The "IR Programming" application. Read tries each endpoint family in turn
+    /// (ShortCircuitIRActions: the first family whose read succeeds is the endpoint's), then puts
+    /// that family's presenter on the details view and the status panel of the endpoint's type
+    /// below it.
+    /// </summary>
+    public class OrionIRProgrammingPagePresenter : BasePresenter, IChildPresenter
+    {
+        private IOrionIRProgrammingPage view;
+        private IMediator mediator;
+        private Func<string, IStatusPanelPresenter> statusPanelPresenterFactory;
+        private OrionIRProgramingPageViewModel model;
+        private BaseOrionIRProgrammingPresenter familyPresenter;
+        private IStatusPanelPresenter statusPanelPresenter;
+
+        /// <summary>
+        /// The endpoint families in the order Read tries them. A family is a read that fills
+        /// OrionIRData (throwing or adding messages when the endpoint is not of the family) and
+        /// the presenter that programs it.
+        /// </summary>
+        private List<IRProgrammingFamily> families;
+
+        private readonly object readLock = new object();
+
+        public OrionIRProgrammingPagePresenter(IOrionIRProgrammingPage view, IMediator mediator,
+            Func<IOrionMeIRCommunications> meCommunications,
+            Func<string, IStatusPanelPresenter> statusPanelPresenterFactory,
+            EndpointUtilitySettings settings)
+        {
+            this.view = view;
+            this.mediator = mediator;
+            this.statusPanelPresenterFactory = statusPanelPresenterFactory;
+
+            families = new List<IRProgrammingFamily>
+            {
+                new IRProgrammingFamily(
+                    data =>
+                    {
+                        using (var coms = meCommunications())
+                        {
+                            OrionMeIRProgrammingPresenter.Read(coms, data);
+                        }
+                    },
+                    data => new OrionMeIRProgrammingPresenter(view.Details, data, mediator, meCommunications, settings)),
+            };
+
+            model = new OrionIRProgramingPageViewModel();
+            model.Synchronizer = view;
+            model.IRData = CreateEmptyData();
+            view.DataContext = model;
+            view.Details.DataContext = model.IRData;
+
+            view.Read += OnRead;
+            view.Details.Read += OnRead;
+            mediator.Subscribe<OrionMeUnitChanged>(OnUnitChanged);
+        }
+
+        /// <summary>
+        /// What the details view shows before the first read: nothing to act on yet.
+        /// </summary>
+        private OrionIRData CreateEmptyData()
+        {
+            var data = new OrionIRData();
+            data.ActionsEnabled = false;
+            data.ReadingReadOnly = true;
+            data.ListenVisible = false;
+            data.Synchronizer = view.Details;
+            return data;
+        }
+
+        private void OnRead(object sender, EventArgs e)
+        {
+            ReadEndpoint();
+        }
+
+        private void OnReadRequested(object sender, EventArgs e)
+        {
+            ReadEndpoint();
+        }
+
+        private void OnUnitChanged(OrionMeUnitChanged message)
+        {
+            model.IRData = message.Data;
+        }
+
+        /// <summary>
+        /// Reads the endpoint at the IR head. On Cancel after a failure the view keeps what it
+        /// showed, with its controls enabled again.
+        /// </summary>
+        private void ReadEndpoint()
+        {
+            // A second click while a read is running is dropped.
+            if (!System.Threading.Monitor.TryEnter(readLock))
+            {
+                return;
+            }
+
+            try
+            {
+                var previous = model.IRData;
+                model.ReadEnabled = false;
+                previous.ActionsEnabled = false;
+                previous.ReadActionEnabled = false;
+
+                OrionIRData data = null;
+                IRProgrammingFamily family = null;
+
+                this.AttemptIRAction(view, (self, errors) =>
+                {
+                    var attempt = new OrionIRData();
+                    var index = errors.ShortCircuitIRActions(
+                        families.Select(item => (Action<IList<string>>)(messages => item.Read(attempt))).ToArray());
+                    if (index < families.Count)
+                    {
+                        data = attempt;
+                        family = families[index];
+                    }
+                });
+
+                if (data == null)
+                {
+                    previous.ActionsEnabled = familyPresenter != null;
+                    previous.ReadActionEnabled = true;
+                    model.ReadEnabled = true;
+                    return;
+                }
+
+                // The view's controls are created and swapped on its own thread.
+                view.Invoke(() => ShowRead(data, family));
+            }
+            finally
+            {
+                System.Threading.Monitor.Exit(readLock);
+            }
+        }
+
+        private void ShowRead(OrionIRData data, IRProgrammingFamily family)
+        {
+            if (view == null)
+            {
+                return;
+            }
+
+            if (familyPresenter != null)
+            {
+                familyPresenter.ReadRequested -= OnReadRequested;
+                familyPresenter.SafeDispose();
+            }
+
+            if (statusPanelPresenter != null)
+            {
+                statusPanelPresenter.SafeDispose();
+            }
+
+            // The values read are the "before" columns of the next log row.
+            data.MarkOriginalValues();
+            if (data.NextUnitData != null)
+            {
+                data.NextUnitData.MarkOriginalValues();
+            }
+
+            model.IRData = data;
+            model.TransmitterIdentity = data.GetTransmitterIdentity();
+            model.ReadSuccessfull = true;
+            model.ReadVisible = false;
+            model.ReadingDetailsVisible = true;
+            model.ExtendedStatusVisible = true;
+            model.ReadEnabled = true;
+
+            familyPresenter = family.CreatePresenter(data);
+            familyPresenter.ReadRequested += OnReadRequested;
+
+            statusPanelPresenter = statusPanelPresenterFactory(data.EndpointType);
+            statusPanelPresenter.Attach(data, view.StatusPanelHost);
+
+            mediator.Publish(new IRDataUpdated(data));
+        }
+
+        public void Attach(IParentView parentView)
+        {
+            parentView.Attach(view);
+        }
+
+        protected override void DisposeManaged()
+        {
+            if (mediator != null)
+            {
+                mediator.Unsubscribe<OrionMeUnitChanged>(OnUnitChanged);
+            }
+
+            if (familyPresenter != null)
+            {
+                familyPresenter.ReadRequested -= OnReadRequested;
+                familyPresenter.SafeDispose();
+                familyPresenter = null;
+            }
+
+            if (statusPanelPresenter != null)
+            {
+                statusPanelPresenter.SafeDispose();
+                statusPanelPresenter = null;
+            }
+
+            if (view != null)
+            {
+                view.Read -= OnRead;
+                view.Details.Read -= OnRead;
+                view.Remove();
+                view.SafeDispose();
+                view = null;
+            }
+
+            mediator = null;
+        }
+
+        /// <summary>
+        /// One endpoint family: how to read it and which presenter programs it.
+        /// </summary>
+        private class IRProgrammingFamily
+        {
+            public IRProgrammingFamily(Action<OrionIRData> read, Func<OrionIRData, BaseOrionIRProgrammingPresenter> createPresenter)
+            {
+                Read = read;
+                CreatePresenter = createPresenter;
+            }
+
+            public Action<OrionIRData> Read { get; private set; }
+
+            public Func<OrionIRData, BaseOrionIRProgrammingPresenter> CreatePresenter { get; private set; }
+        }
+    }
+}

@@ -1,0 +1,23 @@
+using System;
+using CalvaVo.FieldSoftware.View;
+
+namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
+{
+    /// <summary>
+    /// The IR Programming application's page: a Read button for the first read, the details
+    /// part, and a host for the status panel of the endpoint's type.
+    /// </summary>
+    public interface IOrionIRProgrammingPage : IChildView, IParentView
+    {
+        object DataContext { set; }
+
+        IOrionIRProgrammingDetailsUserControl Details { get; }
+
+        /// <summary>
+        /// Where the status panel presenters attach their views.
+        /// </summary>
+        IParentView StatusPanelHost { get; }
+
+        event EventHandler Read;
+    }
+}
