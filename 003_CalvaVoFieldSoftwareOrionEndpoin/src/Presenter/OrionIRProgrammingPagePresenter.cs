@@ -179,6 +179,9 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
             model.ExtendedStatusVisible = true;
             model.ReadEnabled = true;
 
+            // A reading typed in (shown pink) is replaced by the one read.
+            view.Details.SetReadingInputBackColor(data.InputBackColor.IsEmpty ? System.Drawing.SystemColors.Window : data.InputBackColor);
+
             familyPresenter = family.CreatePresenter(data);
             familyPresenter.ReadRequested += OnReadRequested;
 
