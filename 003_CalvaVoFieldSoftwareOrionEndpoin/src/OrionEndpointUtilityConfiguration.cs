@@ -54,6 +54,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility
             For<IOrionMeRtrStatusPanel>().Use<OrionMeRtrStatusPanel>();
             For<IOrionMeElcdStatusPanel>().Use<OrionMeElcdStatusPanel>();
             For<IBasicSettingsPane>().Use<BasicSettingsPane>();
+            For<IChangeMeterTypeAndUnitsDialog>().Use<ChangeMeterTypeAndUnitsDialog>();
         }
 
         /// <summary>
