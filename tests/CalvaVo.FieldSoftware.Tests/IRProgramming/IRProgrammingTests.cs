@@ -1,0 +1,374 @@
+using System;
+using System.Collections;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using CalvaVo.FieldSoftware.Communications;
+using CalvaVo.FieldSoftware.Model;
+using CalvaVo.FieldSoftware.Orion;
+using CalvaVo.FieldSoftware.OrionEndpointUtility;
+using CalvaVo.FieldSoftware.OrionEndpointUtility.Model;
+using CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter;
+using CalvaVo.FieldSoftware.OrionEndpointUtility.View;
+using CalvaVo.FieldSoftware.View;
+using EndpointStandIn;
+using Xunit;
+
+namespace CalvaVo.FieldSoftware.Tests.IRProgramming
+{
+    public class IRProgrammingTests
+    {
+        /// <summary>
+        /// IR Programming for an ME endpoint, as the page does it: Read finds the ME family and
+        /// the RTR status panel, Program writes the typed reading (a second read shows it), Pause
+        /// and Start change the endpoint's mode, and each action adds a row to QK_Log.csv.
+        /// </summary>
+        [Fact]
+        public void ReadProgramPauseStartAnMeEndpoint()
+        {
+            var log = Path.Combine(Directory.GetCurrentDirectory(), "Log Files", "QK_Log.csv");
+            if (File.Exists(log)) File.Delete(log);
+
+            var state = MeEndpointState.CreateDefault((int)EndpointType.RTR, 40123456, 45678);
+            var settings = new Settings(new Mediator());
+            settings["UseIRProgrammingFileHeader"] = "True";
+            var endpointSettings = new EndpointUtilitySettings(settings, new GasDriveCircle[0], new TestCircle[0]);
+            var panels = new List<string>();
+            var view = new FakePage();
+
+            using (var rig = new MeRig(state))
+            using (var page = new OrionIRProgrammingPagePresenter(view, new Mediator(),
+                () => new OrionMeIRCommunications(rig.CreateLink()),
+                name => { panels.Add(name); return new FakeStatusPanel(); },
+                endpointSettings))
+            {
+                view.RaiseRead();
+                var data = view.DetailsView.Data;
+                Assert.Equal(40123456u, data.SerialNumber);
+                Assert.Equal(45678u, data.Reading);
+                Assert.Equal("ME RTR", data.EndpointType);
+                Assert.IsType<RTRExtendedStatus>(data.Status);
+                Assert.Equal(new[] { "ME RTR" }, panels);
+                Assert.True(data.ActionsEnabled);
+                Assert.False(data.ReadingReadOnly);
+
+                data.Reading = 55555;
+                view.DetailsView.Raise("Program");
+                Assert.Equal(55555u, state.Units[0].Reading);
+                // The read after the action is a new OrionIRData showing the endpoint's reading.
+                Assert.NotSame(data, view.DetailsView.Data);
+                Assert.Equal(55555u, view.DetailsView.Data.Reading);
+
+                view.DetailsView.Raise("Pause");
+                Assert.Equal((byte)OperatingMode.WakeOnComsumption, state.OperatingMode);
+                view.DetailsView.Raise("Start");
+                Assert.Equal((byte)OperatingMode.MobileMode, state.OperatingMode);
+                Assert.Equal("Mobile Mode", view.DetailsView.Data.RadioStatus);
+            }
+
+            var rows = File.ReadAllLines(log);
+            Assert.Equal(4, rows.Length);
+            Assert.StartsWith("S/N,Action Taken", rows[0]);
+            Assert.StartsWith("40123456,\"Reading Change\",", rows[1]);
+            Assert.Contains(",45678,", rows[1]);
+            Assert.Contains(",55555,", rows[1]);
+            Assert.StartsWith("40123456,\"Radio PAUSE\",", rows[2]);
+            Assert.Contains("\"On\",55555,\"Paused\"", rows[2]);
+            Assert.StartsWith("40123456,\"Radio START\",", rows[3]);
+        }
+
+        /// <summary>
+        /// The ME IR framing: B4 L T body CS on the way out (the body is sent: the CopyTo slip),
+        /// 4B L T body CS back; a wrong checksum or a missing header fails at once, a silent line
+        /// is retried and then times out.
+        /// </summary>
+        [Fact]
+        public void FramingAndChecksumRules()
+        {
+            var request = new OrionMeIRRequest(new ScriptedLink());
+            request.MessageType = 0x10;
+            request.GetRequestStream().Write(new byte[] { 0x00, 0x03, 0xD9, 0x00, 0x00 }, 0, 5);
+            Assert.Equal(new byte[] { 0xB4, 0x07, 0x10, 0x00, 0x03, 0xD9, 0x00, 0x00, 0xA7 }, request.BuildPacket());
+
+            // Good reply: the response stream holds the body after the type.
+            var link = new ScriptedLink(new byte[] { 0x4B, 0x06, 0x05, 0x40, 0x3C, 0x64, 0x02, 0x38 });
+            request = new OrionMeIRRequest(link) { MessageType = 0x05 };
+            var response = request.GetResponse();
+            Assert.Equal(0x05, response.MessageType);
+            var body = new byte[4];
+            response.GetResponseStream().Read(body, 0, 4);
+            Assert.Equal(40123456u, BitConverter.ToUInt32(body, 0));
+
+            // One bit off in the checksum.
+            link = new ScriptedLink(new byte[] { 0x4B, 0x06, 0x05, 0x40, 0x3C, 0x64, 0x02, 0x39 });
+            var checksum = Assert.Throws<ApplicationException>(() => new OrionMeIRRequest(link) { MessageType = 0x05 }.GetResponse());
+            Assert.Contains("Checksum", checksum.Message);
+
+            // Bytes, but never a 4B header, within two seconds.
+            link = new ScriptedLink();
+            link.Feed(Enumerable.Repeat((byte)0x00, 8).ToArray());
+            Assert.Throws<ApplicationException>(() => new IRResponseReader(link, 0x4B, 3).ReadResponse());
+
+            // A line that times out on every read attempt.
+            var silent = new SilentLink();
+            Assert.Throws<TimeoutException>(() => new IRResponseReader(silent, 0x4B, 3).ReadResponse());
+            Assert.Equal(3, silent.Reads);
+        }
+
+        /// <summary>
+        /// How Read picks the family: the index of the first action that succeeds; when all fail,
+        /// the last failure's messages (a timeout asks to realign the IR head). Enum texts of
+        /// aliased members (EndpointType.ADE / MagMeterAde) come from the member with a resource.
+        /// </summary>
+        [Fact]
+        public void FamilyChoiceAndItsErrorMessages()
+        {
+            var errors = new List<string>();
+            var index = errors.ShortCircuitIRActions(
+                messages => { throw new ApplicationException("not ME"); },
+                messages => { },
+                messages => { throw new InvalidOperationException("never tried"); });
+            Assert.Equal(1, index);
+            Assert.Empty(errors);
+
+            index = errors.ShortCircuitIRActions(
+                messages => { throw new ApplicationException("not ME"); },
+                messages => { throw new TimeoutException(); });
+            Assert.Equal(2, index);
+            Assert.Single(errors);
+            Assert.Contains("realign", errors[0]);
+
+            // The status panel keys: ME ADE, not the alias's name.
+            var ade = Status.Parse(new byte[] { 0x41, (byte)EndpointType.ADE, 0x01, 0x42, 0x0B, 0, 0, 0, 0, 0 });
+            Assert.Equal("ME ADE", ade.GetEndpointTypeString(40123456));
+            var dualElcd = Status.Parse(new byte[] { 0x41, (byte)EndpointType.DualELCD, 0, 0, 0, 0, 0, 0, 0, 0 });
+            Assert.Equal("ME Dual ELCD", dualElcd.GetEndpointTypeString(40123456));
+        }
+
+        #region Rig and fakes
+
+        /// <summary>The ME stand-in core on an in-memory pipe.</summary>
+        private sealed class MeRig : IDisposable
+        {
+            private readonly MeEndpoint endpoint;
+            private readonly BlockingCollection<byte> toEndpoint = new BlockingCollection<byte>();
+            private readonly BlockingCollection<byte> fromEndpoint = new BlockingCollection<byte>();
+            private readonly Thread thread;
+
+            public MeRig(MeEndpointState state)
+            {
+                endpoint = new MeEndpoint(state) { RequireWakeup = true };
+                var stream = new PipeStream(toEndpoint, fromEndpoint);
+                thread = new Thread(() => endpoint.Run(stream, stream)) { IsBackground = true };
+                thread.Start();
+            }
+
+            /// <summary>A fresh IR session, as each CreateIRSerialCommunications is.</summary>
+            public ISuspendedCommunications CreateLink()
+            {
+                return new PipeLink(fromEndpoint, toEndpoint);
+            }
+
+            public void Dispose()
+            {
+                endpoint.Stop();
+                toEndpoint.CompleteAdding();
+                thread.Join(2000);
+            }
+        }
+
+        /// <summary>The program's side: reads time out as a serial port's do; wakes the endpoint before the first write.</summary>
+        private sealed class PipeLink : ISuspendedCommunications
+        {
+            private readonly BlockingCollection<byte> incoming;
+            private readonly BlockingCollection<byte> outgoing;
+            private readonly object locker = new object();
+            private IWakupSender wakeupSender;
+            private bool awake;
+
+            public PipeLink(BlockingCollection<byte> incoming, BlockingCollection<byte> outgoing)
+            {
+                this.incoming = incoming;
+                this.outgoing = outgoing;
+            }
+
+            public string Address { get { return "pipe"; } }
+            public object Locker { get { return locker; } }
+            public int WakeupDelay { get; set; }
+            public IWakupSender WakeupSender { set { wakeupSender = value; awake = false; } }
+
+            public int ReadByte()
+            {
+                byte b;
+                if (!incoming.TryTake(out b, 1500)) throw new TimeoutException();
+                return b;
+            }
+
+            public int Read(byte[] buffer, int offset, int count)
+            {
+                int n = 0;
+                byte b;
+                if (count == 0) return 0;
+                if (!incoming.TryTake(out b, 1500)) throw new TimeoutException();
+                buffer[offset + n++] = b;
+                while (n < count && incoming.TryTake(out b)) buffer[offset + n++] = b;
+                return n;
+            }
+
+            public void Write(byte[] buffer)
+            {
+                if (!awake && wakeupSender != null)
+                {
+                    awake = true;
+                    if (!wakeupSender.Wakeup(this)) throw new ApplicationException("no reply to the wake-up");
+                }
+                foreach (var b in buffer) outgoing.Add(b);
+            }
+
+            public event EventHandler ConnectionClosed { add { } remove { } }
+            public event EventHandler<EventArgs<byte[]>> DataReceived { add { } remove { } }
+
+            public void Dispose() { }
+        }
+
+        private sealed class PipeStream : Stream
+        {
+            private readonly BlockingCollection<byte> incoming;
+            private readonly BlockingCollection<byte> outgoing;
+
+            public PipeStream(BlockingCollection<byte> incoming, BlockingCollection<byte> outgoing)
+            {
+                this.incoming = incoming;
+                this.outgoing = outgoing;
+            }
+
+            public override int Read(byte[] buffer, int offset, int count)
+            {
+                int n = 0;
+                byte b;
+                try { buffer[offset + n++] = incoming.Take(); }
+                catch (InvalidOperationException) { return 0; }
+                while (n < count && incoming.TryTake(out b)) buffer[offset + n++] = b;
+                return n;
+            }
+
+            public override void Write(byte[] buffer, int offset, int count)
+            {
+                for (int i = 0; i < count; i++) outgoing.Add(buffer[offset + i]);
+            }
+
+            public override bool CanRead { get { return true; } }
+            public override bool CanSeek { get { return false; } }
+            public override bool CanWrite { get { return true; } }
+            public override long Length { get { throw new NotSupportedException(); } }
+            public override long Position { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
+            public override void Flush() { }
+            public override long Seek(long offset, SeekOrigin origin) { throw new NotSupportedException(); }
+            public override void SetLength(long value) { throw new NotSupportedException(); }
+        }
+
+        /// <summary>Answers each write with the next canned reply; reads past the end give -1 / time out.</summary>
+        private class ScriptedLink : IRawCommunications
+        {
+            private readonly Queue<byte[]> replies;
+            private readonly Queue<byte> pending = new Queue<byte>();
+
+            public ScriptedLink(params byte[][] replies)
+            {
+                this.replies = new Queue<byte[]>(replies);
+            }
+
+            public void Feed(byte[] bytes)
+            {
+                foreach (var b in bytes) pending.Enqueue(b);
+            }
+
+            public string Address { get { return "scripted"; } }
+            public object Locker { get { return this; } }
+            public virtual int ReadByte() { return pending.Count > 0 ? pending.Dequeue() : -1; }
+
+            public virtual int Read(byte[] buffer, int offset, int count)
+            {
+                if (pending.Count == 0) throw new TimeoutException();
+                int n = 0;
+                while (n < count && pending.Count > 0) buffer[offset + n++] = pending.Dequeue();
+                return n;
+            }
+
+            public void Write(byte[] buffer)
+            {
+                if (replies.Count > 0) Feed(replies.Dequeue());
+            }
+
+            public void Dispose() { }
+
+            public event EventHandler ConnectionClosed { add { } remove { } }
+            public event EventHandler<EventArgs<byte[]>> DataReceived { add { } remove { } }
+        }
+
+        /// <summary>A serial port with nothing on the line: every read times out.</summary>
+        private sealed class SilentLink : ScriptedLink
+        {
+            public int Reads { get; private set; }
+            public override int ReadByte() { Reads++; throw new TimeoutException(); }
+        }
+
+        private class FakeView : IChildView
+        {
+            public void Invoke(Action action) { action(); }
+            public void Add(IList controls) { }
+            public void Remove() { }
+            public void Dispose() { }
+            public void AddKeyHandler(KeyHandlerType type, Func<bool> action, int keyCount, params char[] keysPressed) { }
+            public void AddKeyHandler(KeyHandlerType type, Func<bool> action, params char[] keysPressed) { }
+            public void AddKeyHandler(KeyHandlerType type, Action action, int keyCount, params char[] keysPressed) { }
+            public void AddKeyHandler(KeyHandlerType type, Action action, params char[] keysPressed) { }
+            public void ChangeCulture(CultureInfo culture) { }
+        }
+
+        private sealed class FakePage : FakeView, IOrionIRProgrammingPage
+        {
+            private readonly FakeDetails details = new FakeDetails();
+            public object DataContext { set { } }
+            public IOrionIRProgrammingDetailsUserControl Details { get { return details; } }
+            public IParentView StatusPanelHost { get { return null; } }
+            public void Attach(IChildView child) { }
+            public event EventHandler Read;
+            public void RaiseRead() { Read(this, EventArgs.Empty); }
+            public FakeDetails DetailsView { get { return details; } }
+        }
+
+        private sealed class FakeDetails : FakeView, IOrionIRProgrammingDetailsUserControl
+        {
+            private readonly Dictionary<string, EventHandler> handlers = new Dictionary<string, EventHandler>();
+            public OrionIRData Data { get; private set; }
+            public object DataContext { set { Data = value as OrionIRData; } }
+            public void SetReadingInputBackColor(Color color) { }
+            public void Raise(string name) { handlers[name](this, EventArgs.Empty); }
+            private void On(string name, EventHandler value) { EventHandler h; handlers.TryGetValue(name, out h); handlers[name] = (EventHandler)Delegate.Combine(h, value); }
+            private void Off(string name, EventHandler value) { EventHandler h; if (handlers.TryGetValue(name, out h)) handlers[name] = (EventHandler)Delegate.Remove(h, value); }
+            public event EventHandler Read { add { On("Read", value); } remove { Off("Read", value); } }
+            public event EventHandler Program { add { On("Program", value); } remove { Off("Program", value); } }
+            public event EventHandler Start { add { On("Start", value); } remove { Off("Start", value); } }
+            public event EventHandler Stop { add { On("Stop", value); } remove { Off("Stop", value); } }
+            public event EventHandler Pause { add { On("Pause", value); } remove { Off("Pause", value); } }
+            public event EventHandler Listen { add { On("Listen", value); } remove { Off("Listen", value); } }
+            public event EventHandler HighPower { add { On("HighPower", value); } remove { Off("HighPower", value); } }
+            public event EventHandler ToggleUnit { add { On("ToggleUnit", value); } remove { Off("ToggleUnit", value); } }
+            public event EventHandler RawReadingChanged { add { On("RawReadingChanged", value); } remove { Off("RawReadingChanged", value); } }
+        }
+
+        private sealed class FakeStatusPanel : IStatusPanelPresenter
+        {
+            public void Attach(OrionIRData data, IParentView parent) { }
+            public void Attach(Status status, IParentView parent) { }
+            public void Dispose() { }
+        }
+
+        #endregion
+    }
+}
