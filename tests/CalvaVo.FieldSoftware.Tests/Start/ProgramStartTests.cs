@@ -52,19 +52,21 @@ namespace CalvaVo.FieldSoftware.Tests.Start
             return id;
         }
 
-        /// <summary>Clicks a point of the window's client area.</summary>
-        private static void Click(string window, int x, int y)
+        /// <summary>
+        /// Clicks the middle of a window; under Mono each control is a window named by its text.
+        /// </summary>
+        private static void Click(string window)
         {
             // A window that has just been mapped may not take input yet.
             Thread.Sleep(2000);
             var geometry = Tool("getwindowgeometry --shell " + window).Split('\n')
                 .Select(line => line.Split('=')).ToDictionary(pair => pair[0], pair => int.Parse(pair[1]));
-            Tool(string.Format("mousemove {0} {1} click 1", geometry["X"] + x, geometry["Y"] + y));
+            Tool(string.Format("mousemove --window {0} {1} {2} click 1", window, geometry["WIDTH"] / 2, geometry["HEIGHT"] / 2));
         }
 
         private bool Accepted
         {
-            get { return Directory.Exists(Path.Combine(home, ".mono/registry")) && Directory.GetFiles(Path.Combine(home, ".mono/registry"), "values.xml", SearchOption.AllDirectories).Any(); }
+            get { return Directory.Exists(Path.Combine(home, ".mono/registry")) && Directory.GetFileSystemEntries(Path.Combine(home, ".mono/registry"), "*", SearchOption.AllDirectories).Any(item => item.EndsWith("values.xml")); }
         }
 
         [Fact]
@@ -73,17 +75,17 @@ namespace CalvaVo.FieldSoftware.Tests.Start
             var first = Start();
             try
             {
-                var licence = WaitForWindow("License Agreement", 30);
-                Assert.NotNull(licence);
+                var accept = WaitForWindow("^Accept$", 30);
+                Assert.NotNull(accept);
 
                 var second = Start();
                 Assert.True(second.WaitForExit(15000), "a second copy keeps running");
                 Assert.False(first.HasExited);
 
-                Click(licence, 426, 398); // Accept
+                Click(accept);
                 Assert.True(Until(() => Accepted, 15));
-                Assert.True(Until(() => WaitForWindow("License Agreement", 0) == null, 15));
-                Assert.NotNull(WaitForWindow("Orion Endpoint Utility", 5));
+                Assert.True(Until(() => WaitForWindow("^Accept$", 0) == null, 15));
+                Assert.NotNull(WaitForWindow("^Ok$", 5));
             }
             finally
             {
@@ -94,8 +96,8 @@ namespace CalvaVo.FieldSoftware.Tests.Start
             var again = Start();
             try
             {
-                Assert.NotNull(WaitForWindow("Orion Endpoint Utility", 30));
-                Assert.Null(WaitForWindow("License Agreement", 3));
+                Assert.NotNull(WaitForWindow("^Ok$", 30));
+                Assert.Null(WaitForWindow("^Accept$", 3));
             }
             finally
             {
@@ -110,10 +112,10 @@ namespace CalvaVo.FieldSoftware.Tests.Start
             var program = Start();
             try
             {
-                var licence = WaitForWindow("License Agreement", 30);
-                Assert.NotNull(licence);
+                var decline = WaitForWindow("^Decline$", 30);
+                Assert.NotNull(decline);
 
-                Click(licence, 512, 398); // Decline
+                Click(decline);
                 Assert.True(program.WaitForExit(15000), "the program goes on after Decline");
                 Assert.False(Accepted);
             }
