@@ -45,6 +45,8 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility
             For<IStatusPanelPresenter>().Add<OrionMeELCDStatusPanelPresenter>().Named("ME ELCD");
             For<IStatusPanelPresenter>().Add<OrionMeELCDStatusPanelPresenter>().Named("ME Dual ELCD");
             For<IStatusPanelPresenter>().Add<OrionMeELCDStatusPanelPresenter>().Named("ME Valve");
+            For<IStatusPanelPresenter>().Add<OrionwMBusSCRStatusPanelPresenter>().Named("wM-Bus ADE");
+            For<IStatusPanelPresenter>().Add<OrionwMBusELCDStatusPanelPresenter>().Named("wM-Bus ELCD");
             For<IStatusPanelPresenter>().OnMissing(CreateUnknownStatusPanelPresenter);
 
             // Views.
@@ -52,6 +54,8 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility
             For<IOrionMeAdeStatusPanel>().Use<OrionMeAdeStatusPanel>();
             For<IOrionMeRtrStatusPanel>().Use<OrionMeRtrStatusPanel>();
             For<IOrionMeElcdStatusPanel>().Use<OrionMeElcdStatusPanel>();
+            For<IOrionwMBusSCRStatusPanel>().Use<OrionwMBusSCRStatusPanel>();
+            For<IOrionwMBusELCDStatusPanel>().Use<OrionwMBusELCDStatusPanel>();
             For<IBasicSettingsPane>().Use<BasicSettingsPane>();
             For<IChangeMeterTypeAndUnitsDialog>().Use<ChangeMeterTypeAndUnitsDialog>();
         }

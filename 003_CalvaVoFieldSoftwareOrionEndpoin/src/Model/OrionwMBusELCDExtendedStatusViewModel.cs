@@ -1,4 +1,3 @@
-using CalvaVo.Common;
 using CalvaVo.FieldSoftware.Orion;
 
 namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Model

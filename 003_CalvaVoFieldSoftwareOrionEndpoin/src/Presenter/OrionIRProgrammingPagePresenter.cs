@@ -37,7 +37,8 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
         public OrionIRProgrammingPagePresenter(IOrionIRProgrammingPage view, IMediator mediator,
             Func<IOrionMeIRCommunications> meCommunications,
             Func<string, IStatusPanelPresenter> statusPanelPresenterFactory,
-            EndpointUtilitySettings settings)
+            EndpointUtilitySettings settings,
+            Func<IOrionWMBusIRCommunications> wmbusCommunications)
         {
             this.view = view;
             this.mediator = mediator;
@@ -54,6 +55,15 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
                         }
                     },
                     data => new OrionMeIRProgrammingPresenter(view.Details, data, mediator, meCommunications, settings)),
+                new IRProgrammingFamily(
+                    data =>
+                    {
+                        using (var coms = wmbusCommunications())
+                        {
+                            OrionwMBusIRProgrammingPresenter.Read(coms, data);
+                        }
+                    },
+                    data => new OrionwMBusIRProgrammingPresenter(view.Details, data, mediator, wmbusCommunications, settings)),
             };
 
             model = new OrionIRProgramingPageViewModel();

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Resources;
 using System.Threading;
 using System.Windows.Forms;
 using CalvaVo.FieldSoftware.Orion;
@@ -40,6 +41,39 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
 			view.Pause += OnPause;
 			view.Start += OnStart;
 			view.Stop += OnStop;
+		}
+		#endregion
+
+		#region Public Methods
+		/// <summary>
+		/// Reads a wM-Bus endpoint into data: serial number, current reading, extended status,
+		/// endpoint type and firmware version. Throws when the firmware is not of the wM-Bus
+		/// family, so the page tries the next family.
+		/// </summary>
+		public static void Read(IOrionWMBusIRCommunications coms, OrionIRData data)
+		{
+			var firmwareVersion = coms.GetFirmwareVersion();
+			if (!firmwareVersion.IsOrionWMBus)
+				throw new ApplicationException("Not an ORION wM-Bus endpoint (firmware " + firmwareVersion + ").");
+
+			var unit = data.EndpointUnit;
+			data.SerialNumber = coms.GetSerialNumber(unit);
+			data.Reading = coms.GetCurrentReading(unit);
+			data.Status = coms.GetExtendedStatus(unit);
+			data.FirmwareVersion = firmwareVersion;
+			data.FirmwareVersionVisible = true;
+			data.EndpointType = data.Status.GetEndpointTypeString(firmwareVersion, data.SerialNumber);
+			data.IsDual = false;
+			data.RadioStatus = Resources.ResourceManager.GetEnumString(coms.GetOperatingMode(), Resources.Culture);
+			data.Time = DateTime.Now;
+			data.HighPowerVisible = false;
+			data.DailyReadingVisible = false;
+			data.ListenVisible = false;
+			data.ReadingReadOnly = !data.Status.EndpointType.CanEditReading();
+			data.ActionText = data.Status.EndpointType.RequiresForceRead() ? Resources.Force_Read : Resources.Program;
+			data.InputBackColor = System.Drawing.SystemColors.Window;
+			data.ActionsEnabled = true;
+			data.ReadActionEnabled = true;
 		}
 		#endregion
 

@@ -27,7 +27,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
 			this.mediator = mediator;
 			this.changeMeterTypeAndUnitsDialog = changeMeterTypeAndUnitsDialog;
 			this.model = new OrionwMBusSCRExtendedStatusViewModel();
-			this.model.Synchronizer = (CalvaVo.FieldSoftware.OrionEndpointUtility.Model.ISynchronizer)view;
+			this.model.Synchronizer = (ISynchronizer)view;
 
 			this.view.DataContext = model;
 
@@ -98,7 +98,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
 
 			this.SetupViewModel(status);
 
-			this.model.Synchronizer = (CalvaVo.FieldSoftware.OrionEndpointUtility.Model.ISynchronizer)view;
+			this.model.Synchronizer = (ISynchronizer)view;
 
 			parent.Attach(view);
 		}

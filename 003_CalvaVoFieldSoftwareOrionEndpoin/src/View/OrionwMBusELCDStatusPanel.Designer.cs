@@ -101,7 +101,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
             // 
             // bsDataContext
             // 
-            this.bsDataContext.DataSource = typeof(CalvaVo.FieldSoftware.OrionEndpointUtility.Model.OrionMeElcdExtendedStatusViewModel);
+            this.bsDataContext.DataSource = typeof(CalvaVo.FieldSoftware.OrionEndpointUtility.Model.OrionwMBusELCDExtendedStatusViewModel);
             // 
             // lblUnitOfMeasure
             // 
@@ -257,7 +257,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
             // chkBLowBattery
             // 
             resources.ApplyResources(this.chkBLowBattery, "chkBLowBattery");
-            this.chkBLowBattery.DataBindings.Add(new System.Windows.Forms.Binding("Checked", this.bsDataContext, "Lowbattery", true));
+            this.chkBLowBattery.DataBindings.Add(new System.Windows.Forms.Binding("Checked", this.bsDataContext, "LowBattery", true));
             this.chkBLowBattery.DataBindings.Add(new System.Windows.Forms.Binding("Enabled", this.bsDataContext, "LowBattery", true, System.Windows.Forms.DataSourceUpdateMode.Never));
             this.chkBLowBattery.ForeColor = System.Drawing.SystemColors.ControlText;
             this.chkBLowBattery.Name = "chkBLowBattery";
