@@ -19,13 +19,15 @@ namespace EndpointStandIn
   --require-wakeup     ignore requests unless a wake-up (95) came in the last 10 s
   --quiet              no request/reply log on stderr
   --stdio              serve stdin/stdout instead of a port (log still on stderr)
-  --family ce          an Orion CE endpoint instead (see --family ce --help)";
+  --family ce          an Orion CE endpoint instead (see --family ce --help)
+  --family wmbus       an Orion wM-Bus endpoint instead (see --family wmbus --help)";
 
         public static int Main(string[] args)
         {
             int family = Array.IndexOf(args, "--family");
             if (family >= 0 && family + 1 < args.Length && args[family + 1] == "ce") return CeProgram.Run(args);
             if (family >= 0 && family + 1 < args.Length && args[family + 1] == "v5") return V5Program.Serve(args);
+            if (family >= 0 && family + 1 < args.Length && args[family + 1] == "wmbus") return WMBusProgram.Run(args);
             string port = null, stateFile = null;
             string type = "ADE";
             uint serial = 40123456, reading = 45678;
