@@ -44,7 +44,8 @@ namespace CalvaVo.FieldSoftware.Tests.IRProgramming
             using (var page = new OrionIRProgrammingPagePresenter(view, new Mediator(),
                 () => new OrionMeIRCommunications(rig.CreateLink()),
                 name => { panels.Add(name); return new FakeStatusPanel(); },
-                endpointSettings))
+                endpointSettings,
+                () => new OrionWMBusIRCommunications(rig.CreateLink())))
             {
                 view.RaiseRead();
                 var data = view.DetailsView.Data;
