@@ -61,5 +61,10 @@ namespace CalvaVo.FieldSoftware.Orion
 
         // The five type bits all set: a V5 cellular endpoint with no meter attached.
         NoEndPoint = 31,
+
+        // Families that the CE IR programming presenter tells apart; no status carries a code for
+        // them, so they are negative as the remark above says.
+        OrionME = -20,
+        OrionCellCenterTower = -21,
     }
 }

@@ -45,6 +45,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility
             For<IStatusPanelPresenter>().Add<OrionMeELCDStatusPanelPresenter>().Named("ME ELCD");
             For<IStatusPanelPresenter>().Add<OrionMeELCDStatusPanelPresenter>().Named("ME Dual ELCD");
             For<IStatusPanelPresenter>().Add<OrionMeELCDStatusPanelPresenter>().Named("ME Valve");
+            For<IStatusPanelPresenter>().Add<OrionCeGasStatusPanelPresenter>().Named("CE Gas Integral");
             For<IStatusPanelPresenter>().OnMissing(CreateUnknownStatusPanelPresenter);
 
             // Views.
@@ -54,6 +55,8 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility
             For<IOrionMeElcdStatusPanel>().Use<OrionMeElcdStatusPanel>();
             For<IBasicSettingsPane>().Use<BasicSettingsPane>();
             For<IChangeMeterTypeAndUnitsDialog>().Use<ChangeMeterTypeAndUnitsDialog>();
+            For<IOrionCeGasStatusPanel>().Use<OrionCeGasStatusPanel>();
+            For<IDriveCircleSelectionDialog>().Use<GasDriveCircleSelectionDialog>();
         }
 
         /// <summary>

@@ -2,7 +2,6 @@ using System;
 using CalvaVo.FieldSoftware.Orion;
 using CalvaVo.FieldSoftware.WinForms;
 using CalvaVo.FieldSoftware.Model;
-using CalvaVo.FieldSoftware.Shell.ModelComponents;
 
 namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Model
 {

@@ -1,10 +1,5 @@
 using CalvaVo.FieldSoftware.Orion;
-using CalvaVo.FieldSoftware.WinForms.Patterns;
-using CalvaVo.FieldSoftware.WinForms.Presenters;
-using CalvaVo.FieldSoftware.WinForms.Reports;
-using CalvaVo.FieldSoftware.OrionEndpointUtility.Mvvm.View;
 using CalvaVo.FieldSoftware.OrionEndpointUtility.Model;
-using CalvaVo.FieldSoftware.Orion.Extensions;
 using System.Windows.Forms;
 
 namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Model

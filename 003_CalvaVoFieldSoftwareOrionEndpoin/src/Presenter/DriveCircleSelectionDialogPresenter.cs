@@ -104,12 +104,12 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
 		
 		public void OnSelectMeterDirection(object sender, EventArgs e) {
 			List<FieldItem<CalvaVo.FieldSoftware.Orion.MeterDirection>> currentList = new List<FieldItem<CalvaVo.FieldSoftware.Orion.MeterDirection>>();
-			currentList.Add(new FieldItem<CalvaVo.FieldSoftware.Orion.MeterDirection>(CalvaVo.FieldSoftware.Orion.MeterDirection.Forward,
+			currentList.Add(new FieldItem<CalvaVo.FieldSoftware.Orion.MeterDirection>(CalvaVo.FieldSoftware.Orion.MeterDirection.Clockwise,
 				CalvaVo.FieldSoftware.OrionEndpointUtility.Properties.Resources.ResourceManager.GetEnumString<CalvaVo.FieldSoftware.Orion.MeterDirection>(
-                    CalvaVo.FieldSoftware.Orion.MeterDirection.Forward, CalvaVo.FieldSoftware.OrionEndpointUtility.Properties.Resources.Culture)));
-			currentList.Add(new FieldItem<CalvaVo.FieldSoftware.Orion.MeterDirection>(CalvaVo.FieldSoftware.Orion.MeterDirection.Reverse,
+                    CalvaVo.FieldSoftware.Orion.MeterDirection.Clockwise, CalvaVo.FieldSoftware.OrionEndpointUtility.Properties.Resources.Culture)));
+			currentList.Add(new FieldItem<CalvaVo.FieldSoftware.Orion.MeterDirection>(CalvaVo.FieldSoftware.Orion.MeterDirection.CounterClockwise,
 				CalvaVo.FieldSoftware.OrionEndpointUtility.Properties.Resources.ResourceManager.GetEnumString<CalvaVo.FieldSoftware.Orion.MeterDirection>(
-                    CalvaVo.FieldSoftware.Orion.MeterDirection.Reverse, CalvaVo.FieldSoftware.OrionEndpointUtility.Properties.Resources.Culture)));
+                    CalvaVo.FieldSoftware.Orion.MeterDirection.CounterClockwise, CalvaVo.FieldSoftware.OrionEndpointUtility.Properties.Resources.Culture)));
 			
 			var item = FieldSoftware.View.SelectionDialog.Select<FieldItem<CalvaVo.FieldSoftware.Orion.MeterDirection>>(Resources.Select_Meter_Direction, currentList,
 				currentList.FirstOrDefault(i => i.Value == model.MeterDirectionValue));

@@ -40,6 +40,39 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
             view.Listen += OnListen;
         }
 
+        /// <summary>
+        /// Reads a CE endpoint into data: status (with the gas ratio and rollover for gas
+        /// integral endpoints), serial number, reading and radio mode. A CE endpoint answers no
+        /// other family's requests, so the page tries this family after ME.
+        /// </summary>
+        public static void Read(IOrionCeIRCommunications coms, OrionIRData data)
+        {
+            var status = coms.GetStatus();
+            if (status == null)
+            {
+                throw new ApplicationException("Not an ORION CE endpoint.");
+            }
+
+            var endpointType = status.EndpointType;
+            data.SerialNumber = coms.GetSerialNumber(endpointType);
+            status.UpdateFromSerialNumber(data.SerialNumber);
+            data.Reading = coms.GetReading(endpointType);
+            data.Status = status;
+            data.EndpointType = status.GetEndpointTypeString(data.SerialNumber);
+            data.IsDual = false;
+            data.RadioStatus = Resources.ResourceManager.GetEnumString(coms.GetOperatingMode(endpointType, data.SerialNumber), Resources.Culture);
+            data.Time = DateTime.Now;
+            // CE endpoints report no firmware version; they have the high power command.
+            data.FirmwareVersionVisible = false;
+            data.HighPowerVisible = true;
+            data.DailyReadingVisible = false;
+            data.ReadingReadOnly = !endpointType.CanEditReading();
+            data.ActionText = endpointType.RequiresForceRead() ? Resources.Force_Read : Resources.Program;
+            data.InputBackColor = System.Drawing.SystemColors.Window;
+            data.ActionsEnabled = true;
+            data.ReadActionEnabled = true;
+        }
+
         private void OnHighPower(object sender, EventArgs e)
         {
             model.ActionsEnabled = false;
@@ -61,7 +94,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
                 // The same constant fills the message and the command, so the dialog reports the
                 // duration the endpoint was given, 6 minutes.
                 TextDialog.ShowOn(view, string.Format(Resources.Endpoint_is_now_broadcasting_at_high_power_for_the_next_minutes, highPowerDuration),
-                    Resources.High_Power_Mode_Started, TextDialogButtons.Ok);
+                    Resources.High_Power_Mode_Started, TextDialogButtons.OK);
             }
 
             model.ActionsEnabled = true;

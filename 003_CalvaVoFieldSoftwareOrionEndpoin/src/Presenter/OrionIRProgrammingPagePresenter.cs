@@ -36,6 +36,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
 
         public OrionIRProgrammingPagePresenter(IOrionIRProgrammingPage view, IMediator mediator,
             Func<IOrionMeIRCommunications> meCommunications,
+            Func<IOrionCeIRCommunications> ceCommunications,
             Func<string, IStatusPanelPresenter> statusPanelPresenterFactory,
             EndpointUtilitySettings settings)
         {
@@ -54,6 +55,15 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
                         }
                     },
                     data => new OrionMeIRProgrammingPresenter(view.Details, data, mediator, meCommunications, settings)),
+                new IRProgrammingFamily(
+                    data =>
+                    {
+                        using (var coms = ceCommunications())
+                        {
+                            OrionCeIRProgrammingPresenter.Read(coms, data);
+                        }
+                    },
+                    data => new OrionCeIRProgrammingPresenter(view.Details, data, mediator, ceCommunications, settings)),
             };
 
             model = new OrionIRProgramingPageViewModel();

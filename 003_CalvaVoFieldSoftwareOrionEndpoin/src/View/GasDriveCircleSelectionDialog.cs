@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Windows.Forms;
-using CalvaVo.FieldSoftware.OrionDevice.Operations;
 using CalvaVo.FieldSoftware.Model;
 using System.Drawing;
 

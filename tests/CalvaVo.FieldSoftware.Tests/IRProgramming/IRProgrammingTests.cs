@@ -43,6 +43,7 @@ namespace CalvaVo.FieldSoftware.Tests.IRProgramming
             using (var rig = new MeRig(state))
             using (var page = new OrionIRProgrammingPagePresenter(view, new Mediator(),
                 () => new OrionMeIRCommunications(rig.CreateLink()),
+                () => { throw new InvalidOperationException("no CE endpoint here"); },
                 name => { panels.Add(name); return new FakeStatusPanel(); },
                 endpointSettings))
             {
