@@ -45,6 +45,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility
             For<IStatusPanelPresenter>().Add<OrionMeELCDStatusPanelPresenter>().Named("ME ELCD");
             For<IStatusPanelPresenter>().Add<OrionMeELCDStatusPanelPresenter>().Named("ME Dual ELCD");
             For<IStatusPanelPresenter>().Add<OrionMeELCDStatusPanelPresenter>().Named("ME Valve");
+            For<IStatusPanelPresenter>().Add<OrionCeGasStatusPanelPresenter>().Named("CE Gas Integral");
             For<IStatusPanelPresenter>().Add<OrionwMBusSCRStatusPanelPresenter>().Named("wM-Bus ADE");
             For<IStatusPanelPresenter>().Add<OrionwMBusELCDStatusPanelPresenter>().Named("wM-Bus ELCD");
             For<IStatusPanelPresenter>().OnMissing(CreateUnknownStatusPanelPresenter);
@@ -58,6 +59,8 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility
             For<IOrionwMBusELCDStatusPanel>().Use<OrionwMBusELCDStatusPanel>();
             For<IBasicSettingsPane>().Use<BasicSettingsPane>();
             For<IChangeMeterTypeAndUnitsDialog>().Use<ChangeMeterTypeAndUnitsDialog>();
+            For<IOrionCeGasStatusPanel>().Use<OrionCeGasStatusPanel>();
+            For<IDriveCircleSelectionDialog>().Use<GasDriveCircleSelectionDialog>();
         }
 
         /// <summary>

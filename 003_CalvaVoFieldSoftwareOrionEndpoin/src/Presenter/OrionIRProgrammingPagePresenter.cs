@@ -36,9 +36,10 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
 
         public OrionIRProgrammingPagePresenter(IOrionIRProgrammingPage view, IMediator mediator,
             Func<IOrionMeIRCommunications> meCommunications,
+            Func<IOrionCeIRCommunications> ceCommunications,
+            Func<IOrionWMBusIRCommunications> wmbusCommunications,
             Func<string, IStatusPanelPresenter> statusPanelPresenterFactory,
-            EndpointUtilitySettings settings,
-            Func<IOrionWMBusIRCommunications> wmbusCommunications)
+            EndpointUtilitySettings settings)
         {
             this.view = view;
             this.mediator = mediator;
@@ -55,6 +56,15 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
                         }
                     },
                     data => new OrionMeIRProgrammingPresenter(view.Details, data, mediator, meCommunications, settings)),
+                new IRProgrammingFamily(
+                    data =>
+                    {
+                        using (var coms = ceCommunications())
+                        {
+                            OrionCeIRProgrammingPresenter.Read(coms, data);
+                        }
+                    },
+                    data => new OrionCeIRProgrammingPresenter(view.Details, data, mediator, ceCommunications, settings)),
                 new IRProgrammingFamily(
                     data =>
                     {

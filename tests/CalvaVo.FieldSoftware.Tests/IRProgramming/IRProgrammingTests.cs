@@ -43,9 +43,10 @@ namespace CalvaVo.FieldSoftware.Tests.IRProgramming
             using (var rig = new MeRig(state))
             using (var page = new OrionIRProgrammingPagePresenter(view, new Mediator(),
                 () => new OrionMeIRCommunications(rig.CreateLink()),
+                () => { throw new TimeoutException("no CE endpoint here"); },
+                () => new OrionWMBusIRCommunications(rig.CreateLink()),
                 name => { panels.Add(name); return new FakeStatusPanel(); },
-                endpointSettings,
-                () => new OrionWMBusIRCommunications(rig.CreateLink())))
+                endpointSettings))
             {
                 view.RaiseRead();
                 var data = view.DetailsView.Data;
