@@ -1,5 +1,6 @@
 namespace CalvaVo.FieldSoftware.OrionEndpointUtility
 {
+    using System;
     using System.Collections.Generic;
     using CalvaVo.FieldSoftware;
     using CalvaVo.FieldSoftware.Orion;
@@ -15,6 +16,17 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility
         /// its matching alarm texts, joined with ", ".
         /// </summary>
         private static FunctionTypeWalker<string> priorityStringWalker;
+
+        static StatusExtensions()
+        {
+            priorityStringWalker = new FunctionTypeWalker<string>();
+            priorityStringWalker.Add<ADEStatus>(ToPriorityString);
+            priorityStringWalker.Add<CeStatus>(ToPriorityString);
+            priorityStringWalker.Add<ELCDStatus>(ToPriorityString);
+            priorityStringWalker.Add<GasStatus>(ToPriorityString);
+            priorityStringWalker.Add<MagMeterStatus>(ToPriorityString);
+            priorityStringWalker.Add<RTRStatus>(ToPriorityString);
+        }
 
         /// <summary>
         /// Excecutes the specialized PriorityString function for the instance

@@ -10,6 +10,7 @@ using CalvaVo.FieldSoftware.Orion;
 namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
 {
     using System.Collections.Concurrent;
+    using System.IO;
     using System.Runtime.CompilerServices;
     using FieldSoftware;
 
@@ -79,7 +80,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
 
             communications.AttemptRFAction(view, (coms, errorMessages) =>
             {
-                var response = coms.GetStatus(model.SerialNumber);
+                var response = coms.GetExtendedStatus(model.SerialNumber);
                 // The previous panel is disposed before a new one is attached, so only one status
                 // panel is ever attached to the view.
                 if (currentStatusPresenter != null)
@@ -87,7 +88,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
                     currentStatusPresenter.SafeDispose();
                 }
 
-                var endpointType = StatusExtensions.GetEndpointTypeString(response, model.SerialNumber);
+                var endpointType = Orion.StatusExtensions.GetEndpointTypeString(response, model.SerialNumber);
                 // Serial numbers above 99999999 get the "Cellular " prefix, so 100000000 asks the
                 // factory for "Cellular X" where 99999999 asks for "X".
                 if (model.SerialNumber > 99999999u)
@@ -171,7 +172,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
             {
                 AcknowledgementResponse? response = coms.StartFlowRateStudy(model.SerialNumber);
                 // A null response or any reply other than Acknowledgement counts as failure.
-                if (response == AcknowledgementResponse.Acknowledgement)
+                if (response == AcknowledgementResponse.Acknowledged)
                 {
                     TextDialog.ShowOn(
                         view,

@@ -37,7 +37,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
         /// <summary>
         ///   The mediator.
         /// </summary>
-        private CalvaVo.FieldSoftware.Presenter.IMediator mediator;
+        private IMediator mediator;
 
         /// <summary>
         ///   The Orion quick read tab page view model.
@@ -74,7 +74,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
         /// <param name="advancedDetails">
         ///   The advancedDetails.
         /// </param>
-        public OrionQuickReadTabPagePresenter(IOrionQuickReadTabPage view, Cache<CacheKey, object> communicationsCache, CalvaVo.FieldSoftware.Presenter.IMediator mediator, Func<OrionMeRFAdvancedEndpointDetailsPresenter> advancedDetails)
+        public OrionQuickReadTabPagePresenter(IOrionQuickReadTabPage view, Cache<CacheKey, object> communicationsCache, IMediator mediator, Func<OrionMeRFAdvancedEndpointDetailsPresenter> advancedDetails)
         {
             this.view = view;
             this.communicationsCache = communicationsCache;
