@@ -1,0 +1,209 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.Globalization;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using CalvaVo.FieldSoftware.Collections;
+using CalvaVo.FieldSoftware.Communications;
+using CalvaVo.FieldSoftware.Orion;
+using CalvaVo.FieldSoftware.OrionEndpointUtility.Messages;
+using CalvaVo.FieldSoftware.OrionEndpointUtility.Model;
+using CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter;
+using CalvaVo.FieldSoftware.OrionEndpointUtility.View;
+using CalvaVo.FieldSoftware.View;
+using TransceiverStandIn;
+using Xunit;
+
+namespace CalvaVo.FieldSoftware.Tests.QuickRead
+{
+    /// <summary>
+    /// Quick Read through its presenter, over the program's TransceiverProtocol and TcpCommunications
+    /// on loopback to the stand-in transceiver core.
+    /// </summary>
+    public class QuickReadTests
+    {
+        [Fact]
+        public void ReceiversOnAndOffFillTheGridAndListenFilters()
+        {
+            using (var rig = new Rig())
+            {
+                rig.Page.Raise("ToggleOrionMe");
+                rig.Page.Raise("ToggleOrionCe");
+                var me = rig.Link("OrionMe");
+                var ce = rig.Link("OrionCe");
+                Assert.Contains(me.Core.Endpoints, e => e.SerialNumber == 40123456u);
+
+                me.Core.SendMobileMessages();
+                ce.Core.SendMobileMessages();
+                me.Core.SendMobileMessages();
+                Assert.True(rig.WaitFor(() => rig.Model.Readings.Count == 9), "readings: " + rig.Model.Readings.Count);
+
+                // Unique view (the default) keeps one row per serial, all view every message.
+                Assert.Same(rig.Model.UniqueReadings, rig.Page.ReadingsDataSource);
+                Assert.Equal(new[] { 40123456u, 40123458u, 71234567u }, rig.Model.UniqueReadings.Select(r => r.SerialNumber).OrderBy(s => s).ToArray());
+                Assert.Equal(9, rig.Model.TotalCount);
+                Assert.Equal(3, rig.Model.SerialNumberCount);
+                Assert.True(rig.Model.EnableSave);
+                var ceRow = Assert.IsType<CeMobileMessageViewModel>(rig.Model.Readings.First(r => r.SerialNumber == 71234567u));
+                Assert.False(string.IsNullOrEmpty(ceRow.Reading));
+                Assert.IsType<MeMobileMessageViewModel>(rig.Model.Readings.First(r => r.SerialNumber == 40123456u));
+                rig.Model.Unique = false;
+                Assert.Same(rig.Model.Readings, rig.Page.ReadingsDataSource);
+
+                // Details only for an ME row.
+                rig.Page.Select(ceRow);
+                Assert.False(rig.Model.EnableDetails);
+                rig.Page.Select(rig.Model.Readings.First(r => r.SerialNumber == 40123458u));
+                Assert.True(rig.Model.EnableDetails);
+
+                // Listen: a new list with only that endpoint's messages.
+                rig.Mediator.Publish(new ListenTo(40123458u, "OrionMe"));
+                Assert.Empty(rig.Model.Readings);
+                me.Core.SendMobileMessages();
+                ce.Core.SendMobileMessages();
+                Assert.True(rig.WaitFor(() => rig.Model.Readings.Count == 2));
+                Thread.Sleep(300);
+                Assert.Equal(2, rig.Model.Readings.Count);
+                Assert.All(rig.Model.Readings, r => Assert.Equal(40123458u, r.SerialNumber));
+
+                // Off: the connection is closed and dropped from the cache.
+                rig.Page.Raise("ToggleOrionMe");
+                Assert.False(rig.Cache.ContainsEntry<ITransceiverProtocol>("OrionMe"));
+                Assert.Equal(Color.Empty, rig.Model.OrionMeButtonColor);
+            }
+        }
+
+        [Fact]
+        public void AReceiverButtonTurnsRedAfterThirtySecondsWithoutPacketsAndGreenOnTheNext()
+        {
+            using (var rig = new Rig())
+            {
+                rig.Page.Raise("ToggleOrionMe");
+                var green = rig.Model.OrionMeButtonColor;
+                Assert.NotEqual(Color.Empty, green);
+
+                Thread.Sleep(25000);
+                Assert.Equal(green, rig.Model.OrionMeButtonColor);
+                Assert.True(rig.WaitFor(() => rig.Model.OrionMeButtonColor.R == 0xCC, 8000), "still " + rig.Model.OrionMeButtonColor);
+                Assert.True(rig.Model.Duration >= 30);
+
+                rig.Link("OrionMe").Core.SendKeepAlive();
+                Assert.True(rig.WaitFor(() => rig.Model.OrionMeButtonColor == green));
+            }
+        }
+
+        private sealed class Rig : IDisposable
+        {
+            private readonly Dictionary<string, Link> links = new Dictionary<string, Link>();
+
+            public Rig()
+            {
+                Mediator = new Mediator();
+                Cache = new Cache<CacheKey, object>(key =>
+                {
+                    var link = new Link();
+                    links[key.Name] = link;
+                    return link.Protocol;
+                });
+                Page = new FakePage();
+                Presenter = new OrionQuickReadTabPagePresenter(Page, Cache, Mediator, () => null);
+            }
+
+            public Mediator Mediator { get; private set; }
+            public Cache<CacheKey, object> Cache { get; private set; }
+            public FakePage Page { get; private set; }
+            public OrionQuickReadTabPagePresenter Presenter { get; private set; }
+            public OrionQuickReadTabPageViewModel Model { get { return (OrionQuickReadTabPageViewModel)Page.Context; } }
+
+            public Link Link(string name) { return links[name]; }
+
+            public bool WaitFor(Func<bool> condition, int milliseconds = 5000)
+            {
+                var until = DateTime.UtcNow.AddMilliseconds(milliseconds);
+                while (!condition())
+                {
+                    if (DateTime.UtcNow > until)
+                    {
+                        return false;
+                    }
+                    Thread.Sleep(20);
+                }
+                return true;
+            }
+
+            public void Dispose()
+            {
+                Presenter.Dispose();
+                foreach (var link in links.Values)
+                {
+                    link.Dispose();
+                }
+            }
+        }
+
+        internal sealed class Link : IDisposable
+        {
+            private readonly TcpListener listener;
+            private readonly TcpClient served;
+
+            public Link()
+            {
+                listener = new TcpListener(IPAddress.Loopback, 0);
+                listener.Start();
+                var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+                var accept = listener.BeginAcceptTcpClient(null, null);
+                Protocol = new TransceiverProtocol(new TcpCommunications(IPAddress.Loopback, port));
+                served = listener.EndAcceptTcpClient(accept);
+                Core = new TransceiverCore(served.GetStream(), RadioEndpoint.Defaults());
+                new Thread(Core.Run) { IsBackground = true }.Start();
+            }
+
+            public TransceiverCore Core { get; private set; }
+            public TransceiverProtocol Protocol { get; private set; }
+
+            public void Dispose()
+            {
+                Protocol.Dispose();
+                Core.Dispose();
+                served.Close();
+                listener.Stop();
+            }
+        }
+
+        internal sealed class FakePage : IOrionQuickReadTabPage
+        {
+            private readonly Dictionary<string, EventHandler> handlers = new Dictionary<string, EventHandler>();
+
+            public object Context { get; private set; }
+            public IBindingList ReadingsDataSource { get; set; }
+            public object DataContext { set { Context = value; } }
+
+            public event EventHandler ClearGrid { add { Add("ClearGrid", value); } remove { } }
+            public event EventHandler Details { add { Add("Details", value); } remove { } }
+            public event EventHandler Save { add { Add("Save", value); } remove { } }
+            public event EventHandler ToggleOrionMe { add { Add("ToggleOrionMe", value); } remove { } }
+            public event EventHandler ToggleOrionCe { add { Add("ToggleOrionCe", value); } remove { } }
+            public event EventHandler<EventArgs<object>> SelectionChanged;
+
+            public void Raise(string name) { handlers[name](this, EventArgs.Empty); }
+            public void Select(object item) { SelectionChanged(this, new EventArgs<object>(item)); }
+            private void Add(string name, EventHandler value) { handlers[name] = value; }
+
+            public void ShowOn(string text, string caption) { }
+            public void Invoke(Action action) { action(); }
+            public void Add(IList controls) { }
+            public void Remove() { }
+            public void Dispose() { }
+            public void AddKeyHandler(KeyHandlerType type, Func<bool> action, int keyCount, params char[] keysPressed) { }
+            public void AddKeyHandler(KeyHandlerType type, Func<bool> action, params char[] keysPressed) { }
+            public void AddKeyHandler(KeyHandlerType type, Action action, int keyCount, params char[] keysPressed) { }
+            public void AddKeyHandler(KeyHandlerType type, Action action, params char[] keysPressed) { }
+            public void ChangeCulture(CultureInfo culture) { }
+        }
+    }
+}
