@@ -51,6 +51,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility
             // Views.
             For<IOrionIRProgrammingPage>().Use<OrionIRProgrammingPage>();
             For<IOrionQuickReadTabPage>().Use<OrionQuickReadTabPage>();
+            For<IOrionMeRFAdvancedEndpointDetailsDialog>().Use<OrionMeRFAdvancedEndpointDetailsDialog>();
             For<IOrionMeAdeStatusPanel>().Use<OrionMeAdeStatusPanel>();
             For<IOrionMeRtrStatusPanel>().Use<OrionMeRtrStatusPanel>();
             For<IOrionMeElcdStatusPanel>().Use<OrionMeElcdStatusPanel>();
