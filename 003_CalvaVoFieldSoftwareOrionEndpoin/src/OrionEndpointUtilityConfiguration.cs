@@ -34,6 +34,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility
             // The module's applications by the names the module configures them under.
             For<IChildPresenter>().Add<OrionIRProgrammingPagePresenter>().Named("IR Programming");
             For<IChildPresenter>().Add<OrionQuickReadTabPagePresenter>().Named("Quick Read");
+            For<IChildPresenter>().Add<OrionRadioRawTabPagePresenter>().Named("Radio Raw");
             For<IChildPresenter>().OnMissing(name => new UnavailableApplicationPresenter(name));
 
             // Status panels by endpoint type name (StatusExtensions.GetEndpointTypeString).
@@ -51,6 +52,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility
             // Views.
             For<IOrionIRProgrammingPage>().Use<OrionIRProgrammingPage>();
             For<IOrionQuickReadTabPage>().Use<OrionQuickReadTabPage>();
+            For<IOrionRadioRawTabPage>().Use<OrionRadioRawTabPage>();
             For<IOrionMeRFAdvancedEndpointDetailsDialog>().Use<OrionMeRFAdvancedEndpointDetailsDialog>();
             For<IOrionMeAdeStatusPanel>().Use<OrionMeAdeStatusPanel>();
             For<IOrionMeRtrStatusPanel>().Use<OrionMeRtrStatusPanel>();

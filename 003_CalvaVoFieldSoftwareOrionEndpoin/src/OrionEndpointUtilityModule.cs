@@ -23,7 +23,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility
 
             // Each application is the IChildPresenter registered under its name (see
             // OrionEndpointUtilityConfiguration); one not registered yet opens a pane saying so.
-            foreach (var name in new[] { "IR Programming", "Quick Read", "Profile Extraction" })
+            foreach (var name in new[] { "IR Programming", "Quick Read", "Radio Raw", "Profile Extraction" })
             {
                 var applicationName = name;
                 host.ConfigureApplication(applicationName, null, () => container.GetInstance<CalvaVo.FieldSoftware.Presenter.IChildPresenter>(applicationName));
@@ -46,6 +46,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility
                 // These names must match the names the applications were added to the host with.
                 host.RemoveApplication("IR Programming");
                 host.RemoveApplication("Quick Read");
+                host.RemoveApplication("Radio Raw");
                 host.RemoveApplication("Profile Extraction");
 
                 host = null;

@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using Badger.Ascii;
-using Badger.Extensions;
 using CalvaVo.FieldSoftware.Model;
 using CalvaVo.FieldSoftware.Orion;
 using CalvaVo.FieldSoftware.Orion.Messages;
@@ -143,7 +141,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
 
         private void Write(ParsedTransceiverReceivedPacket packet)
         {
-            var payload = BitConverter.ToString(packet.RawPacket.RawData.ToArray()).Replace('-', ' ');
+            var payload = BitConverter.ToString(((System.IO.MemoryStream)packet.RawPacket.RawData).ToArray()).Replace('-', ' ');
 
             // Invalid packets are shown in red, valid ones in blue.
             var color = packet.RawPacket.IsValid ? Color.Blue : Color.Red;
