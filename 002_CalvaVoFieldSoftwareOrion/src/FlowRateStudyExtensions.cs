@@ -16,7 +16,7 @@ namespace CalvaVo.FieldSoftware.Orion
         /// </summary>
         /// <param name="file">File to be updated</param>
         /// <param name="toSave">Collection of results to be appended to the specified file</param>
-        public static void AppendFile(FileInfo file, params FlowRateResults[] toSave)
+        public static void AppendFile(this FileInfo file, params FlowRateResults[] toSave)
         {
             //New File
             if (!file.Exists)

@@ -54,6 +54,8 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility
             For<IOrionMeElcdStatusPanel>().Use<OrionMeElcdStatusPanel>();
             For<IBasicSettingsPane>().Use<BasicSettingsPane>();
             For<IChangeMeterTypeAndUnitsDialog>().Use<ChangeMeterTypeAndUnitsDialog>();
+            For<IOrionMeIRProgrammingAdvancedFunctionUserControl>().Use<OrionMeIRProgrammingAdvancedFunctionUserControl>();
+            For<IGPSInputDialog>().Use<GPSInputDialog>();
         }
 
         /// <summary>

@@ -462,6 +462,41 @@ namespace EndpointStandIn
                 this.state.Registers["DataProfileMode"] = new[] { body[0] };
                 return Ok;
             });
+
+            // 0x19 / 0x1A GPS Location (MeIRCommands/LocationCommand, 002 GPSCoordinates): latitude
+            // then longitude, six bytes each, two characters per byte (digits, D '.', F '-');
+            // twelve AA bytes = not set.
+            this.Setting(0x19, 0x1A, "Location", 12);
+
+            // 0x54 Start / 0x55 Get Flow Rate Study (MeIRCommands/FlowRateStudyResultsCommand):
+            // Start has no body and replies a status byte; Get takes the unit byte and replies
+            // (002 IRFlowRateResultParser) start time u32 (OrionMeTime seconds), interval count
+            // u16, minimum, maximum, total read u32, all LE. The study counts one 15-minute
+            // interval per quarter hour since its start (at most 96); its reads are made up from
+            // the unit: minimum unit+1, maximum 3(unit+1), total 2(unit+1) per interval. Never
+            // started: all zeros.
+            this.Set(0x54, body =>
+            {
+                if (body.Length != 0) return CommandFailed;
+                this.state.Registers["FlowStudyStart"] = LE(this.state.CurrentTime);
+                return Ok;
+            });
+            this.Get(0x55, body =>
+            {
+                var unit = this.Unit(body, 0);
+                if (unit == null) return null;
+                uint factor = (uint)body[0] + 1;
+                uint start = U32(this.state.Registers["FlowStudyStart"], 0);
+                uint intervals = start == 0 ? 0 : Math.Min(96u, (this.state.CurrentTime - start) / 900);
+                var reply = new List<byte>();
+                reply.AddRange(LE(start));
+                reply.Add((byte)intervals);
+                reply.Add((byte)(intervals >> 8));
+                reply.AddRange(LE(start == 0 ? 0 : factor));
+                reply.AddRange(LE(start == 0 ? 0 : 3 * factor));
+                reply.AddRange(LE(2 * factor * intervals));
+                return reply.ToArray();
+            });
         }
 
         private static byte[] LE(uint value)

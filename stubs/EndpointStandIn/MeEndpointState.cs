@@ -124,6 +124,8 @@ namespace EndpointStandIn
             state.Registers["RFConfigRegisters"] = new byte[41];
             state.Registers["RFVolatileConfigRegisters"] = new byte[41];
             state.Registers["MobileTimeSleep"] = new byte[] { 0, 0, 0, 0 };
+            state.Registers["Location"] = new byte[] { 0xAA, 0xAA, 0xAA, 0xAA, 0xAA, 0xAA, 0xAA, 0xAA, 0xAA, 0xAA, 0xAA, 0xAA };
+            state.Registers["FlowStudyStart"] = new byte[] { 0, 0, 0, 0 };
             return state;
         }
 

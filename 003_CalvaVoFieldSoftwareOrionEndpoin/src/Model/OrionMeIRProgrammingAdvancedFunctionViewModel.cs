@@ -1,12 +1,7 @@
 using System;
 using CalvaVo.FieldSoftware.Orion;
-using CalvaVo.FieldSoftware.WinForms.Patterns;
-using CalvaVo.FieldSoftware.WinForms.Presenters;
-using CalvaVo.FieldSoftware.WinForms.Reports;
 using System.ComponentModel;
-using CalvaVo.FieldSoftware.OrionEndpointUtility.Mvvm.View;
 using CalvaVo.FieldSoftware.OrionEndpointUtility.Model;
-using CalvaVo.FieldSoftware.Orion.Extensions;
 using System.Windows.Forms;
 
 namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Model

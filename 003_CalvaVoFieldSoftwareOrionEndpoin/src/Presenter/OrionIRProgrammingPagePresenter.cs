@@ -24,6 +24,8 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
         private OrionIRProgramingPageViewModel model;
         private BaseOrionIRProgrammingPresenter familyPresenter;
         private IStatusPanelPresenter statusPanelPresenter;
+        private Func<OrionMeIRProgrammingAdvancedFunctionPresenter> advancedFunctionPresenterFactory;
+        private OrionMeIRProgrammingAdvancedFunctionPresenter advancedFunctionPresenter;
 
         /// <summary>
         /// The endpoint families in the order Read tries them. A family is a read that fills
@@ -65,6 +67,20 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
             view.Read += OnRead;
             view.Details.Read += OnRead;
             mediator.Subscribe<OrionMeUnitChanged>(OnUnitChanged);
+            mediator.Subscribe<ExtendedStatusChanged>(OnExtendedStatusChanged);
+        }
+
+        /// <summary>
+        /// With the ME advanced functions (shown below the details after an ME read).
+        /// </summary>
+        public OrionIRProgrammingPagePresenter(IOrionIRProgrammingPage view, IMediator mediator,
+            Func<IOrionMeIRCommunications> meCommunications,
+            Func<string, IStatusPanelPresenter> statusPanelPresenterFactory,
+            EndpointUtilitySettings settings,
+            Func<OrionMeIRProgrammingAdvancedFunctionPresenter> advancedFunctionPresenterFactory)
+            : this(view, mediator, meCommunications, statusPanelPresenterFactory, settings)
+        {
+            this.advancedFunctionPresenterFactory = advancedFunctionPresenterFactory;
         }
 
         /// <summary>
@@ -86,6 +102,15 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
         }
 
         private void OnReadRequested(object sender, EventArgs e)
+        {
+            ReadEndpoint();
+        }
+
+        /// <summary>
+        /// The endpoint took a new type (Make ADE / Make ELCD): read it again, so the page and
+        /// the status panel show what it is now.
+        /// </summary>
+        private void OnExtendedStatusChanged(ExtendedStatusChanged message)
         {
             ReadEndpoint();
         }
@@ -188,6 +213,18 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
             statusPanelPresenter = statusPanelPresenterFactory(data.EndpointType);
             statusPanelPresenter.Attach(data, view.StatusPanelHost);
 
+            // The advanced functions are the ME family's; one presenter serves every ME read.
+            model.AdvancedFunctionsVisible = familyPresenter is OrionMeIRProgrammingPresenter && advancedFunctionPresenterFactory != null;
+            if (model.AdvancedFunctionsVisible)
+            {
+                if (advancedFunctionPresenter == null)
+                {
+                    advancedFunctionPresenter = advancedFunctionPresenterFactory();
+                    advancedFunctionPresenter.Attach(view.AdvancedFunctionsHost);
+                }
+                advancedFunctionPresenter.Attach(data);
+            }
+
             mediator.Publish(new IRDataUpdated(data));
         }
 
@@ -201,6 +238,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
             if (mediator != null)
             {
                 mediator.Unsubscribe<OrionMeUnitChanged>(OnUnitChanged);
+                mediator.Unsubscribe<ExtendedStatusChanged>(OnExtendedStatusChanged);
             }
 
             if (familyPresenter != null)
@@ -214,6 +252,12 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
             {
                 statusPanelPresenter.SafeDispose();
                 statusPanelPresenter = null;
+            }
+
+            if (advancedFunctionPresenter != null)
+            {
+                advancedFunctionPresenter.SafeDispose();
+                advancedFunctionPresenter = null;
             }
 
             if (view != null)

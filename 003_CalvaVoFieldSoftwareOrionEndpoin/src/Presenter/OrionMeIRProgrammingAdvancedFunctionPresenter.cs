@@ -6,14 +6,11 @@ using CalvaVo.FieldSoftware.OrionEndpointUtility.View;
 using CalvaVo.FieldSoftware.Orion;
 using CalvaVo.FieldSoftware.OrionEndpointUtility.Messages;
 using CalvaVo.FieldSoftware.IocContainer;
-using CalvaVo.FieldSoftware.Presenter.Shell;
 using CalvaVo.FieldSoftware.Collections;
-using CalvaVo.FieldSoftware.OrionEndpointUtility.Factory;
 using System.IO;
 using System.Windows.Forms;
 using CalvaVo.FieldSoftware.Presenter;
 using CalvaVo.FieldSoftware.View;
-using CalvaVo.FieldSoftware.Utilities;
 using CalvaVo.FieldSoftware.OrionEndpointUtility.Properties;
 
 namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
@@ -119,7 +116,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
         private void OnIRDataUpdated(IRDataUpdated msg)
         {
             // do not update if we are not viewing this screen.
-            if (((IChildView)view).Visible)
+            if (this.view.Visible)
             {
                 this.SetupViewModel(msg.IRData);
             }
@@ -268,6 +265,14 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
         #region Methods
 
         /// <summary>
+        /// Puts this presenter's view on the page.
+        /// </summary>
+        public void Attach(IParentView parentView)
+        {
+            parentView.Attach(this.view);
+        }
+
+        /// <summary>
         /// Link this view to an IRData Model
         /// </summary>
         /// <param name="data"></param>
@@ -309,10 +314,10 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
         /// <param name="createStatus">Factory Method To Generate Status</param>
         public void ChangeStatus(Func<Status> createStatus)
         {
-            // Only an OK result proceeds; any other answer leaves the endpoint untouched.
+            // Only Yes proceeds; any other answer leaves the endpoint untouched.
             if (TextDialog.ShowOn(this.view,
                 Resources.Are_you_sure_you_want_to_contine,
-                Resources.Are_You_Sure,TextDialogButtons.YesNo) != DialogResult.OK)
+                Resources.Are_You_Sure,TextDialogButtons.YesNo) != DialogResult.Yes)
             {
                 return;
             }
@@ -368,6 +373,10 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
 
         private void UpdateToggleEndpointType()
         {
+            // An ADE mag meter can be made an ELCD one and back; other types offer neither.
+            EndpointType type = this.model.IRData.Status == null ? EndpointType.Unknown : this.model.IRData.Status.EndpointType;
+            this.model.MakeAdeVisible = type == EndpointType.MagMeterElcd || type == EndpointType.MagMeterDualElcd;
+            this.model.MakeElcdVisible = type == EndpointType.MagMeterAde || type == EndpointType.MagMeterDualAde;
         }
 
         #region IDisposable Members

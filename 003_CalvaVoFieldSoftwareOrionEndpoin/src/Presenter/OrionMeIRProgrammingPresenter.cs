@@ -104,6 +104,9 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter {
 
             var radioStatus = Properties.Resources.ResourceManager.GetEnumString(coms.GetOperatingMode(), Properties.Resources.Culture);
             ReadUnit(coms, data, data.EndpointUnit, firmwareVersion, radioStatus);
+            // The endpoint's clock and GPS location, which the advanced functions show.
+            data.Time = coms.GetCurrentTime();
+            data.GpsPostion = coms.GetLocation();
 
             if (data.Status.IsDual) {
                 var other = data.NextUnitData ?? new OrionIRData(Unit.Second);

@@ -18,6 +18,11 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
         /// </summary>
         IParentView StatusPanelHost { get; }
 
+        /// <summary>
+        /// Where the ME advanced functions attach their view.
+        /// </summary>
+        IParentView AdvancedFunctionsHost { get; }
+
         event EventHandler Read;
     }
 }

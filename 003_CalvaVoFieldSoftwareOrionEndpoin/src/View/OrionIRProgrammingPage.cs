@@ -22,6 +22,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
         private OrionIRProgrammingDetailsUserControl details;
         private GroupBox grpStatus;
         private BaseUserControl statusHost;
+        private BaseUserControl advancedHost;
 
         public OrionIRProgrammingPage()
         {
@@ -60,10 +61,16 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
             grpStatus.Controls.Add(statusHost);
             grpStatus.DataBindings.Add(new Binding("Visible", bsDataContext, "ExtendedStatusVisible", true, DataSourceUpdateMode.Never));
 
+            advancedHost = new BaseUserControl();
+            advancedHost.Location = new Point(8, 256);
+            advancedHost.Size = new Size(470, 360);
+            advancedHost.DataBindings.Add(new Binding("Visible", bsDataContext, "AdvancedFunctionsVisible", true, DataSourceUpdateMode.Never));
+
             Controls.Add(lblHint);
             Controls.Add(btnRead);
             Controls.Add(details);
             Controls.Add(grpStatus);
+            Controls.Add(advancedHost);
         }
 
         public object DataContext
@@ -79,6 +86,11 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
         public IParentView StatusPanelHost
         {
             get { return statusHost; }
+        }
+
+        public IParentView AdvancedFunctionsHost
+        {
+            get { return advancedHost; }
         }
 
         public event EventHandler Read

@@ -336,6 +336,7 @@ namespace CalvaVo.FieldSoftware.Tests.IRProgramming
             public object DataContext { set { } }
             public IOrionIRProgrammingDetailsUserControl Details { get { return details; } }
             public IParentView StatusPanelHost { get { return null; } }
+            public IParentView AdvancedFunctionsHost { get { return null; } }
             public void Attach(IChildView child) { }
             public event EventHandler Read;
             public void RaiseRead() { Read(this, EventArgs.Empty); }
