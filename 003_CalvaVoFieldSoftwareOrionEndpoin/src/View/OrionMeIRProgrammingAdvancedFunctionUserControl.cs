@@ -64,6 +64,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
             lblGps = new Label();
             lblGps.Location = new Point(128, 24);
             lblGps.Size = new Size(320, 20);
+            lblGps.ForeColor = SystemColors.ControlText;
             grpGps.Controls.Add(lblGps);
 
             var grpType = AddGroup("Endpoint Type", 298, 56);
