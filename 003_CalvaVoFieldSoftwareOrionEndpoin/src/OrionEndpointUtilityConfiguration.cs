@@ -66,6 +66,8 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility
             For<IChangeMeterTypeAndUnitsDialog>().Use<ChangeMeterTypeAndUnitsDialog>();
             For<IOrionCeGasStatusPanel>().Use<OrionCeGasStatusPanel>();
             For<IDriveCircleSelectionDialog>().Use<GasDriveCircleSelectionDialog>();
+            For<IOrionMeIRProgrammingAdvancedFunctionUserControl>().Use<OrionMeIRProgrammingAdvancedFunctionUserControl>();
+            For<IGPSInputDialog>().Use<GPSInputDialog>();
         }
 
         /// <summary>
