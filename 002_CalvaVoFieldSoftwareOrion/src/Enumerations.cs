@@ -115,6 +115,10 @@ namespace CalvaVo.FieldSoftware.Orion
     {
         Off,
         On,
+        /// <summary>
+        /// The value written to turn the modem off (the network test's failure path).
+        /// </summary>
+        TurnOff = Off,
     }
 
     /// <summary>

@@ -45,6 +45,9 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility
             For<IStatusPanelPresenter>().Add<OrionMeELCDStatusPanelPresenter>().Named("ME ELCD");
             For<IStatusPanelPresenter>().Add<OrionMeELCDStatusPanelPresenter>().Named("ME Dual ELCD");
             For<IStatusPanelPresenter>().Add<OrionMeELCDStatusPanelPresenter>().Named("ME Valve");
+            For<IStatusPanelPresenter>().Add<OrionMeAdeStatusPanelPresenter>().Named("LTE ADE");
+            For<IStatusPanelPresenter>().Add<OrionMeAdeStatusPanelPresenter>().Named("LTE HRE");
+            For<IStatusPanelPresenter>().Add<OrionMeRtrStatusPanelPresenter>().Named("LTE RTR");
             For<IStatusPanelPresenter>().OnMissing(CreateUnknownStatusPanelPresenter);
 
             // Views.
@@ -54,6 +57,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility
             For<IOrionMeElcdStatusPanel>().Use<OrionMeElcdStatusPanel>();
             For<IBasicSettingsPane>().Use<BasicSettingsPane>();
             For<IChangeMeterTypeAndUnitsDialog>().Use<ChangeMeterTypeAndUnitsDialog>();
+            For<INetworkTestDialog>().Use<NetworkTestDialog>();
         }
 
         /// <summary>

@@ -9,7 +9,6 @@ using CalvaVo.FieldSoftware.OrionEndpointUtility.Model;
 using CalvaVo.FieldSoftware.OrionEndpointUtility.Messages;
 using CalvaVo.FieldSoftware.OrionEndpointUtility.View;
 using CalvaVo.FieldSoftware.View;
-using CalvaVo.FieldSoftware.Logging;
 using CalvaVo.FieldSoftware.Presenter;
 
 namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
@@ -36,6 +35,11 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
         private bool running;
         private bool finished;
         private bool meterReadHit;
+        /// <summary>
+        /// Set while no test pass runs; closing the dialog cancels a running pass and waits for it,
+        /// so the connection is not closed under it.
+        /// </summary>
+        private readonly ManualResetEvent idle = new ManualResetEvent(true);
 
         public NetworkTestDialogPresenter(INetworkTestDialog view, NetworkTestInputViewModel model, IMediator mediator, EndpointUtilitySettings settings)
         {
@@ -67,9 +71,13 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
             this.coms = coms;
             this.irData = irData;
 
+            idle.Reset();
             ThreadPool.QueueUserWorkItem(Start);            
 
             view.Display(parent);
+
+            running = false;
+            idle.WaitOne();
         }
 
         private void Start(object state)
@@ -111,6 +119,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
             model.CancelText = "Cancel";
             model.RetryVisible = false;
 
+            idle.Reset();
             ThreadPool.QueueUserWorkItem(ForceStart);
         }
 
@@ -218,6 +227,21 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
         /// test finishes, the user cancels, or a timeout expires.
         /// </summary>
         private void UpdateStatus(Func<IOrionCellularV5IRCommunications, System.IO.TextWriter, IStatusStringReceiver> start)
+        {
+            try
+            {
+                RunStatus(start);
+            }
+            catch
+            {
+            }
+            finally
+            {
+                idle.Set();
+            }
+        }
+
+        private void RunStatus(Func<IOrionCellularV5IRCommunications, System.IO.TextWriter, IStatusStringReceiver> start)
         {
             meterReadHit = false;
             running = true;

@@ -74,7 +74,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
 						}
 						else
 						{
-							textDialogDisplayer.ShowOn(view, @"Network communication has started. " + Environment.NewLine + Environment.NewLine + "Using an internet connected device, visit https://endpointstatus.example to verify activation.", @"Network Communication Started", TextDialogButtons.Ok);
+							textDialogDisplayer.ShowOn(view, @"Network communication has started. " + Environment.NewLine + Environment.NewLine + "Using an internet connected device, visit https://endpointstatus.example to verify activation.", @"Network Communication Started", TextDialogButtons.OK);
 						}
 					}
 

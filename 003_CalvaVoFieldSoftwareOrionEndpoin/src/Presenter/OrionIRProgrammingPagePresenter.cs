@@ -37,7 +37,9 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
         public OrionIRProgrammingPagePresenter(IOrionIRProgrammingPage view, IMediator mediator,
             Func<IOrionMeIRCommunications> meCommunications,
             Func<string, IStatusPanelPresenter> statusPanelPresenterFactory,
-            EndpointUtilitySettings settings)
+            EndpointUtilitySettings settings,
+            Func<IOrionCellularV5IRCommunications> v5Communications, Func<NetworkTestDialogPresenter> networkTestPresenter,
+            Func<INetworkTestDialog> networkView, ITextDialogDisplayer textDialogDisplayer)
         {
             this.view = view;
             this.mediator = mediator;
@@ -54,6 +56,15 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
                         }
                     },
                     data => new OrionMeIRProgrammingPresenter(view.Details, data, mediator, meCommunications, settings)),
+                new IRProgrammingFamily(
+                    data =>
+                    {
+                        using (var coms = v5Communications())
+                        {
+                            OrionCellularV5IRProgrammingPresenter.Read(coms, data);
+                        }
+                    },
+                    data => new OrionCellularV5IRProgrammingPresenter(view.Details, data, mediator, v5Communications, networkTestPresenter, networkView(), settings, textDialogDisplayer)),
             };
 
             model = new OrionIRProgramingPageViewModel();

@@ -32,10 +32,12 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
         private Label label4;
 
         private string RetryKey = "Retry.NetworkTestInput";
+        private BindingRefresher refresher;
 
         public NetworkTestDialog()
         {
             InitializeComponent();
+            refresher = new BindingRefresher(this, bsDataContext);
 
             // Called during ctor.  Automated layout during design mode causes de-serialization to 
             // generate default/null values for the controls.  Ugh.
@@ -293,7 +295,16 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
         /// </summary>
         object INetworkTestDialog.DataContext
         {
-            set { bsDataContext.DataSource = value; }
+            set { refresher.SetDataSource(value); }
+        }
+
+        /// <summary>
+        /// Shows the dialog modally over the parent view (a form or a control on one).
+        /// </summary>
+        public void Display(IView parent)
+        {
+            var control = parent as Control;
+            ShowDialog(control != null ? control.FindForm() : null);
         }
 
         #endregion

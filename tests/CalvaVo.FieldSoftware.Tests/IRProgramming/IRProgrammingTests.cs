@@ -44,7 +44,7 @@ namespace CalvaVo.FieldSoftware.Tests.IRProgramming
             using (var page = new OrionIRProgrammingPagePresenter(view, new Mediator(),
                 () => new OrionMeIRCommunications(rig.CreateLink()),
                 name => { panels.Add(name); return new FakeStatusPanel(); },
-                endpointSettings))
+                endpointSettings, null, null, null, null))
             {
                 view.RaiseRead();
                 var data = view.DetailsView.Data;
