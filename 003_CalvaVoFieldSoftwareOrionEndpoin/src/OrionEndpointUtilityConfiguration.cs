@@ -50,6 +50,9 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility
             For<IStatusPanelPresenter>().Add<OrionCeGasStatusPanelPresenter>().Named("CE Gas Integral");
             For<IStatusPanelPresenter>().Add<OrionwMBusSCRStatusPanelPresenter>().Named("wM-Bus ADE");
             For<IStatusPanelPresenter>().Add<OrionwMBusELCDStatusPanelPresenter>().Named("wM-Bus ELCD");
+            For<IStatusPanelPresenter>().Add<OrionMeAdeStatusPanelPresenter>().Named("LTE ADE");
+            For<IStatusPanelPresenter>().Add<OrionMeAdeStatusPanelPresenter>().Named("LTE HRE");
+            For<IStatusPanelPresenter>().Add<OrionMeRtrStatusPanelPresenter>().Named("LTE RTR");
             For<IStatusPanelPresenter>().OnMissing(CreateUnknownStatusPanelPresenter);
 
             // Views.
@@ -68,6 +71,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility
             For<IDriveCircleSelectionDialog>().Use<GasDriveCircleSelectionDialog>();
             For<IOrionMeIRProgrammingAdvancedFunctionUserControl>().Use<OrionMeIRProgrammingAdvancedFunctionUserControl>();
             For<IGPSInputDialog>().Use<GPSInputDialog>();
+            For<INetworkTestDialog>().Use<NetworkTestDialog>();
         }
 
         /// <summary>

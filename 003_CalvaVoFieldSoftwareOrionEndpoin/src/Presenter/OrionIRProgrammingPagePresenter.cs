@@ -39,9 +39,12 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
         public OrionIRProgrammingPagePresenter(IOrionIRProgrammingPage view, IMediator mediator,
             Func<IOrionMeIRCommunications> meCommunications,
             Func<IOrionCeIRCommunications> ceCommunications,
+            Func<IOrionCellularV5IRCommunications> v5Communications,
             Func<IOrionWMBusIRCommunications> wmbusCommunications,
             Func<string, IStatusPanelPresenter> statusPanelPresenterFactory,
-            EndpointUtilitySettings settings)
+            EndpointUtilitySettings settings,
+            Func<NetworkTestDialogPresenter> networkTestPresenter,
+            Func<INetworkTestDialog> networkView, ITextDialogDisplayer textDialogDisplayer)
         {
             this.view = view;
             this.mediator = mediator;
@@ -67,6 +70,15 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
                         }
                     },
                     data => new OrionCeIRProgrammingPresenter(view.Details, data, mediator, ceCommunications, settings)),
+                new IRProgrammingFamily(
+                    data =>
+                    {
+                        using (var coms = v5Communications())
+                        {
+                            OrionCellularV5IRProgrammingPresenter.Read(coms, data);
+                        }
+                    },
+                    data => new OrionCellularV5IRProgrammingPresenter(view.Details, data, mediator, v5Communications, networkTestPresenter, networkView(), settings, textDialogDisplayer)),
                 new IRProgrammingFamily(
                     data =>
                     {
@@ -96,11 +108,14 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
         public OrionIRProgrammingPagePresenter(IOrionIRProgrammingPage view, IMediator mediator,
             Func<IOrionMeIRCommunications> meCommunications,
             Func<IOrionCeIRCommunications> ceCommunications,
+            Func<IOrionCellularV5IRCommunications> v5Communications,
             Func<IOrionWMBusIRCommunications> wmbusCommunications,
             Func<string, IStatusPanelPresenter> statusPanelPresenterFactory,
             EndpointUtilitySettings settings,
+            Func<NetworkTestDialogPresenter> networkTestPresenter,
+            Func<INetworkTestDialog> networkView, ITextDialogDisplayer textDialogDisplayer,
             Func<OrionMeIRProgrammingAdvancedFunctionPresenter> advancedFunctionPresenterFactory)
-            : this(view, mediator, meCommunications, ceCommunications, wmbusCommunications, statusPanelPresenterFactory, settings)
+            : this(view, mediator, meCommunications, ceCommunications, v5Communications, wmbusCommunications, statusPanelPresenterFactory, settings, networkTestPresenter, networkView, textDialogDisplayer)
         {
             this.advancedFunctionPresenterFactory = advancedFunctionPresenterFactory;
         }

@@ -43,9 +43,10 @@ namespace CalvaVo.FieldSoftware.Tests.CeProgramming
             using (var page = new OrionIRProgrammingPagePresenter(view, new Mediator(),
                 () => { throw new TimeoutException("no ME endpoint here"); },
                 () => new OrionCeIRCommunications(rig.CreateLink()),
+                () => { throw new TimeoutException("no V5 endpoint here"); },
                 () => { throw new TimeoutException("no wM-Bus endpoint here"); },
                 name => { panels.Add(name); return new FakeStatusPanel(); },
-                endpointSettings))
+                endpointSettings, null, null, null))
             {
                 view.RaiseRead();
                 var data = view.DetailsView.Data;

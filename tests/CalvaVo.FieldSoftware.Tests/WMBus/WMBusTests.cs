@@ -41,9 +41,10 @@ namespace CalvaVo.FieldSoftware.Tests.WMBus
             using (var page = new OrionIRProgrammingPagePresenter(view, new Mediator(),
                 () => new OrionMeIRCommunications(rig.CreateLink()),
                 () => { throw new TimeoutException("no CE endpoint here"); },
+                () => { throw new TimeoutException("no V5 endpoint here"); },
                 () => new OrionWMBusIRCommunications(rig.CreateLink()),
                 name => { panels.Add(name); return new FakeStatusPanel(); },
-                endpointSettings))
+                endpointSettings, null, null, null))
             {
                 view.RaiseRead();
                 var data = view.DetailsView.Data;
