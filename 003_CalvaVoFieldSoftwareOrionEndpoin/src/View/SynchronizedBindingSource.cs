@@ -18,7 +18,8 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
 
         protected override void OnListChanged(ListChangedEventArgs e)
         {
-            if (owner.InvokeRequired)
+            // The base constructor reports its first list before owner is set.
+            if (owner != null && owner.InvokeRequired)
             {
                 if (owner.IsHandleCreated && !owner.IsDisposed)
                 {

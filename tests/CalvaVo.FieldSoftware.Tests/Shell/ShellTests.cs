@@ -141,7 +141,7 @@ namespace CalvaVo.FieldSoftware.Tests.Shell
 
             Assert.Equal(new[] { "Home" }, Tabs(shell));
             var home = shell.TabPages[0].Panel.Controls.OfType<ListView>().Single();
-            Assert.Equal(new[] { "IR Programming", "Quick Read", "Profile Extraction" },
+            Assert.Equal(new[] { "IR Programming", "Quick Read", "Radio Raw", "Profile Extraction" },
                 home.Items.Cast<ListViewItem>().Select(item => item.Text).ToArray());
 
             home.Items[0].Selected = true;
@@ -151,7 +151,7 @@ namespace CalvaVo.FieldSoftware.Tests.Shell
             Assert.NotEmpty(shell.TabPages[1].Panel.Controls);
 
             home.Items[0].Selected = false;
-            home.Items[2].Selected = true;
+            home.Items[3].Selected = true;
             Call(home, "OnKeyPress", new KeyPressEventArgs('\r'));
             Assert.Equal(new[] { "Home", "IR Programming", "Profile Extraction" }, Tabs(shell));
 
