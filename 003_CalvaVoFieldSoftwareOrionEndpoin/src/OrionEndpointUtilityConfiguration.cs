@@ -33,6 +33,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility
 
             // The module's applications by the names the module configures them under.
             For<IChildPresenter>().Add<OrionIRProgrammingPagePresenter>().Named("IR Programming");
+            For<IChildPresenter>().Add<OrionProfileExtractionPagePresenter>().Named("Profile Extraction");
             For<IChildPresenter>().OnMissing(name => new UnavailableApplicationPresenter(name));
 
             // Status panels by endpoint type name (StatusExtensions.GetEndpointTypeString).
@@ -49,6 +50,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility
 
             // Views.
             For<IOrionIRProgrammingPage>().Use<OrionIRProgrammingPage>();
+            For<IOrionProfileExtractionPage>().Use<OrionProfileExtractionPage>();
             For<IOrionMeAdeStatusPanel>().Use<OrionMeAdeStatusPanel>();
             For<IOrionMeRtrStatusPanel>().Use<OrionMeRtrStatusPanel>();
             For<IOrionMeElcdStatusPanel>().Use<OrionMeElcdStatusPanel>();
