@@ -106,7 +106,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
             var top = 20;
             foreach (var field in new[] {
                 new[] { "Endpoint Type", "EndpointType" }, new[] { "Interval (minutes)", "Interval" },
-                new[] { "Unit", "UnitText" }, new[] { "Read Resolution", "ReadResolution" },
+                new[] { "Unit", "SelectedUnit" }, new[] { "Read Resolution", "ReadResolution" },
                 new[] { "Readings", "Quantity" }, new[] { "Oldest Reading", "OldestReading" },
                 new[] { "Newest Reading", "NewestReading" } })
             {

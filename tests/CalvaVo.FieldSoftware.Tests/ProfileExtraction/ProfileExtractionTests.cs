@@ -1,0 +1,348 @@
+using System;
+using System.Collections;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using CalvaVo.FieldSoftware.Communications;
+using CalvaVo.FieldSoftware.Model;
+using CalvaVo.FieldSoftware.Orion;
+using CalvaVo.FieldSoftware.Orion.MeIRCommands;
+using CalvaVo.FieldSoftware.OrionEndpointUtility.Model;
+using CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter;
+using CalvaVo.FieldSoftware.OrionEndpointUtility.View;
+using CalvaVo.FieldSoftware.View;
+using EndpointStandIn;
+using Xunit;
+
+namespace CalvaVo.FieldSoftware.Tests.ProfileExtraction
+{
+    public class ProfileExtractionTests
+    {
+        [Fact]
+        public void CeProfileExtractedThroughThePage()
+        {
+            var state = CeEndpointState.CreateDefault((int)EndpointType.GasIntegral, 70123456, 12345);
+            state.ProfileCount = 60;
+            state.Status |= 0x80; // tamper
+            using (var rig = new StandInRig(state))
+            {
+                var view = new FakePage();
+                var presenter = new OrionProfileExtractionPagePresenter(view,
+                    () => new OrionCeIRCommunications(rig.Link), null, null, CreateSettings());
+                var model = presenter.Model;
+                Assert.Equal(ProfileExtractionMode.OrionCEIR, model.CommunicationMode);
+                Assert.False(model.ClearDataVisible);
+                model.Days = 0; // all
+
+                presenter.ExtractProfile();
+                Assert.Equal(70123456u, model.SerialNumber);
+                Assert.Equal((ushort)15, model.Interval);
+                Assert.Equal(60, model.Quantity);
+                Assert.Equal(60, model.MaxProgress);
+                Assert.True(model.Tamper);
+                Assert.False(model.Leak);
+                Assert.True(model.GraphVisible);
+                Assert.Equal(TimeSpan.FromMinutes(15 * 59), model.NewestReading.Value - model.OldestReading.Value);
+
+                // The graph totals the consumption (3 per interval where a read has one) by hour.
+                Assert.Equal(60, presenter.Profile.Count);
+                Assert.All(presenter.Profile, item => Assert.Contains(item.Consumption, new double[] { 0, 3 }));
+                model.SelectedDate = model.NewestReading;
+                var graph = presenter.CreateGraph();
+                var newestDay = model.NewestReading.Value.Date;
+                var expected = presenter.Profile.Where(item => item.CDateTime.Date == newestDay).Sum(item => item.Consumption);
+                Assert.Equal(expected, graph.GraphData.Rows.Cast<System.Data.DataRow>().Sum(row => double.Parse((string)row["Consumption"])));
+                Assert.NotNull(view.LastGraph);
+
+                // ME IR mode offers Clear; RF mode takes the serial number typed in.
+                view.RaiseMode(ProfileExtractionMode.OrionMEIR);
+                Assert.True(model.ClearDataVisible);
+                view.RaiseMode(ProfileExtractionMode.OrionMERF);
+                Assert.False(model.ClearDataVisible);
+                Assert.False(model.SerialNumberReadOnly);
+            }
+        }
+
+        [Fact]
+        public void IntervalHistoryBlocksParseFlagsAndWrapCounts()
+        {
+            var raw = new MemoryStream();
+            raw.WriteLittleEndian((uint)1000);
+            raw.WriteLittleEndian((uint)(0x50000000 | 0x0123456)); // Programmed + ReverseFlow? no: 0x5 = Programmed + Tamper
+            WriteU24(raw, 0x2FFFF0);       // low 20 bits above the reading's: wraps down; flag 2 = DeviceError
+            WriteU24(raw, 0xFFFFFF);       // missing entry
+            WriteU24(raw, 0x8FFFE0);       // ReverseFlow
+            raw.Position = 0;
+
+            var block = new HistoryBlock(new IntervalHistoryBlockParser(raw), 3);
+            var reads = block.Reads;
+            Assert.Equal(4, reads.Count);
+            Assert.Equal(0x0123456u, reads[0].FullReading);           // 28-bit reading, status nibble apart
+            Assert.True(reads[0].Programming && reads[0].Tamper && !reads[0].ReverseFlow);
+            Assert.Equal(0x00FFFF0u, reads[1].FullReading);           // 20-bit count below the previous one
+            Assert.True(reads[1].DeviceError);
+            Assert.False(reads[2].Valid);
+            Assert.Equal(0x00FFFE0u, reads[3].FullReading);
+            Assert.True(reads[3].ReverseFlow);
+
+            // The formatter writes back what the parser read.
+            var written = new MemoryStream();
+            block.WriteTo(written);
+            Assert.Equal(raw.ToArray(), written.ToArray());
+
+            // Blocks run from 0 to MaxBlockNumber; one past it is refused before anything is sent.
+            var link = new CountingLink();
+            var command = new HistoricalDataCommand(link);
+            Assert.Equal(command.MaxBlockNumber, command.GetAvailableBlocks());
+            Assert.Throws<ApplicationException>(() => command.Get(Unit.First, (ushort)(command.MaxBlockNumber + 1)));
+            Assert.Equal(0, link.Writes);
+        }
+
+        [Fact]
+        public void ConsumptionTotalsByPeriodAndUnitConversion()
+        {
+            var profile = new DataProfileConsumption("Gallons", "1");
+            var start = new DateTime(2026, 3, 30, 22, 0, 0);
+            for (var i = 0; i < 8; i++)
+            {
+                profile.Add(new DataProfileConsumptionEntry(start.AddHours(i), 10)); // 22:00 on the 30th to 05:00 on the 31st
+            }
+            profile.Add(new DataProfileConsumptionEntry(new DateTime(2026, 4, 2, 1, 0, 0), 100));
+
+            var hours = profile.GetData(new DateTime(2026, 3, 31), "day", "hour", "Gallons");
+            Assert.Equal(6, hours.Count);
+            Assert.Equal(60, hours.Sum(item => item.Consumption));
+
+            var days = profile.GetData(new DateTime(2026, 3, 1), "month", "day", "Gallons");
+            Assert.Equal(new double[] { 20, 60 }, days.Select(item => item.Consumption));
+
+            var months = profile.GetData(new DateTime(2026, 1, 1), "year", "month", "CubicFeet");
+            Assert.Equal(2, months.Count);
+            Assert.Equal(80 * .13368, months[0].Consumption, 6);
+            Assert.Equal(100 * .13368, months[1].Consumption, 6);
+            Assert.Equal("CubicFeet", months.Unit);
+
+            Assert.Equal(180 * .00378, profile.GetData(DateTime.Now, "all", "year", "CubicMeter").Single().Consumption, 6);
+            Assert.Empty(profile.GetData(new DateTime(2025, 1, 1), "year", "month", "Gallons"));
+            // Unknown units are left as they are.
+            Assert.Equal(5, new DataProfileConsumptionEntry(start, 5).ConvertUnits("Litres", "Gallons").Consumption);
+        }
+
+        [Fact]
+        public void CsvFormatsOldAndNew()
+        {
+            var reads = new List<OrionProfileRead>();
+            var first = new OrionProfileRead { Valid = true, FullReading = 100, ReadingDate = new DateTime(2026, 1, 2, 3, 0, 0, DateTimeKind.Utc) };
+            var second = new OrionProfileRead { Valid = true, FullReading = 105, Consumption = 5, ReadingDate = first.ReadingDate.Value.AddMinutes(15), Leak = true, ReverseFlow = true };
+            reads.Add(second);
+            reads.Add(first);
+            reads.Add(new OrionProfileRead { Valid = false });
+
+            var folder = Path.Combine(Path.GetTempPath(), "profile-csv-" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                var outputer = new LegacyCSVProfileOutputer
+                {
+                    SerialNumber = "40123456",
+                    Interval = "15",
+                    Status = Status.Parse(new byte[] { 0x41, (byte)EndpointType.RTR, 0, 0, 0, 0, 0, 0, 0, 0 }),
+                    ReadResolutionCode = "1",
+                    ReadResolutionDescription = "1",
+                    UserPin = "",
+                    CapturedOn = new DateTime(2026, 1, 2, 4, 5, 6),
+                    PressureFactor = 1.5f,
+                    Readings = reads,
+                };
+
+                var current = outputer.Save(false, folder, "new");
+                Assert.Equal("40123456 20260102 040506.csv", current.Name);
+                var lines = File.ReadAllLines(current.FullName);
+                Assert.Equal(5, lines.Length);
+                Assert.StartsWith("40123456,15,0,\"Transmitter\",0,\"RTR\",1,\"1\",\"\",2026/01/02 3:00:00,2026/01/02 3:15:00,", lines[1]);
+                Assert.Equal(9, lines[2].Split(',').Length);
+                Assert.Equal("100,,0,0,0,0,0,0," + first.ReadingDate.Value.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss"), lines[3]);
+                Assert.StartsWith("105,5,0,1,1,0,0,0,", lines[4]);
+
+                var old = File.ReadAllLines(outputer.Save(true, folder, "old").FullName);
+                Assert.Equal(6, old[2].Split(',').Length);
+                Assert.StartsWith("105,5,0,1,0,", old[4]);
+            }
+            finally
+            {
+                if (Directory.Exists(folder)) Directory.Delete(folder, true);
+            }
+        }
+
+        private static void WriteU24(Stream stream, uint value)
+        {
+            stream.WriteByte((byte)value);
+            stream.WriteByte((byte)(value >> 8));
+            stream.WriteByte((byte)(value >> 16));
+        }
+
+        private static EndpointUtilitySettings CreateSettings()
+        {
+            return new EndpointUtilitySettings(new Settings(new Mediator()), new GasDriveCircle[0], new TestCircle[0]);
+        }
+
+        private sealed class FakePage : IOrionProfileExtractionPage
+        {
+            public ProfileDataGraph LastGraph { get; private set; }
+            public object DataContext { set { } }
+            public string SerialNumberText { get { return "40123456"; } }
+            public string GraphUnit { get { return "Gallons"; } }
+            public void ShowGraph(ProfileDataGraph graph, string period) { LastGraph = graph; }
+            public void ShowSavedFiles(FileTreeViewModel files) { }
+            public void RaiseMode(ProfileExtractionMode mode) { ModeChanged(this, new EventArgs<ProfileExtractionMode>(mode)); }
+            public event EventHandler<EventArgs<ProfileExtractionMode>> ModeChanged;
+            public event EventHandler Extract { add { } remove { } }
+            public event EventHandler Cancel { add { } remove { } }
+            public event EventHandler Save { add { } remove { } }
+            public event EventHandler ClearData { add { } remove { } }
+            public event EventHandler<EventArgs<DateTime>> SelectedDateChanged { add { } remove { } }
+            public event EventHandler<EventArgs<string>> SelectedPeriodChanged { add { } remove { } }
+            public event EventHandler GraphUnitChanged { add { } remove { } }
+            public void Invoke(Action action) { action(); }
+            public void Add(IList controls) { }
+            public void Remove() { }
+            public void Dispose() { }
+            public void AddKeyHandler(KeyHandlerType type, Func<bool> action, int keyCount, params char[] keysPressed) { }
+            public void AddKeyHandler(KeyHandlerType type, Func<bool> action, params char[] keysPressed) { }
+            public void AddKeyHandler(KeyHandlerType type, Action action, int keyCount, params char[] keysPressed) { }
+            public void AddKeyHandler(KeyHandlerType type, Action action, params char[] keysPressed) { }
+            public void ChangeCulture(CultureInfo culture) { }
+        }
+
+        private sealed class CountingLink : IRawCommunications
+        {
+            public int Writes { get; private set; }
+            public string Address { get { return "none"; } }
+            public object Locker { get { return this; } }
+            public int ReadByte() { throw new TimeoutException(); }
+            public int Read(byte[] buffer, int offset, int count) { throw new TimeoutException(); }
+            public void Write(byte[] buffer) { Writes++; }
+            public event EventHandler ConnectionClosed { add { } remove { } }
+            public event EventHandler<EventArgs<byte[]>> DataReceived { add { } remove { } }
+            public void Dispose() { }
+        }
+
+        // The CE stand-in core on a thread joined to the program by an in-memory pipe (as in Ce/CeIRProtocolTests).
+        private sealed class StandInRig : IDisposable
+        {
+            private readonly CeEndpoint endpoint;
+            private readonly BlockingCollection<byte> toEndpoint = new BlockingCollection<byte>();
+            private readonly BlockingCollection<byte> fromEndpoint = new BlockingCollection<byte>();
+            private readonly Thread thread;
+
+            public StandInRig(CeEndpointState state)
+            {
+                endpoint = new CeEndpoint(state) { RequireWakeup = true, FrameGap = TimeSpan.FromMilliseconds(20) };
+                var stream = new PipeStream(toEndpoint, fromEndpoint);
+                thread = new Thread(() => endpoint.Run(stream, stream)) { IsBackground = true };
+                thread.Start();
+                Link = new PipeLink(fromEndpoint, toEndpoint);
+            }
+
+            public PipeLink Link { get; private set; }
+
+            public void Dispose()
+            {
+                endpoint.Stop();
+                toEndpoint.CompleteAdding();
+                thread.Join(2000);
+            }
+        }
+
+        private sealed class PipeLink : ISuspendedCommunications
+        {
+            private readonly BlockingCollection<byte> incoming;
+            private readonly BlockingCollection<byte> outgoing;
+            private readonly object locker = new object();
+            private IWakupSender wakeupSender;
+            private bool awake;
+
+            public PipeLink(BlockingCollection<byte> incoming, BlockingCollection<byte> outgoing)
+            {
+                this.incoming = incoming;
+                this.outgoing = outgoing;
+            }
+
+            public string Address { get { return "pipe"; } }
+            public object Locker { get { return locker; } }
+            public int WakeupDelay { get; set; }
+            public IWakupSender WakeupSender { set { wakeupSender = value; awake = false; } }
+
+            public int ReadByte()
+            {
+                byte b;
+                if (!incoming.TryTake(out b, 1500)) throw new TimeoutException();
+                return b;
+            }
+
+            public int Read(byte[] buffer, int offset, int count)
+            {
+                int n = 0;
+                byte b;
+                if (count == 0) return 0;
+                if (!incoming.TryTake(out b, 1500)) throw new TimeoutException();
+                buffer[offset + n++] = b;
+                while (n < count && incoming.TryTake(out b)) buffer[offset + n++] = b;
+                return n;
+            }
+
+            public void Write(byte[] buffer)
+            {
+                if (!awake && wakeupSender != null)
+                {
+                    awake = true;
+                    if (!wakeupSender.Wakeup(this)) throw new ApplicationException("no reply to the wake-up");
+                }
+                foreach (var b in buffer) outgoing.Add(b);
+            }
+
+            public event EventHandler ConnectionClosed { add { } remove { } }
+            public event EventHandler<EventArgs<byte[]>> DataReceived { add { } remove { } }
+
+            public void Dispose() { }
+        }
+
+        private sealed class PipeStream : Stream
+        {
+            private readonly BlockingCollection<byte> incoming;
+            private readonly BlockingCollection<byte> outgoing;
+
+            public PipeStream(BlockingCollection<byte> incoming, BlockingCollection<byte> outgoing)
+            {
+                this.incoming = incoming;
+                this.outgoing = outgoing;
+            }
+
+            public override int Read(byte[] buffer, int offset, int count)
+            {
+                int n = 0;
+                byte b;
+                try { buffer[offset + n++] = incoming.Take(); }
+                catch (InvalidOperationException) { return 0; }
+                while (n < count && incoming.TryTake(out b)) buffer[offset + n++] = b;
+                return n;
+            }
+
+            public override void Write(byte[] buffer, int offset, int count)
+            {
+                for (int i = 0; i < count; i++) outgoing.Add(buffer[offset + i]);
+            }
+
+            public override bool CanRead { get { return true; } }
+            public override bool CanSeek { get { return false; } }
+            public override bool CanWrite { get { return true; } }
+            public override long Length { get { throw new NotSupportedException(); } }
+            public override long Position { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
+            public override void Flush() { }
+            public override long Seek(long offset, SeekOrigin origin) { throw new NotSupportedException(); }
+            public override void SetLength(long value) { throw new NotSupportedException(); }
+        }
+    }
+}
