@@ -35,7 +35,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility
             For<IChildPresenter>().Add<OrionIRProgrammingPagePresenter>().Named("IR Programming");
             For<IChildPresenter>().Add<OrionQuickReadTabPagePresenter>().Named("Quick Read");
             For<IChildPresenter>().Add<OrionRadioRawTabPagePresenter>().Named("Radio Raw");
-            For<IChildPresenter>().OnMissing(name => new UnavailableApplicationPresenter(name));
+            For<IChildPresenter>().Add<OrionProfileExtractionPagePresenter>().Named("Profile Extraction");
 
             // Status panels by endpoint type name (StatusExtensions.GetEndpointTypeString).
             For<IStatusPanelPresenter>().Add<OrionMeAdeStatusPanelPresenter>().Named("ME ADE");
@@ -60,6 +60,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility
             For<IOrionQuickReadTabPage>().Use<OrionQuickReadTabPage>();
             For<IOrionRadioRawTabPage>().Use<OrionRadioRawTabPage>();
             For<IOrionMeRFAdvancedEndpointDetailsDialog>().Use<OrionMeRFAdvancedEndpointDetailsDialog>();
+            For<IOrionProfileExtractionPage>().Use<OrionProfileExtractionPage>();
             For<IOrionMeAdeStatusPanel>().Use<OrionMeAdeStatusPanel>();
             For<IOrionMeRtrStatusPanel>().Use<OrionMeRtrStatusPanel>();
             For<IOrionMeElcdStatusPanel>().Use<OrionMeElcdStatusPanel>();
