@@ -1,4 +1,6 @@
+using System;
 using System.ComponentModel;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
@@ -30,6 +32,20 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
             }
 
             base.OnListChanged(e);
+        }
+
+        /// <summary>
+        /// The columns come from the list's declared item type, so rows of different subclasses
+        /// (ME and CE messages) share one set of properties; Mono would take the first row's type.
+        /// </summary>
+        public override PropertyDescriptorCollection GetItemProperties(PropertyDescriptor[] listAccessors)
+        {
+            var itemType = List == null ? null : List.GetType().GetInterfaces()
+                .Where(type => type.IsGenericType && type.GetGenericTypeDefinition() == typeof(System.Collections.Generic.IList<>))
+                .Select(type => type.GetGenericArguments()[0]).FirstOrDefault();
+            return itemType == null || listAccessors != null && listAccessors.Length > 0
+                ? base.GetItemProperties(listAccessors)
+                : TypeDescriptor.GetProperties(itemType);
         }
     }
 }
