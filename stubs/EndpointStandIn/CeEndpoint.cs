@@ -51,6 +51,9 @@ namespace EndpointStandIn
 
         public TimeSpan AwakeTime { get; set; }
 
+        /// <summary>The CRC of this many next replies with data is sent wrong (one bit flipped).</summary>
+        public int BadCrcReplies { get; set; }
+
         /// <summary>Receives one line per request/reply; null for silence.</summary>
         public TextWriter Log { get; set; }
 
@@ -148,6 +151,12 @@ namespace EndpointStandIn
                 return;
             }
             this.awakeUntil = DateTime.UtcNow + this.AwakeTime;
+            if (this.BadCrcReplies > 0 && reply.Length > 3)
+            {
+                this.BadCrcReplies--;
+                reply[2] ^= 0x01;
+                request += " (CRC spoiled)";
+            }
             lock (output)
             {
                 output.Write(reply, 0, reply.Length);

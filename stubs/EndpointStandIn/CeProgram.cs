@@ -19,7 +19,9 @@ namespace EndpointStandIn
   --state FILE         load the state from FILE if it exists; save it there after every write
   --require-wakeup     ignore requests unless a wake-up (100+ zeros) came in the last 10 s
   --quiet              no request/reply log on stderr
-  --stdio              serve stdin/stdout instead of a port (log still on stderr)";
+  --stdio              serve stdin/stdout instead of a port (log still on stderr)
+Control commands on stdin (when serving a port), one per line:
+  badcrc [N]           send the next N (default 1) replies with data with a wrong CRC";
 
         public static int Run(string[] args)
         {
@@ -81,6 +83,7 @@ namespace EndpointStandIn
                     serialPort.Open();
                     Console.Error.WriteLine("Listening on " + port);
                     Console.CancelKeyPress += (s, e) => endpoint.Stop();
+                    StartControl(endpoint);
                     var stream = serialPort.BaseStream;
                     endpoint.Run(stream, stream);
                 }
@@ -97,6 +100,27 @@ namespace EndpointStandIn
                 Console.Error.WriteLine("Port error: " + ex.Message + " (on a pty, start with LD_PRELOAD=.../libmodemshim.so)");
                 return 1;
             }
+        }
+
+        /// <summary>Reads control commands from stdin on a background thread.</summary>
+        private static void StartControl(CeEndpoint endpoint)
+        {
+            var control = new System.Threading.Thread(() =>
+            {
+                string line;
+                while ((line = Console.In.ReadLine()) != null)
+                {
+                    var words = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                    if (words.Length == 0) continue;
+                    int count;
+                    if (words[0] == "badcrc")
+                        endpoint.BadCrcReplies = words.Length > 1 && int.TryParse(words[1], out count) ? count : 1;
+                    else
+                        Console.Error.WriteLine("commands: badcrc [N]");
+                }
+            });
+            control.IsBackground = true;
+            control.Start();
         }
     }
 }

@@ -44,6 +44,9 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
             // back.
             this.DataBindings.Add( "IsProgram", bsDataContext, "IsProgram", true, DataSourceUpdateMode.Never );
             this.DataBindings.Add( "MeterDirectionVisible", bsDataContext, "MeterDirectionVisible", true, DataSourceUpdateMode.Never );
+            // Mono's binding throws (and ends the program) on text that is no number, e.g. a
+            // cleared field; such text counts as 0, which OK turns into 1.0.
+            textBox1.DataBindings["Text"].Parse += ( sender, e ) => { float value; e.Value = float.TryParse( e.Value as string, out value ) ? value : 0F; };
 
             btnRemote.Click += OnRemoteClick;
             btnIntegral.Click += OnIntegralClick;
