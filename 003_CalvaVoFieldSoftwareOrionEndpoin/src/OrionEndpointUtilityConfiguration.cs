@@ -47,12 +47,15 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility
             For<IStatusPanelPresenter>().Add<OrionMeELCDStatusPanelPresenter>().Named("ME ELCD");
             For<IStatusPanelPresenter>().Add<OrionMeELCDStatusPanelPresenter>().Named("ME Dual ELCD");
             For<IStatusPanelPresenter>().Add<OrionMeELCDStatusPanelPresenter>().Named("ME Valve");
+            For<IStatusPanelPresenter>().Add<OrionMeMagMeterStatusPanelPresenter>().Named("ME Mag Meter");
+            For<IStatusPanelPresenter>().Add<OrionMeMagMeterStatusPanelPresenter>().Named("ME Dual Mag Meter");
             For<IStatusPanelPresenter>().Add<OrionCeGasStatusPanelPresenter>().Named("CE Gas Integral");
             For<IStatusPanelPresenter>().Add<OrionwMBusSCRStatusPanelPresenter>().Named("wM-Bus ADE");
             For<IStatusPanelPresenter>().Add<OrionwMBusELCDStatusPanelPresenter>().Named("wM-Bus ELCD");
             For<IStatusPanelPresenter>().Add<OrionMeAdeStatusPanelPresenter>().Named("LTE ADE");
             For<IStatusPanelPresenter>().Add<OrionMeAdeStatusPanelPresenter>().Named("LTE HRE");
             For<IStatusPanelPresenter>().Add<OrionMeRtrStatusPanelPresenter>().Named("LTE RTR");
+            For<IStatusPanelPresenter>().Add<OrionMeMagMeterStatusPanelPresenter>().Named("LTE Mag Meter");
             For<IStatusPanelPresenter>().OnMissing(CreateUnknownStatusPanelPresenter);
 
             // Views.
@@ -64,6 +67,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility
             For<IOrionMeAdeStatusPanel>().Use<OrionMeAdeStatusPanel>();
             For<IOrionMeRtrStatusPanel>().Use<OrionMeRtrStatusPanel>();
             For<IOrionMeElcdStatusPanel>().Use<OrionMeElcdStatusPanel>();
+            For<IOrionMeMagMeterStatusPanel>().Use<OrionMeMagMeterStatusPanel>();
             For<IOrionwMBusSCRStatusPanel>().Use<OrionwMBusSCRStatusPanel>();
             For<IOrionwMBusELCDStatusPanel>().Use<OrionwMBusELCDStatusPanel>();
             For<IBasicSettingsPane>().Use<BasicSettingsPane>();

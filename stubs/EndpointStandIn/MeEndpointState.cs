@@ -93,6 +93,8 @@ namespace EndpointStandIn
         /// A fresh endpoint of the given type: programmed, in mobile mode, with a plausible serial
         /// number and reading. ADE-like types (ADE, Permalog, HRE and their duals) get the meter
         /// bytes of ADEExtendedStatus: LP meter, gallons, resolution 1, 6 dials, Sensus protocol.
+        /// MagMeter and DualMagMeter get mag meter bytes: 15 mm, m3, resolution 1, 6 dials, M5000,
+        /// bidirectional, secondary flow total 123, no alarms.
         /// </summary>
         public static MeEndpointState CreateDefault(int endpointType, uint serialNumber, uint reading)
         {
@@ -142,6 +144,14 @@ namespace EndpointStandIn
                 status[2] = 0x01;                       // MeterSizeAndType.LP
                 status[3] = (byte)(2 | (8 << 3));       // UnitOfMeasure.Gallon, resolution code 8 = 1
                 status[4] = (byte)(3 | (1 << 3));       // dials 3 + 3 = 6, EncoderProtocol.SensusProtocol
+            }
+            else if (single == 6)
+            {
+                // The mag meter layout chosen for 002 MagMeterExtendedStatus (stubs/README.md).
+                status[2] = 0x04;                       // MagMeterSize.FifteenMillimeters
+                status[3] = (byte)(2 | (8 << 4));       // MagMeterUnitOfMeasure.M3, resolution code 8 = 1
+                status[4] = (byte)(3 | (2 << 3) | (1 << 6)); // 6 dials, M5000, Bidirectional
+                status[7] = 0x7B;                       // secondary flow total 123
             }
             return status;
         }

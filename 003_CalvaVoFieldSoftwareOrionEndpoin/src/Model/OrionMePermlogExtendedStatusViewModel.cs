@@ -1,5 +1,3 @@
-using CalvaVo.FieldSoftware.ViewModel;
-
 namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Model
 {
     /// <summary>

@@ -92,6 +92,13 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
             this.model.EstimatedDials = this.model.Status.EstimatedDials;
             this.model.EstimatedRollover = this.model.Status.EstimatedRollover;
             this.model.MeterSize = this.model.Status.MeterSize;
+            // The panel also shows these; Removal is the panel's name for the empty pipe flag.
+            this.model.Removal = this.model.Status.EmptyPipe;
+            this.model.SecondaryFlowTotal = this.model.Status.SecondaryFlowTotal;
+            this.model.EncoderError = this.model.Status.EncoderError;
+            this.model.ReverseFlow = this.model.Status.ReverseFlow;
+            this.model.Leak = this.model.Status.Leak;
+            this.model.BadEncoder = this.model.Status.BadEncoder;
         }
 
         #region IStatusPanelPresenter Members

@@ -47,7 +47,20 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
         public OrionMeMagMeterStatusPanel()
         {
             InitializeComponent();
+            refresher = new BindingRefresher(this, bsDataContext);
+
+            // Under Mono (X11) a window cannot be see-through: in front of the flags the
+            // click-blocking transparent panel paints them over. It goes behind them, and the
+            // flags ignore clicks themselves, so the panel stays read-only.
+            transparentPanel1.SendToBack();
+            foreach (Control control in groupBox1.Controls)
+            {
+                var check = control as CheckBox;
+                if (check != null) check.AutoCheck = false;
+            }
         }
+
+        private BindingRefresher refresher;
 
         /// <summary>
         /// Update may be called from a worker thread, so the new data source is set on the UI
@@ -63,11 +76,11 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
             if (InvokeRequired)
             {
                 // Invoke blocks until the UI thread has applied the value.
-                Invoke((Action)(() => bsDataContext.DataSource = value));
+                Invoke((Action)(() => refresher.SetDataSource(value)));
             }
             else
             {
-                bsDataContext.DataSource = value;   
+                refresher.SetDataSource(value);
             }
         }
 
@@ -190,6 +203,8 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
             // chkBFlowStatus
             // 
             chkBFlowStatus.AutoSize = true;
+            chkBFlowStatus.DataBindings.Add(new Binding("Checked", bsDataContext, "FlowSimulationStatus", true));
+            chkBFlowStatus.DataBindings.Add(new Binding("Enabled", bsDataContext, "FlowSimulationStatus", true));
             chkBFlowStatus.Font = new Font("Microsoft Sans Serif", 9.75F);
             chkBFlowStatus.ForeColor = SystemColors.ControlText;
             chkBFlowStatus.ImeMode = ImeMode.NoControl;
@@ -268,6 +283,8 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
             // chkBBadEncoder
             // 
             chkBBadEncoder.AutoSize = true;
+            chkBBadEncoder.DataBindings.Add(new Binding("Checked", bsDataContext, "BadEncoder", true));
+            chkBBadEncoder.DataBindings.Add(new Binding("Enabled", bsDataContext, "BadEncoder", true));
             chkBBadEncoder.Font = new Font("Microsoft Sans Serif", 9.75F);
             chkBBadEncoder.ForeColor = SystemColors.ControlText;
             chkBBadEncoder.ImeMode = ImeMode.NoControl;
@@ -314,6 +331,8 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
             // chkBRangeAlarm
             // 
             chkBRangeAlarm.AutoSize = true;
+            chkBRangeAlarm.DataBindings.Add(new Binding("Checked", bsDataContext, "ADERangeAlarm", true));
+            chkBRangeAlarm.DataBindings.Add(new Binding("Enabled", bsDataContext, "ADERangeAlarm", true));
             chkBRangeAlarm.Font = new Font("Microsoft Sans Serif", 9.75F);
             chkBRangeAlarm.ForeColor = SystemColors.ControlText;
             chkBRangeAlarm.ImeMode = ImeMode.NoControl;
@@ -502,6 +521,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
             // 
             // lblMeterSize
             // 
+            lblMeterSize.DataBindings.Add(new Binding("Text", bsDataContext, "MeterSize", true));
             lblMeterSize.Font = new Font("Microsoft Sans Serif", 9.75F);
             lblMeterSize.ForeColor = SystemColors.ControlText;
             lblMeterSize.ImeMode = ImeMode.NoControl;
