@@ -53,12 +53,31 @@ namespace CalvaVo.FieldSoftware.Tests.AdvancedFunctions
                 Assert.Equal(new DateTime(2000, 1, 1).AddSeconds(start), first.StartTime);
                 Assert.True(view.Model.SaveFlowRateStudyEnabled);
 
-                var file = new FileInfo(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "ORION", "RecFlowStudy.xml"));
-                var before = file.Exists ? System.Xml.Linq.XElement.Load(file.FullName).Elements("FlowRateStudy").Count() : 0;
-                Answering("OK", () => view.Raise("SaveFlowRateStudy"));
-                file.Refresh();
-                Assert.Equal(before + 2, System.Xml.Linq.XElement.Load(file.FullName).Elements("FlowRateStudy").Count());
-                Assert.False(view.Model.SaveFlowRateStudyEnabled);
+                // The save goes to Personal\ORION\RecFlowStudy.xml: Personal is HOME, here a
+                // temporary one. Mono reads HOME once per process, so where Personal does not move
+                // the file found there (if any) is put back as it was afterwards.
+                var home = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+                var oldHome = Environment.GetEnvironmentVariable("HOME");
+                Environment.SetEnvironmentVariable("HOME", home);
+                var folder = new DirectoryInfo(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "ORION"));
+                var file = new FileInfo(Path.Combine(folder.FullName, "RecFlowStudy.xml"));
+                var folderExisted = folder.Exists;
+                var kept = file.Exists ? File.ReadAllBytes(file.FullName) : null;
+                try
+                {
+                    var before = kept != null ? System.Xml.Linq.XElement.Load(file.FullName).Elements("FlowRateStudy").Count() : 0;
+                    Answering("OK", () => view.Raise("SaveFlowRateStudy"));
+                    file.Refresh();
+                    Assert.Equal(before + 2, System.Xml.Linq.XElement.Load(file.FullName).Elements("FlowRateStudy").Count());
+                    Assert.False(view.Model.SaveFlowRateStudyEnabled);
+                }
+                finally
+                {
+                    Environment.SetEnvironmentVariable("HOME", oldHome);
+                    if (kept != null) File.WriteAllBytes(file.FullName, kept); else file.Delete();
+                    if (!folderExisted && Directory.Exists(folder.FullName)) folder.Delete(true);
+                    if (Directory.Exists(home)) Directory.Delete(home, true);
+                }
             }
         }
 
@@ -184,6 +203,38 @@ namespace CalvaVo.FieldSoftware.Tests.AdvancedFunctions
                 Answering("Yes", () => view.Raise("MakeAde"));
                 Assert.Equal((byte)EndpointType.ADE, state.Units[0].ExtendedStatus[1]);
             }
+        }
+
+        /// <summary>
+        /// The ADE panel's Change Meter Information opens the meter type and units dialog; its
+        /// Program writes the choice into the extended status and a second read shows it.
+        /// </summary>
+        [Fact]
+        public void ChangeMeterTypeAndUnitsFromTheAdePanel()
+        {
+            var state = MeEndpointState.CreateDefault((int)EndpointType.ADE, 40123456, 45678);
+            var coms = Coms(state);
+            var panel = new FakeAdePanel();
+            var dialog = new FakeMeterTypeDialog();
+            using (var presenter = new OrionMeAdeStatusPanelPresenter(panel, new Mediator(),
+                () => new ChangeMeterTypeAndUnitsDialogPresenter(dialog, coms, () => null)))
+            {
+                presenter.Attach(Read(coms), new FakePage());
+                dialog.OnDisplay = () =>
+                {
+                    Assert.Equal(MeterSizeAndType.LP, dialog.Model.SelectedMeterSizeAndType.Value);
+                    dialog.Model.SelectedMeterSizeAndType = dialog.Model.MeterSizeAndTypeDataSource.First(i => i.Value == MeterSizeAndType.DiscModel25);
+                    dialog.Model.SelectedUnitOfMeasure = dialog.Model.UnitOfMeasureDataSource.First(i => i.Value == UnitOfMeasure.CubicMeters);
+                    dialog.RaiseProgram();
+                };
+                panel.Raise();
+                Assert.True(dialog.Accepted);
+                Assert.Equal(dialog.Model.SelectedMeterSizeAndType.DisplayName, panel.Model.MeterSizeAndType);
+            }
+
+            var status = (ADEExtendedStatus)Read(coms).Status;
+            Assert.Equal(MeterSizeAndType.DiscModel25, status.MeterSizeAndType);
+            Assert.Equal(UnitOfMeasure.CubicMeters, status.UnitOfMeasure);
         }
 
         #region Rig
@@ -340,6 +391,28 @@ namespace CalvaVo.FieldSoftware.Tests.AdvancedFunctions
             public void Close() { Closed++; }
             public void RaiseOK() { OK(this, EventArgs.Empty); }
             public event EventHandler OK;
+            public void Dispose() { }
+        }
+
+        private sealed class FakeAdePanel : FakeView, IOrionMeAdeStatusPanel
+        {
+            public OrionMeAdeExtendedStatusViewModel Model { get; private set; }
+            public object DataContext { set { Model = value as OrionMeAdeExtendedStatusViewModel ?? Model; } }
+            public void Raise() { ChangeMeterInformation(this, EventArgs.Empty); }
+            public event EventHandler ChangeMeterInformation;
+        }
+
+        private sealed class FakeMeterTypeDialog : IChangeMeterTypeAndUnitsDialog
+        {
+            public ChangeMeterTypeAndUnitsViewModel Model { get; private set; }
+            public Action OnDisplay { get; set; }
+            public bool Accepted { get; private set; }
+            public object DataContext { set { Model = value as ChangeMeterTypeAndUnitsViewModel ?? Model; } }
+            public void Invoke(Action action) { action(); }
+            public bool Display() { OnDisplay(); return Accepted; }
+            public void Ok() { Accepted = true; }
+            public void RaiseProgram() { Program(this, EventArgs.Empty); }
+            public event EventHandler Program;
             public void Dispose() { }
         }
 
