@@ -15,7 +15,7 @@ namespace EndpointStandIn
     /// The endpoint. Run() serves one input/output stream pair until the input ends or Stop() is
     /// called; Process() answers one request (type and body) and is what tests can call directly.
     /// </summary>
-    public class MeEndpoint
+    public partial class MeEndpoint
     {
         // SetResponse values (002 Enumerations.cs).
         public const byte Ok = 0;
@@ -34,6 +34,8 @@ namespace EndpointStandIn
             this.InterByteTimeout = TimeSpan.FromSeconds(1);
             this.AwakeTime = TimeSpan.FromSeconds(10);
             this.Register();
+            // 0x71 historical data, and the clear SleepMode does (MeIntervalHistory.cs).
+            this.RegisterHistory();
         }
 
         /// <summary>Longest gap between two bytes of one request before the partial frame is dropped.</summary>

@@ -23,7 +23,7 @@ namespace EndpointStandIn
     /// (0..23); the type is carried in extended status byte 1, bits 0..4, where Status.Parse
     /// reads it. Types 10..19 are dual (two units), as Status.IsDual says.
     /// </summary>
-    public class MeEndpointState
+    public partial class MeEndpointState
     {
         /// <summary>EndpointType names and numbers, as in 002 EndpointType.cs (non-negative ones).</summary>
         public static readonly IDictionary<string, int> EndpointTypes = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase)

@@ -16,6 +16,8 @@ namespace EndpointStandIn
   --serial N           serial number, default 40123456
   --reading N          current reading of unit 0, default 45678
   --state FILE         load the state from FILE if it exists; save it there after every Set
+  --history-days N     days of interval history a unit holds at start, default 14 (0: none)
+  --history-delay MS   time each history block takes to answer, default 0
   --require-wakeup     ignore requests unless a wake-up (95) came in the last 10 s
   --quiet              no request/reply log on stderr
   --stdio              serve stdin/stdout instead of a port (log still on stderr)
@@ -32,6 +34,7 @@ namespace EndpointStandIn
             string type = "ADE";
             uint serial = 40123456, reading = 45678;
             bool requireWakeup = false, quiet = false, stdio = false;
+            int historyDays = 14, historyDelay = 0;
             try
             {
                 for (int i = 0; i < args.Length; i++)
@@ -43,6 +46,8 @@ namespace EndpointStandIn
                         case "--serial": serial = uint.Parse(args[++i], CultureInfo.InvariantCulture); break;
                         case "--reading": reading = uint.Parse(args[++i], CultureInfo.InvariantCulture); break;
                         case "--state": stateFile = args[++i]; break;
+                        case "--history-days": historyDays = int.Parse(args[++i], CultureInfo.InvariantCulture); break;
+                        case "--history-delay": historyDelay = int.Parse(args[++i], CultureInfo.InvariantCulture); break;
                         case "--require-wakeup": requireWakeup = true; break;
                         case "--quiet": quiet = true; break;
                         case "--stdio": stdio = true; break;
@@ -64,7 +69,8 @@ namespace EndpointStandIn
                     state.Save();
                 }
 
-                var endpoint = new MeEndpoint(state) { RequireWakeup = requireWakeup };
+                state.HistoryDays = historyDays;
+                var endpoint = new MeEndpoint(state) { RequireWakeup = requireWakeup, HistoryReplyDelay = TimeSpan.FromMilliseconds(historyDelay) };
                 if (!quiet) endpoint.Log = Console.Error;
                 Console.Error.WriteLine("Endpoint stand-in: " + state.Describe());
 

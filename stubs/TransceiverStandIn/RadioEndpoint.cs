@@ -7,7 +7,7 @@ using System.IO;
 
 namespace TransceiverStandIn
 {
-    public class RadioEndpoint
+    public partial class RadioEndpoint
     {
         public RadioEndpoint(uint serialNumber, bool isCe, byte endpointType, uint reading)
         {
@@ -115,23 +115,6 @@ namespace TransceiverStandIn
             ms.WriteByte(blockNumber);
             for (int i = 0; i < 23; i++)
                 RadioFrames.WriteU32(ms, (uint)Math.Max(0, (long)Reading - (blockNumber * 23 + i) * 100) & 0x0FFFFFFF);
-            return ms.ToArray();
-        }
-
-        /// <summary>
-        /// Interval block: block number, time u32 (OrionMeTime of the newest read), reading u32,
-        /// then 63 older readings as u24 (low 20 bits of the reading, status nibble 0).
-        /// </summary>
-        public byte[] IntervalBlock(byte blockNumber, ushort interval)
-        {
-            var ms = new MemoryStream();
-            ms.WriteByte(blockNumber);
-            var newest = DateTime.UtcNow.AddMinutes(-(double)interval * 64 * blockNumber);
-            var reading = (uint)Math.Max(0, (long)Reading - blockNumber * 64 * 10);
-            RadioFrames.WriteU32(ms, RadioFrames.OrionMeTime(newest));
-            RadioFrames.WriteU32(ms, reading & 0x0FFFFFFF);
-            for (int i = 1; i < 64; i++)
-                RadioFrames.WriteU24(ms, (uint)Math.Max(0, (long)reading - i * 10) & 0xFFFFF);
             return ms.ToArray();
         }
 
