@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Resources;
 using System.Windows.Forms;
 using CalvaVo.FieldSoftware.Orion;
 using CalvaVo.FieldSoftware.OrionEndpointUtility.Model;
@@ -54,6 +55,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
         private string resolution = "hour";
 
         private readonly object extractLock = new object();
+        private volatile bool closed;
 
         public OrionProfileExtractionPagePresenter(IOrionProfileExtractionPage view,
             Func<IOrionCeIRCommunications> ceCommunications,
@@ -129,7 +131,27 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
 
         private void OnExtract(object sender, EventArgs e)
         {
-            ExtractProfile();
+            WhileOpen(ExtractProfile);
+        }
+
+        /// <summary>
+        /// Runs the work of a view event, which comes on a worker thread. When the page is closed
+        /// while it runs, its view is gone and the work's last updates of it fail; on a worker
+        /// thread that would end the program, so they are dropped then.
+        /// </summary>
+        private void WhileOpen(Action work)
+        {
+            try
+            {
+                work();
+            }
+            catch (Exception)
+            {
+                if (!closed)
+                {
+                    throw;
+                }
+            }
         }
 
         /// <summary>
@@ -146,6 +168,9 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
 
             try
             {
+                // The RF mode's serial number is the one typed in: read it before the model changes
+                // below, whose bindings refresh the text box with the model's serial number.
+                var serialNumberText = model.CommunicationMode == ProfileExtractionMode.OrionMERF ? view.SerialNumberText : null;
                 model.ActionsEnabled = false;
                 model.Canceled = false;
                 model.Progress = 0;
@@ -163,7 +188,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
                         result = ExtractMeIR(days);
                         break;
                     case ProfileExtractionMode.OrionMERF:
-                        result = ExtractMeRF(days);
+                        result = ExtractMeRF(days, serialNumberText);
                         break;
                 }
 
@@ -228,10 +253,10 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
             return result;
         }
 
-        private ProfileExtraction ExtractMeRF(int days)
+        private ProfileExtraction ExtractMeRF(int days, string serialNumberText)
         {
             uint serialNumber;
-            if (!uint.TryParse((view.SerialNumberText ?? string.Empty).Trim(), out serialNumber))
+            if (!uint.TryParse((serialNumberText ?? string.Empty).Trim(), out serialNumber))
             {
                 TextDialog.ShowOn(view, Resources.Unable_to_communicate, Resources.Profile_Data_Warning);
                 return null;
@@ -302,13 +327,15 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
             model.Status = result.Status;
             model.SerialNumber = result.SerialNumber;
             model.Interval = result.Interval;
-            model.EndpointType = result.Status == null ? string.Empty : result.Status.EndpointType.ToString();
+            // The type's display name, as the IR Programming page shows it (ToString gives any alias).
+            model.EndpointType = result.Status == null ? string.Empty : Orion.Properties.Resources.ResourceManager.GetEnumString(result.Status.EndpointType, Orion.Properties.Resources.Culture);
             model.EndpointTypeVisible = true;
             model.Leak = indicators.Contains(StatusIndicator.Leak);
             model.Tamper = indicators.Contains(StatusIndicator.Tamper) || (result.Status != null && result.Status.Tamper);
             model.ReverseFlow = indicators.Contains(StatusIndicator.ReverseFlow);
             model.Programmed = indicators.Contains(StatusIndicator.Programmed);
-            model.DeviceError = readings.Any(item => item.DeviceError);
+            // A reading the endpoint does not hold (all bits set) carries every flag: only held ones count.
+            model.DeviceError = readings.Any(item => item.Valid && item.DeviceError);
             model.Unit = Unit.First;
             model.UnitVisible = true;
 
@@ -388,7 +415,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
 
         private void OnSave(object sender, EventArgs e)
         {
-            SaveProfile();
+            WhileOpen(() => SaveProfile());
         }
 
         /// <summary>
@@ -461,7 +488,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
 
         private void OnClearData(object sender, EventArgs e)
         {
-            ClearIntervalHistory();
+            WhileOpen(ClearIntervalHistory);
         }
 
         /// <summary>
@@ -506,6 +533,9 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
 
         protected override void DisposeManaged()
         {
+            // A running extraction stops at its next read.
+            closed = true;
+            model.Canceled = true;
             if (view != null)
             {
                 view.ModeChanged -= OnModeChanged;

@@ -280,22 +280,21 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
 
         public string SerialNumberText
         {
-            get
-            {
-                string text = null;
-                InvokeIfRequired(() => text = txtSerialNumber.Text);
-                return text;
-            }
+            get { return ReadOnUIThread(() => txtSerialNumber.Text); }
         }
 
         public string GraphUnit
         {
-            get
-            {
-                string unit = null;
-                InvokeIfRequired(() => unit = cmbUnit.SelectedItem as string);
-                return unit;
-            }
+            get { return ReadOnUIThread(() => cmbUnit.SelectedItem as string); }
+        }
+
+        /// <summary>
+        /// The presenter reads these from its worker thread; InvokeIfRequired only queues the
+        /// action there (BeginInvoke), so the value is read with a waiting Invoke.
+        /// </summary>
+        private string ReadOnUIThread(Func<string> read)
+        {
+            return InvokeRequired ? (string)Invoke(read) : read();
         }
 
         public void ShowGraph(ProfileDataGraph graph, string period)
