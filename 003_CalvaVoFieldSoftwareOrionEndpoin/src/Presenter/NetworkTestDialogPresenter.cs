@@ -60,7 +60,16 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
             tasks.Add(StartupTask.SendingData, SendingDataTask);
 
             view.Retry += OnRetry;
+
+            TestTimeout = TimeSpan.FromMinutes(3);
+            IdleTimeout = TimeSpan.FromMinutes(1);
         }
+
+        /// <summary>How long one test pass may take in all (3 minutes).</summary>
+        public TimeSpan TestTimeout { get; set; }
+
+        /// <summary>How long one test pass may go without a status line (1 minute).</summary>
+        public TimeSpan IdleTimeout { get; set; }
 
         /// <summary>
         /// The test runs on a thread-pool thread and is queued before the view is shown. Model
@@ -268,9 +277,9 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
                     registerTimeout = Stopwatch.StartNew();
                     dataIdleTimeout = Stopwatch.StartNew();
 
-                    // The test has 180 000 ms (3 min) in total, and 60 000 ms (1 min) at most
+                    // The test has TestTimeout (3 min) in total, and IdleTimeout (1 min) at most
                     // without a non-empty status line.
-                    while (running && registerTimeout.ElapsedMilliseconds < 180000 && dataIdleTimeout.ElapsedMilliseconds < 60000 && !finished)
+                    while (running && registerTimeout.Elapsed < TestTimeout && dataIdleTimeout.Elapsed < IdleTimeout && !finished)
                     {
                         string status = stringReceiver.Receive();
 

@@ -26,22 +26,19 @@ namespace CalvaVo.FieldSoftware.Tests.V5Programming
         /// (Offline), and Start with ActivateViaIR: network search, then the network test walks its
         /// steps to success and reads the endpoint again.
         /// </summary>
-        [Fact(Skip = "Hangs in the test host: not yet diagnosed")]
+        [Fact]
         public void ReadProgramPauseStopStartWithTheNetworkTest()
         {
-            var state = V5EndpointState.CreateDefault(70123456, 45678, 1);
-            var endpoint = new V5Endpoint(state) { LineInterval = TimeSpan.FromMilliseconds(50), TestStartDelay = TimeSpan.FromMilliseconds(300) };
+            var state = V5EndpointState.CreateDefault(70123456, 45678, (int)EndpointType.RTR);
             var settings = new Settings(new Mediator());
             settings["ActivateViaIR"] = "True";
             var endpointSettings = new EndpointUtilitySettings(settings, new GasDriveCircle[0], new TestCircle[0]);
             var view = new FakePage();
             var dialog = new FakeNetworkTestDialog();
             var mediator = new Mediator();
-            using (var link = new PipeCommunications())
+            using (var rig = new V5Rig(state))
             {
-                var server = new Thread(() => endpoint.Run(link.EndpointInput, link.EndpointOutput)) { IsBackground = true };
-                server.Start();
-                Func<IOrionCellularV5IRCommunications> v5 = () => new OrionCellularV5IRCommunications(link);
+                Func<IOrionCellularV5IRCommunications> v5 = () => new OrionCellularV5IRCommunications(rig.CreateLink());
                 using (var page = new OrionIRProgrammingPagePresenter(view, mediator,
                     () => { throw new TimeoutException("not ME"); },
                     () => { throw new TimeoutException("not CE"); },
@@ -56,11 +53,12 @@ namespace CalvaVo.FieldSoftware.Tests.V5Programming
                     var data = view.DetailsView.Data;
                     Assert.Equal(70123456u, data.SerialNumber);
                     Assert.Equal(45678u, data.Reading);
-                    Assert.Equal("LTE ADE", data.EndpointType);
+                    Assert.Equal("LTE RTR", data.EndpointType);
                     Assert.Equal(FirmwareType.OrionCellularV5, data.FirmwareVersion.Type);
 
                     data.Reading = 55555;
                     view.DetailsView.Raise("Program");
+                    Assert.Equal(55555u, state.Reading);
                     Assert.Equal(55555u, view.DetailsView.Data.Reading);
 
                     view.DetailsView.Raise("Pause");
@@ -78,7 +76,6 @@ namespace CalvaVo.FieldSoftware.Tests.V5Programming
                     Assert.Equal(StartupTaskState.Complete, model.RefreshingData);
                     Assert.Equal("Finish", model.CancelText);
                 }
-                endpoint.Stop();
             }
         }
 
@@ -87,6 +84,105 @@ namespace CalvaVo.FieldSoftware.Tests.V5Programming
             using (var coms = v5())
             {
                 return coms.GetOperatingMode();
+            }
+        }
+
+        /// <summary>
+        /// The network test's rules, one pass each against the stand-in's session lines: a bad
+        /// encoder read fails only that step; an ERROR line fails the step it comes in and ends the
+        /// test (the endpoint shuts its modem down itself); no line for IdleTimeout, or a test
+        /// longer than TestTimeout, fails the step it stopped at and turns the network power off.
+        /// Every ending offers Retry.
+        /// </summary>
+        [Fact]
+        public void NetworkTestStepsFailOnErrorLinesAndOnTimeouts()
+        {
+            var state = V5EndpointState.CreateDefault(70123456, 45678, 1);
+            using (var rig = new V5Rig(state))
+            {
+                var encoder = rig.RunNetworkTest("encoder", TimeSpan.FromMinutes(3), TimeSpan.FromMinutes(1));
+                Assert.Equal(StartupTaskState.Failure, encoder.CheckingEncoder);
+                Assert.Equal(StartupTaskState.Complete, encoder.StartingModem);
+                Assert.Equal(StartupTaskState.Complete, encoder.Registering);
+                Assert.Equal(StartupTaskState.Complete, encoder.SendingData);
+                Assert.Equal(1, state.Values[V5Keys.NetworkPowerStatus][0]);
+
+                var register = rig.RunNetworkTest("register", TimeSpan.FromMinutes(3), TimeSpan.FromMinutes(1));
+                Assert.Equal(StartupTaskState.Complete, register.CheckingEncoder);
+                Assert.Equal(StartupTaskState.Complete, register.StartingModem);
+                Assert.Equal(StartupTaskState.Failure, register.Registering);
+                Assert.Equal(StartupTaskState.Pending, register.SendingData);
+
+                var silent = rig.RunNetworkTest("silent", TimeSpan.FromMinutes(3), TimeSpan.FromSeconds(2));
+                Assert.Equal(StartupTaskState.Failure, silent.CheckingEncoder);
+                Assert.Equal(StartupTaskState.Pending, silent.StartingModem);
+                Assert.Equal(0, state.Values[V5Keys.NetworkPowerStatus][0]);
+
+                rig.Endpoint.LineInterval = TimeSpan.FromSeconds(1);
+                var slow = rig.RunNetworkTest("ok", TimeSpan.FromSeconds(2.5), TimeSpan.FromMinutes(1));
+                Assert.Equal(StartupTaskState.Complete, slow.CheckingEncoder);
+                Assert.Equal(StartupTaskState.Failure, slow.StartingModem);
+                Assert.Equal(StartupTaskState.Pending, slow.SendingData);
+                Assert.Equal(0, state.Values[V5Keys.NetworkPowerStatus][0]);
+
+                foreach (var model in new[] { encoder, register, silent, slow })
+                {
+                    Assert.True(model.RetryVisible);
+                    Assert.Equal("Finish", model.CancelText);
+                }
+            }
+        }
+
+        /// <summary>The V5 stand-in core on an in-memory pipe; each link is a fresh IR session.</summary>
+        private sealed class V5Rig : IDisposable
+        {
+            private readonly BlockingCollection<byte> toEndpoint = new BlockingCollection<byte>();
+            private readonly BlockingCollection<byte> fromEndpoint = new BlockingCollection<byte>();
+            private readonly Thread thread;
+
+            public V5Rig(V5EndpointState state)
+            {
+                Endpoint = new V5Endpoint(state) { LineInterval = TimeSpan.FromMilliseconds(50), TestStartDelay = TimeSpan.FromMilliseconds(300) };
+                var stream = new PipeStream(toEndpoint, fromEndpoint);
+                thread = new Thread(() => Endpoint.Run(stream, stream)) { IsBackground = true };
+                thread.Start();
+            }
+
+            public V5Endpoint Endpoint { get; private set; }
+
+            public ISuspendedCommunications CreateLink()
+            {
+                return new PipeLink(fromEndpoint, toEndpoint);
+            }
+
+            /// <summary>
+            /// Powers the network on, starts a session ending as outcome says, and runs one pass
+            /// of the network test dialog over it, after the lines and replies of the pass before.
+            /// </summary>
+            public NetworkTestInputViewModel RunNetworkTest(string outcome, TimeSpan testTimeout, TimeSpan idleTimeout)
+            {
+                byte stale;
+                while (Endpoint.PendingLineCount > 0) Thread.Sleep(50);
+                Thread.Sleep(200);
+                while (fromEndpoint.TryTake(out stale)) { }
+                Endpoint.State.Values[V5Keys.NetworkPowerStatus] = V5EndpointState.U16(1);
+                var settings = new EndpointUtilitySettings(new Settings(new Mediator()), new GasDriveCircle[0], new TestCircle[0]);
+                var dialog = new FakeNetworkTestDialog();
+                var model = new NetworkTestInputViewModel();
+                using (var coms = new OrionCellularV5IRCommunications(CreateLink()))
+                using (var presenter = new NetworkTestDialogPresenter(dialog, model, new Mediator(), settings) { TestTimeout = testTimeout, IdleTimeout = idleTimeout })
+                {
+                    Endpoint.StartNetworkTest(outcome);
+                    presenter.Display(coms, new FakeView(), new OrionIRData());
+                }
+                return model;
+            }
+
+            public void Dispose()
+            {
+                Endpoint.Stop();
+                toEndpoint.CompleteAdding();
+                thread.Join(2000);
             }
         }
 
@@ -109,136 +205,6 @@ namespace CalvaVo.FieldSoftware.Tests.V5Programming
             }
             public void Close() { }
             public event EventHandler Retry { add { } remove { } }
-        }
-
-        /// <summary>
-        /// An in-memory link in place of the IR head's serial port: what the program writes is the
-        /// endpoint's input and the other way round; reads time out like SerialPort's. A write
-        /// after more than WakeupDelay ms of quiet first runs the wake-up sender, as
-        /// ConfiguredRawIRSerialCommunications does.
-        /// </summary>
-        private class PipeCommunications : ISuspendedCommunications
-        {
-            private readonly PipeStream toProgram = new PipeStream();
-            private readonly object locker = new object();
-            private IWakupSender wakeupSender = new NullWakeupSender();
-            private DateTime lastActivity = DateTime.MinValue;
-
-            public PipeCommunications()
-            {
-                this.EndpointInput = new PipeStream();
-                this.EndpointOutput = this.toProgram;
-            }
-
-            public PipeStream EndpointInput { get; private set; }
-            public Stream EndpointOutput { get; private set; }
-            public int WakeUps { get; private set; }
-
-            public string Address { get { return "pipe"; } }
-            public object Locker { get { return this.locker; } }
-            public int WakeupDelay { get; set; }
-            public IWakupSender WakeupSender { set { this.wakeupSender = value; } }
-
-            public int ReadByte()
-            {
-                var buffer = new byte[1];
-                this.Read(buffer, 0, 1);
-                return buffer[0];
-            }
-
-            public int Read(byte[] buffer, int offset, int count)
-            {
-                int n = this.toProgram.Read(buffer, offset, count, 1500);
-                if (n == 0) throw new TimeoutException();
-                this.lastActivity = DateTime.UtcNow;
-                return n;
-            }
-
-            public void Write(byte[] buffer)
-            {
-                if ((DateTime.UtcNow - this.lastActivity).TotalMilliseconds > this.WakeupDelay)
-                {
-                    this.WakeUps++;
-                    if (!this.wakeupSender.Wakeup(new Raw(this))) throw new ApplicationException("no wake-up reply");
-                }
-                this.EndpointInput.Write(buffer, 0, buffer.Length);
-            }
-
-            public event EventHandler ConnectionClosed { add { } remove { } }
-            public event EventHandler<EventArgs<byte[]>> DataReceived { add { } remove { } }
-
-            public void Dispose()
-            {
-                this.EndpointInput.Close();
-            }
-
-            /// <summary>The link without the wake-up, as the wake-up sender gets it.</summary>
-            private class Raw : IRawCommunications
-            {
-                private readonly PipeCommunications link;
-                public Raw(PipeCommunications link) { this.link = link; }
-                public string Address { get { return this.link.Address; } }
-                public object Locker { get { return this.link.Locker; } }
-                public int ReadByte() { return this.link.ReadByte(); }
-                public int Read(byte[] buffer, int offset, int count) { return this.link.Read(buffer, offset, count); }
-                public void Write(byte[] buffer) { this.link.EndpointInput.Write(buffer, 0, buffer.Length); }
-                public event EventHandler ConnectionClosed { add { } remove { } }
-                public event EventHandler<EventArgs<byte[]>> DataReceived { add { } remove { } }
-                public void Dispose() { }
-            }
-        }
-
-        /// <summary>One-way in-memory byte pipe; Read blocks until data arrives or the pipe is closed.</summary>
-        private class PipeStream : Stream
-        {
-            private readonly BlockingCollection<byte> bytes = new BlockingCollection<byte>();
-
-            public int Read(byte[] buffer, int offset, int count, int timeout)
-            {
-                byte b;
-                if (!this.bytes.TryTake(out b, timeout)) return 0;
-                int n = 0;
-                buffer[offset + n++] = b;
-                while (n < count && this.bytes.TryTake(out b)) buffer[offset + n++] = b;
-                return n;
-            }
-
-            public override int Read(byte[] buffer, int offset, int count)
-            {
-                byte b;
-                try
-                {
-                    b = this.bytes.Take();
-                }
-                catch (InvalidOperationException)
-                {
-                    return 0;
-                }
-                int n = 0;
-                buffer[offset + n++] = b;
-                while (n < count && this.bytes.TryTake(out b)) buffer[offset + n++] = b;
-                return n;
-            }
-
-            public override void Write(byte[] buffer, int offset, int count)
-            {
-                for (int i = offset; i < offset + count; i++) this.bytes.Add(buffer[i]);
-            }
-
-            public override void Close()
-            {
-                this.bytes.CompleteAdding();
-                base.Close();
-            }
-
-            public override bool CanRead { get { return true; } }
-            public override bool CanSeek { get { return false; } }
-            public override bool CanWrite { get { return true; } }
-            public override long Length { get { throw new NotSupportedException(); } }
-            public override long Position { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
-            public override void Flush() { }
-            public override long Seek(long offset, SeekOrigin origin) { throw new NotSupportedException(); }
-            public override void SetLength(long value) { throw new NotSupportedException(); }
         }
     }
 }
