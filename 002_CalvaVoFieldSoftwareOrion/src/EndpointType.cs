@@ -59,6 +59,10 @@ namespace CalvaVo.FieldSoftware.Orion
         RepeatedWater = 22,
         RepeatedPermalog = 23,
 
+        // A V5 cellular endpoint whose meter input is a pulse (PT500) register: it reports the
+        // reed switch type (the V5 advanced page's Set Type).
+        Pulse = ReedSwitch,
+
         // The five type bits all set: a V5 cellular endpoint with no meter attached.
         NoEndPoint = 31,
 

@@ -53,6 +53,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility
             For<IStatusPanelPresenter>().Add<OrionMeAdeStatusPanelPresenter>().Named("LTE ADE");
             For<IStatusPanelPresenter>().Add<OrionMeAdeStatusPanelPresenter>().Named("LTE HRE");
             For<IStatusPanelPresenter>().Add<OrionMeRtrStatusPanelPresenter>().Named("LTE RTR");
+            For<IStatusPanelPresenter>().Add<OrionMeRtrStatusPanelPresenter>().Named("LTE Reed Switch");
             For<IStatusPanelPresenter>().OnMissing(CreateUnknownStatusPanelPresenter);
 
             // Views.
@@ -73,6 +74,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility
             For<IOrionMeIRProgrammingAdvancedFunctionUserControl>().Use<OrionMeIRProgrammingAdvancedFunctionUserControl>();
             For<IGPSInputDialog>().Use<GPSInputDialog>();
             For<INetworkTestDialog>().Use<NetworkTestDialog>();
+            For<IOrionV5CellularAdvancedIrView>().Use<OrionV5CellularAdvancedIrView>();
         }
 
         /// <summary>

@@ -243,6 +243,11 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
             }
             catch
             {
+                // An endpoint that stopped answering fails the power-off after a timeout too: the
+                // pass still ends offering Finish and Retry.
+                running = false;
+                model.CancelText = "Finish";
+                model.RetryVisible = true;
             }
             finally
             {

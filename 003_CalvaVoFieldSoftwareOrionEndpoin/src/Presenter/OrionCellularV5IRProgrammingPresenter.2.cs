@@ -40,6 +40,8 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
 			data.IsDual = false;
 			data.RadioStatus = Properties.Resources.ResourceManager.GetEnumString(coms.GetOperatingMode(), Properties.Resources.Culture);
 			data.Time = DateTime.Now;
+			// The V5 options show the endpoint's clock as Set Time does.
+			data.EndpointDateTime = coms.GetCurrentTime().ToLocalTime().ToString();
 			data.HighPowerVisible = false;
 			data.DailyReadingVisible = false;
 			data.ListenVisible = true;

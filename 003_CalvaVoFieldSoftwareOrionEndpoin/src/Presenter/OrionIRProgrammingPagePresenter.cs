@@ -26,6 +26,10 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
         private IStatusPanelPresenter statusPanelPresenter;
         private Func<OrionMeIRProgrammingAdvancedFunctionPresenter> advancedFunctionPresenterFactory;
         private OrionMeIRProgrammingAdvancedFunctionPresenter advancedFunctionPresenter;
+        private Func<IOrionCellularV5IRCommunications> v5Communications;
+        private EndpointUtilitySettings settings;
+        private Func<IOrionV5CellularAdvancedIrView> v5AdvancedViewFactory;
+        private OrionV5CellularAdvancedIrPagePresenter v5AdvancedPresenter;
 
         /// <summary>
         /// The endpoint families in the order Read tries them. A family is a read that fills
@@ -49,6 +53,8 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
             this.view = view;
             this.mediator = mediator;
             this.statusPanelPresenterFactory = statusPanelPresenterFactory;
+            this.v5Communications = v5Communications;
+            this.settings = settings;
 
             families = new List<IRProgrammingFamily>
             {
@@ -100,10 +106,12 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
             view.Details.Read += OnRead;
             mediator.Subscribe<OrionMeUnitChanged>(OnUnitChanged);
             mediator.Subscribe<ExtendedStatusChanged>(OnExtendedStatusChanged);
+            mediator.Subscribe<IRDataUpdated>(OnIRDataUpdated);
         }
 
         /// <summary>
-        /// With the ME advanced functions (shown below the details after an ME read).
+        /// With the ME advanced functions (shown below the details after an ME read) and the V5
+        /// options (after a V5 read).
         /// </summary>
         public OrionIRProgrammingPagePresenter(IOrionIRProgrammingPage view, IMediator mediator,
             Func<IOrionMeIRCommunications> meCommunications,
@@ -114,10 +122,12 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
             EndpointUtilitySettings settings,
             Func<NetworkTestDialogPresenter> networkTestPresenter,
             Func<INetworkTestDialog> networkView, ITextDialogDisplayer textDialogDisplayer,
-            Func<OrionMeIRProgrammingAdvancedFunctionPresenter> advancedFunctionPresenterFactory)
+            Func<OrionMeIRProgrammingAdvancedFunctionPresenter> advancedFunctionPresenterFactory,
+            Func<IOrionV5CellularAdvancedIrView> v5AdvancedViewFactory)
             : this(view, mediator, meCommunications, ceCommunications, v5Communications, wmbusCommunications, statusPanelPresenterFactory, settings, networkTestPresenter, networkView, textDialogDisplayer)
         {
             this.advancedFunctionPresenterFactory = advancedFunctionPresenterFactory;
+            this.v5AdvancedViewFactory = v5AdvancedViewFactory;
         }
 
         /// <summary>
@@ -150,6 +160,21 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
         private void OnExtendedStatusChanged(ExtendedStatusChanged message)
         {
             ReadEndpoint();
+        }
+
+        /// <summary>
+        /// The V5 network test reads the endpoint again over its open connection: the V5 options
+        /// follow the data read.
+        /// </summary>
+        private void OnIRDataUpdated(IRDataUpdated message)
+        {
+            if (v5AdvancedPresenter == null || !model.V5FunctionsVisible || message.IRData == model.IRData)
+            {
+                return;
+            }
+
+            model.IRData = message.IRData;
+            v5AdvancedPresenter.Attach(model);
         }
 
         private void OnUnitChanged(OrionMeUnitChanged message)
@@ -262,6 +287,19 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
                 advancedFunctionPresenter.Attach(data);
             }
 
+            // The V5 (LTE) options: one view and presenter serve every V5 read.
+            model.V5FunctionsVisible = familyPresenter is OrionCellularV5IRProgrammingPresenter && v5AdvancedViewFactory != null;
+            if (model.V5FunctionsVisible)
+            {
+                if (v5AdvancedPresenter == null)
+                {
+                    var v5View = v5AdvancedViewFactory();
+                    v5AdvancedPresenter = new OrionV5CellularAdvancedIrPagePresenter(v5View, v5Communications, settings);
+                    view.V5FunctionsHost.Attach(v5View);
+                }
+                v5AdvancedPresenter.Attach(model);
+            }
+
             mediator.Publish(new IRDataUpdated(data));
         }
 
@@ -276,6 +314,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
             {
                 mediator.Unsubscribe<OrionMeUnitChanged>(OnUnitChanged);
                 mediator.Unsubscribe<ExtendedStatusChanged>(OnExtendedStatusChanged);
+                mediator.Unsubscribe<IRDataUpdated>(OnIRDataUpdated);
             }
 
             if (familyPresenter != null)
@@ -295,6 +334,12 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
             {
                 advancedFunctionPresenter.SafeDispose();
                 advancedFunctionPresenter = null;
+            }
+
+            if (v5AdvancedPresenter != null)
+            {
+                v5AdvancedPresenter.SafeDispose();
+                v5AdvancedPresenter = null;
             }
 
             if (view != null)

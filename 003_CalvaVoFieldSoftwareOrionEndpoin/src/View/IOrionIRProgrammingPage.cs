@@ -23,6 +23,11 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
         /// </summary>
         IParentView AdvancedFunctionsHost { get; }
 
+        /// <summary>
+        /// Where the V5 (LTE) options attach their view.
+        /// </summary>
+        IParentView V5FunctionsHost { get; }
+
         event EventHandler Read;
     }
 }

@@ -23,6 +23,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
         private GroupBox grpStatus;
         private BaseUserControl statusHost;
         private BaseUserControl advancedHost;
+        private BaseUserControl v5Host;
 
         public OrionIRProgrammingPage()
         {
@@ -66,11 +67,17 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
             advancedHost.Size = new Size(470, 360);
             advancedHost.DataBindings.Add(new Binding("Visible", bsDataContext, "AdvancedFunctionsVisible", true, DataSourceUpdateMode.Never));
 
+            v5Host = new BaseUserControl();
+            v5Host.Location = new Point(8, 256);
+            v5Host.Size = new Size(470, 120);
+            v5Host.DataBindings.Add(new Binding("Visible", bsDataContext, "V5FunctionsVisible", true, DataSourceUpdateMode.Never));
+
             Controls.Add(lblHint);
             Controls.Add(btnRead);
             Controls.Add(details);
             Controls.Add(grpStatus);
             Controls.Add(advancedHost);
+            Controls.Add(v5Host);
         }
 
         public object DataContext
@@ -91,6 +98,11 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
         public IParentView AdvancedFunctionsHost
         {
             get { return advancedHost; }
+        }
+
+        public IParentView V5FunctionsHost
+        {
+            get { return v5Host; }
         }
 
         public event EventHandler Read

@@ -25,6 +25,12 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
 
         public OrionV5CellularAdvancedIrView() {
             InitializeComponent();
+            refresher = new BindingRefresher(this, bsDataContext);
+            // Mono's BindingSource takes a parent BindingSource's list whole, without its
+            // DataMember, so bsIrData is given the view model's OrionIrData itself.
+            bsIrData.DataMember = string.Empty;
+            bsIrData.DataSource = typeof(OrionIRData);
+            irDataRefresher = new BindingRefresher(this, bsIrData);
 
             // The control's own EngineeringMode follows the view model's, so register-type
             // controls show or hide as the mode changes.
@@ -33,9 +39,17 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
         
         public object DataContext
         {
-            // Set only; every binding on the panel goes through bsDataContext, including bsIrData
-            // through its OrionIrData member.
-            set { bsDataContext.DataSource = value; }
+            // Set only; every binding on the panel goes through bsDataContext, and bsIrData through
+            // its OrionIrData member (given to it here, see the constructor).
+            set
+            {
+                InvokeIfRequired(() =>
+                {
+                    var model = value as OrionV5CellularAdvancedIrViewModel;
+                    irDataRefresher.SetDataSource(model != null ? (object)model.OrionIrData : typeof(OrionIRData));
+                    refresher.SetDataSource(value);
+                });
+            }
         }
 
         public event EventHandler SetTime
@@ -133,7 +147,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
             // 
             // btnSetRegisterType
             // 
-            this.btnSetRegisterType.DataBindings.Add(new System.Windows.Forms.Binding("Enabled", this.bsIrData, "ActionsEnabled", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged));
+            this.btnSetRegisterType.DataBindings.Add(new System.Windows.Forms.Binding("Enabled", this.bsIrData, "ActionsEnabled", true, System.Windows.Forms.DataSourceUpdateMode.Never));
             this.btnSetRegisterType.DialogResult = System.Windows.Forms.DialogResult.Cancel;
             resources.ApplyResources(this.btnSetRegisterType, "btnSetRegisterType");
             this.btnSetRegisterType.ForeColor = System.Drawing.SystemColors.ControlText;
@@ -144,7 +158,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
             // rboEncoder
             // 
             this.rboEncoder.DataBindings.Add(new System.Windows.Forms.Binding("Checked", this.bsDataContext, "IsEncoder", true));
-            this.rboEncoder.DataBindings.Add(new System.Windows.Forms.Binding("Enabled", this.bsIrData, "ActionsEnabled", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged));
+            this.rboEncoder.DataBindings.Add(new System.Windows.Forms.Binding("Enabled", this.bsIrData, "ActionsEnabled", true, System.Windows.Forms.DataSourceUpdateMode.Never));
             resources.ApplyResources(this.rboEncoder, "rboEncoder");
             this.rboEncoder.ForeColor = System.Drawing.Color.Black;
             this.rboEncoder.Name = "rboEncoder";
@@ -152,7 +166,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
             // rboRtr
             // 
             this.rboRtr.DataBindings.Add(new System.Windows.Forms.Binding("Checked", this.bsDataContext, "IsPulse", true));
-            this.rboRtr.DataBindings.Add(new System.Windows.Forms.Binding("Enabled", this.bsIrData, "ActionsEnabled", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged));
+            this.rboRtr.DataBindings.Add(new System.Windows.Forms.Binding("Enabled", this.bsIrData, "ActionsEnabled", true, System.Windows.Forms.DataSourceUpdateMode.Never));
             resources.ApplyResources(this.rboRtr, "rboRtr");
             this.rboRtr.ForeColor = System.Drawing.Color.Black;
             this.rboRtr.Name = "rboRtr";
@@ -204,6 +218,9 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
         }
 
         private System.ComponentModel.IContainer components = null;
+
+        private BindingRefresher refresher;
+        private BindingRefresher irDataRefresher;
 
         private BindingSource bsDataContext;
         private Button btnSetDateTime;
