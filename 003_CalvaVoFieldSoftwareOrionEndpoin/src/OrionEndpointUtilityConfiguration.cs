@@ -56,6 +56,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility
             For<IStatusPanelPresenter>().Add<OrionMeAdeStatusPanelPresenter>().Named("LTE HRE");
             For<IStatusPanelPresenter>().Add<OrionMeRtrStatusPanelPresenter>().Named("LTE RTR");
             For<IStatusPanelPresenter>().Add<OrionMeMagMeterStatusPanelPresenter>().Named("LTE Mag Meter");
+            For<IStatusPanelPresenter>().Add<OrionMeRtrStatusPanelPresenter>().Named("LTE Reed Switch");
             For<IStatusPanelPresenter>().OnMissing(CreateUnknownStatusPanelPresenter);
 
             // Views.
@@ -77,6 +78,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility
             For<IOrionMeIRProgrammingAdvancedFunctionUserControl>().Use<OrionMeIRProgrammingAdvancedFunctionUserControl>();
             For<IGPSInputDialog>().Use<GPSInputDialog>();
             For<INetworkTestDialog>().Use<NetworkTestDialog>();
+            For<IOrionV5CellularAdvancedIrView>().Use<OrionV5CellularAdvancedIrView>();
         }
 
         /// <summary>
