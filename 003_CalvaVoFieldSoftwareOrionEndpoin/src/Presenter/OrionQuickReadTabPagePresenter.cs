@@ -172,11 +172,16 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
         private void OnAdvancedDetails(object sender, EventArgs e)
         {
             // A new details presenter is created for each request and disposed once Display
-            // returns.
-            using (var detailsPresenter = this.advancedDetails())
+            // returns. The dialog is made and shown on the view's thread: a modal loop on the
+            // event's worker thread would share the display with the page's loop.
+            var selected = this.serialNumber;
+            this.view.Invoke(() =>
             {
-                detailsPresenter.Display(this.serialNumber);
-            }
+                using (var detailsPresenter = this.advancedDetails())
+                {
+                    detailsPresenter.Display(selected);
+                }
+            });
         }
 
         /// <summary>
@@ -192,6 +197,9 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
         private void OnClearGrid(object sender, EventArgs e)
         {
             this.ClearGrid();
+            // The counts are those of the cleared lists, so they start again with them (as a new
+            // serial number filter does).
+            this.ResetStatistics();
         }
 
         /// <summary>

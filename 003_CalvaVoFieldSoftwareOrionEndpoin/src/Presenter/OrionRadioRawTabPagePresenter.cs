@@ -109,13 +109,24 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
 
             // Takes every even index and parses the two hex digits starting there, so "0A1B"
             // becomes the bytes 0x0A and 0x1B. A non-hex pair throws a FormatException from
-            // Convert.ToByte.
-            var messageBytes = Enumerable.Range(0, messageData.Length)
+            // Convert.ToByte, refused like the checks above (on the event's worker thread it
+            // would end the program).
+            byte[] messageBytes;
+            byte expectedResponse;
+            try
+            {
+                messageBytes = Enumerable.Range(0, messageData.Length)
                                  .Where(x => x % 2 == 0)
                                  .Select(x => Convert.ToByte(messageData.Substring(x, 2), 16))
                                  .ToArray();
 
-            var expectedResponse = Convert.ToByte(e.Value2, 16);
+                expectedResponse = Convert.ToByte(e.Value2, 16);
+            }
+            catch (FormatException)
+            {
+                TextDialog.ShowOn(view, "The data to send and the expected response message type must be hex digits: " + messageData + ", " + e.Value2, "Error Sending Command");
+                return;
+            }
 
 			// The sent bytes are echoed in green before any transceiver is tried, so they show
 			// even if every send times out.

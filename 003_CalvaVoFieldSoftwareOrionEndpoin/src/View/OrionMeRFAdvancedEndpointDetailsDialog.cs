@@ -71,24 +71,26 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
             grpFlow.Text = "Flow Rate Study";
             grpFlow.Location = new Point(12, 180);
             grpFlow.Size = new Size(400, 230);
+            // The group and its controls are parented before their bindings are added: under Mono
+            // a binding added inside a group not yet on the form never follows the data source.
+            Controls.Add(grpFlow);
             grpFlow.DataBindings.Add(new Binding("Visible", bsDataContext, "FlowRateStudyVisible", true, DataSourceUpdateMode.Never));
             var btnGetFlow = CreateButton("btnGetFlowRateStudy", "Get Results", new Point(10, 24), getFlowRateStudyEventKey);
             var btnStartFlow = CreateButton("btnStartFlowRateStudy", "Start Study", new Point(140, 24), startFlowRateStudyEventKey);
             var btnSaveFlow = CreateButton("btnSaveFlowRateStudy", "Save", new Point(270, 24), saveFlowRateStudyEventKey);
+            grpFlow.Controls.Add(btnGetFlow);
+            grpFlow.Controls.Add(btnStartFlow);
+            grpFlow.Controls.Add(btnSaveFlow);
             btnSaveFlow.DataBindings.Add(new Binding("Enabled", bsDataContext, "SaveFlowRateStudyEnabled", true, DataSourceUpdateMode.Never));
             var lblFlow = new Label();
             lblFlow.Name = "lblFlowRateStudy";
             lblFlow.Location = new Point(10, 66);
             lblFlow.Size = new Size(380, 150);
+            grpFlow.Controls.Add(lblFlow);
             var flowBinding = new Binding("Text", bsDataContext, "FirstFlowStudyResult", true, DataSourceUpdateMode.Never);
             flowBinding.Format += (sender, e) => e.Value = FormatFlowRateResults(e.Value as FlowRateResults);
             lblFlow.DataBindings.Add(flowBinding);
             lblFlow.DataBindings.Add(new Binding("Visible", bsDataContext, "FlowRateVisible", true, DataSourceUpdateMode.Never));
-            grpFlow.Controls.Add(btnGetFlow);
-            grpFlow.Controls.Add(btnStartFlow);
-            grpFlow.Controls.Add(btnSaveFlow);
-            grpFlow.Controls.Add(lblFlow);
-            Controls.Add(grpFlow);
 
             foreach (var button in new[] { btnStatus, btnVersion, btnLocation, btnGetFlow, btnStartFlow })
             {

@@ -60,14 +60,14 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
             chkUnique.DataBindings.Add(new Binding("Checked", bsDataContext, "Unique", true, DataSourceUpdateMode.OnPropertyChanged));
             chkUnique.DataBindings.Add(new Binding("Enabled", bsDataContext, "UniqueEnabled", true, DataSourceUpdateMode.Never));
 
-            var lblTotalCaption = CreateLabel("Total Count", new Point(360, 6), 110);
-            lblTotalCount = CreateLabel(string.Empty, new Point(470, 6), 70);
+            var lblTotalCaption = CreateLabel("Total Count", new Point(360, 6), 125);
+            lblTotalCount = CreateLabel(string.Empty, new Point(485, 6), 55);
             lblTotalCount.Name = "lblTotalCount";
             lblTotalCount.DataBindings.Add(new Binding("Text", bsDataContext, "TotalCount", true, DataSourceUpdateMode.Never));
 
-            lblSerialNumberCountText = CreateLabel(string.Empty, new Point(360, 26), 110);
+            lblSerialNumberCountText = CreateLabel(string.Empty, new Point(360, 26), 125);
             lblSerialNumberCountText.DataBindings.Add(new Binding("Text", bsDataContext, "SerialNumberCountText", true, DataSourceUpdateMode.Never));
-            lblSerialNumberCount = CreateLabel(string.Empty, new Point(470, 26), 70);
+            lblSerialNumberCount = CreateLabel(string.Empty, new Point(485, 26), 55);
             lblSerialNumberCount.Name = "lblSerialNumberCount";
             lblSerialNumberCount.DataBindings.Add(new Binding("Text", bsDataContext, "SerialNumberCount", true, DataSourceUpdateMode.Never));
 

@@ -29,6 +29,8 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
             bsDataContext = new BindingSource();
             bsDataContext.DataSource = typeof(OrionRadioRawTabPageViewModel);
             refresher = new BindingRefresher(this, bsDataContext);
+            // The layout below is for this size; the anchors keep it when the page is resized.
+            Size = new Size(960, 470);
 
             var lblSource = CreateLabel("Source S/N", new Point(8, 12), 90);
             txtSource = new TextBox();

@@ -97,6 +97,51 @@ namespace CalvaVo.FieldSoftware.Tests.QuickRead
             }
         }
 
+        [Fact]
+        public void SaveWritesTheShownRowsToATimestampedCsvAndClearEmptiesRowsAndCounts()
+        {
+            using (var rig = new Rig())
+            {
+                rig.Page.Raise("ToggleOrionMe");
+                var core = rig.Link("OrionMe").Core;
+                core.SendMobileMessages();
+                core.SendMobileMessages();
+                Assert.True(rig.WaitFor(() => rig.Model.Readings.Count == 6));
+
+                // Unique view: one row per serial; all view (a second later: a new file name)
+                // every message.
+                var unique = Save(rig);
+                Thread.Sleep(1100);
+                rig.Model.Unique = false;
+                var all = Save(rig);
+                Assert.Equal(4, unique.Length);
+                Assert.Equal(7, all.Length);
+                Assert.StartsWith("S/N, Curr Reading, Midnight Reading", unique[0]);
+                Assert.Equal(new[] { "40123456", "40123458", "71234567" }, unique.Skip(1).Select(l => l.Split(',')[0]).OrderBy(s => s).ToArray());
+                Assert.StartsWith("40123456,45679,45678,", all.Last());
+
+                rig.Page.Raise("ClearGrid");
+                Assert.Empty(rig.Model.Readings);
+                Assert.Empty(rig.Model.UniqueReadings);
+                Assert.Null(rig.Model.TotalCount);
+                Assert.Null(rig.Model.SerialNumberCount);
+                Assert.False(rig.Model.EnableSave);
+            }
+        }
+
+        private static string[] Save(Rig rig)
+        {
+            var folder = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "ORION");
+            var saved = DateTime.Now;
+            rig.Page.Raise("Save");
+            var file = System.IO.Path.Combine(folder, saved.ToString("s").Replace(':', '-') + " Quick Reads.csv");
+            if (!System.IO.File.Exists(file))
+            {
+                file = System.IO.Path.Combine(folder, saved.AddSeconds(1).ToString("s").Replace(':', '-') + " Quick Reads.csv");
+            }
+            return System.IO.File.ReadAllLines(file);
+        }
+
         private sealed class Rig : IDisposable
         {
             private readonly Dictionary<string, Link> links = new Dictionary<string, Link>();
