@@ -22,6 +22,7 @@ namespace TransceiverStandIn
         private readonly object writeLock = new object();
         private Timer mobileTimer, keepAliveTimer;
         private volatile bool stopped;
+        private volatile bool channelsSetUp;
 
         public TransceiverCore(Stream stream, IList<RadioEndpoint> endpoints)
         {
@@ -38,7 +39,7 @@ namespace TransceiverStandIn
         public void StartPeriodic(int mobileIntervalMs, int keepAliveIntervalMs)
         {
             if (mobileIntervalMs > 0)
-                mobileTimer = new Timer(s => SafeSend(SendMobileMessages), null, mobileIntervalMs, mobileIntervalMs);
+                mobileTimer = new Timer(s => SafeSend(SendHeardMessages), null, mobileIntervalMs, mobileIntervalMs);
             if (keepAliveIntervalMs > 0)
                 keepAliveTimer = new Timer(s => SafeSend(SendKeepAlive), null, keepAliveIntervalMs, keepAliveIntervalMs);
         }
@@ -60,9 +61,18 @@ namespace TransceiverStandIn
             Dispose();
         }
 
-        public void SendMobileMessages()
+        /// <summary>
+        /// What this link's receiver hears: ME messages once the host has set up its channels (the ME
+        /// device's start step), else CE messages, so that ME and CE devices each hear their own.
+        /// </summary>
+        public void SendHeardMessages()
         {
-            foreach (var endpoint in Endpoints)
+            SendMobileMessages(endpoint => endpoint.IsCe != channelsSetUp);
+        }
+
+        public void SendMobileMessages(Func<RadioEndpoint, bool> heard = null)
+        {
+            foreach (var endpoint in Endpoints.Where(heard ?? (endpoint => true)))
             {
                 endpoint.Reading += 1;
                 if (endpoint.IsCe)
@@ -79,6 +89,8 @@ namespace TransceiverStandIn
 
         public void Handle(HostCommand command)
         {
+            if (command.Kind == 0x43 && command.ChecksumOk)
+                channelsSetUp = true;
             if (command.Kind == 0xB4)
             {
                 // Transceiver bootload: answered with its own opcode.
