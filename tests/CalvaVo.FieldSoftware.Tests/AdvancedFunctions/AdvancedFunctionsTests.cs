@@ -1,17 +1,11 @@
 using System;
-using System.Collections;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Windows.Forms;
-using CalvaVo.FieldSoftware.Communications;
 using CalvaVo.FieldSoftware.Orion;
 using CalvaVo.FieldSoftware.OrionEndpointUtility.Model;
 using CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter;
 using CalvaVo.FieldSoftware.OrionEndpointUtility.View;
-using CalvaVo.FieldSoftware.View;
 using EndpointStandIn;
 using Xunit;
 
@@ -21,8 +15,15 @@ namespace CalvaVo.FieldSoftware.Tests.AdvancedFunctions
     /// The ME advanced functions (flow-rate study, endpoint time, GPS location, Make ADE/ELCD,
     /// meter type and units) through their presenters against the ME endpoint stand-in.
     /// </summary>
-    public class AdvancedFunctionsTests
+    public class AdvancedFunctionsTests : IDisposable
     {
+        private readonly List<MeEndpointRig> rigs = new List<MeEndpointRig>();
+
+        public void Dispose()
+        {
+            foreach (var rig in rigs) rig.Dispose();
+        }
+
         [Fact]
         public void StartGetAndSaveFlowRateStudyOfBothUnits()
         {
@@ -34,7 +35,7 @@ namespace CalvaVo.FieldSoftware.Tests.AdvancedFunctions
             {
                 presenter.Attach(Read(coms));
 
-                Answering("OK", () => view.Raise("StartFlowRateStudy"));
+                Dialogs.Answering(() => view.Raise("StartFlowRateStudy"), "OK");
                 Assert.NotEqual(0u, BitConverter.ToUInt32(state.Registers["FlowStudyStart"], 0));
 
                 // An hour and a bit into the study: four 15-minute intervals.
@@ -66,7 +67,7 @@ namespace CalvaVo.FieldSoftware.Tests.AdvancedFunctions
                 try
                 {
                     var before = kept != null ? System.Xml.Linq.XElement.Load(file.FullName).Elements("FlowRateStudy").Count() : 0;
-                    Answering("OK", () => view.Raise("SaveFlowRateStudy"));
+                    Dialogs.Answering(() => view.Raise("SaveFlowRateStudy"), "OK");
                     file.Refresh();
                     Assert.Equal(before + 2, System.Xml.Linq.XElement.Load(file.FullName).Elements("FlowRateStudy").Count());
                     Assert.False(view.Model.SaveFlowRateStudyEnabled);
@@ -190,17 +191,17 @@ namespace CalvaVo.FieldSoftware.Tests.AdvancedFunctions
                 Assert.True(view.Model.MakeElcdVisible);
                 Assert.False(view.Model.MakeAdeVisible);
 
-                Answering("No", () => view.Raise("MakeElcd"));
+                Dialogs.Answering(() => view.Raise("MakeElcd"), "No");
                 Assert.Equal((byte)EndpointType.ADE, state.Units[0].ExtendedStatus[1]);
                 Assert.Empty(published);
 
-                Answering("Yes", () => view.Raise("MakeElcd"));
+                Dialogs.Answering(() => view.Raise("MakeElcd"), "Yes");
                 Assert.Equal((byte)EndpointType.ELCD, state.Units[0].ExtendedStatus[1]);
                 Assert.Single(published);
 
                 presenter.Attach(Read(coms));
                 Assert.True(view.Model.MakeAdeVisible);
-                Answering("Yes", () => view.Raise("MakeAde"));
+                Dialogs.Answering(() => view.Raise("MakeAde"), "Yes");
                 Assert.Equal((byte)EndpointType.ADE, state.Units[0].ExtendedStatus[1]);
             }
         }
@@ -239,10 +240,12 @@ namespace CalvaVo.FieldSoftware.Tests.AdvancedFunctions
 
         #region Rig
 
-        private static Func<IOrionMeIRCommunications> Coms(MeEndpointState state)
+        /// <summary>The ME stand-in on a rig that lives until the test ends; a fresh IR session per call.</summary>
+        private Func<IOrionMeIRCommunications> Coms(MeEndpointState state)
         {
-            var endpoint = new MeEndpoint(state);
-            return () => new OrionMeIRCommunications(new ProcessLink(endpoint));
+            var rig = new MeEndpointRig(state);
+            rigs.Add(rig);
+            return () => new OrionMeIRCommunications(rig.CreateLink());
         }
 
         private static OrionIRData Read(Func<IOrionMeIRCommunications> coms)
@@ -253,111 +256,6 @@ namespace CalvaVo.FieldSoftware.Tests.AdvancedFunctions
                 OrionMeIRProgrammingPresenter.Read(c, data);
             }
             return data;
-        }
-
-        /// <summary>
-        /// Runs action; each TextDialog it shows is answered with the button of that text.
-        /// </summary>
-        private static void Answering(string button, Action action)
-        {
-            using (var timer = new Timer { Interval = 100 })
-            {
-                timer.Tick += (sender, e) =>
-                {
-                    foreach (var dialog in Application.OpenForms.OfType<TextDialog>().ToList())
-                    {
-                        var target = Find(dialog).FirstOrDefault(b => b.Text == button);
-                        if (target != null)
-                        {
-                            target.PerformClick();
-                        }
-                    }
-                };
-                timer.Start();
-                action();
-            }
-        }
-
-        private static IEnumerable<Button> Find(Control control)
-        {
-            foreach (Control child in control.Controls)
-            {
-                var button = child as Button;
-                if (button != null) yield return button;
-                foreach (var inner in Find(child)) yield return inner;
-            }
-        }
-
-        /// <summary>The program's side of the IR head, answered in-process by the stand-in's core.</summary>
-        private sealed class ProcessLink : ISuspendedCommunications
-        {
-            private readonly MeEndpoint endpoint;
-            private readonly BlockingCollection<byte> incoming = new BlockingCollection<byte>();
-            private readonly object locker = new object();
-
-            public ProcessLink(MeEndpoint endpoint)
-            {
-                this.endpoint = endpoint;
-            }
-
-            public string Address { get { return "process"; } }
-            public object Locker { get { return locker; } }
-            public int WakeupDelay { get; set; }
-            public IWakupSender WakeupSender { set { } }
-
-            public int ReadByte()
-            {
-                byte b;
-                if (!incoming.TryTake(out b, 1000)) throw new TimeoutException();
-                return b;
-            }
-
-            public int Read(byte[] buffer, int offset, int count)
-            {
-                int n = 0;
-                byte b;
-                if (count == 0) return 0;
-                if (!incoming.TryTake(out b, 1000)) throw new TimeoutException();
-                buffer[offset + n++] = b;
-                while (n < count && incoming.TryTake(out b)) buffer[offset + n++] = b;
-                return n;
-            }
-
-            public void Write(byte[] buffer)
-            {
-                int i = Array.IndexOf(buffer, (byte)0xB4);
-                if (i < 0)
-                {
-                    if (buffer.Length > 0 && buffer[buffer.Length - 1] == 0x95) Reply(MeIRFrame.BuildReply(0, new byte[0]));
-                    return;
-                }
-                var body = buffer.Skip(i + 3).Take(buffer[i + 1] - 2).ToArray();
-                var reply = endpoint.Process(buffer[i + 2], body);
-                if (reply != null) Reply(MeIRFrame.BuildReply(buffer[i + 2], reply));
-            }
-
-            private void Reply(byte[] bytes)
-            {
-                foreach (var b in bytes) incoming.Add(b);
-            }
-
-            public event EventHandler ConnectionClosed { add { } remove { } }
-            public event EventHandler<EventArgs<byte[]>> DataReceived { add { } remove { } }
-
-            public void Dispose() { }
-        }
-
-        private class FakeView : IChildView
-        {
-            public void Invoke(Action action) { action(); }
-            public void Add(IList controls) { }
-            public void Remove() { }
-            public void Dispose() { }
-            public void AddKeyHandler(KeyHandlerType type, Func<bool> action, int keyCount, params char[] keysPressed) { }
-            public void AddKeyHandler(KeyHandlerType type, Func<bool> action, params char[] keysPressed) { }
-            public void AddKeyHandler(KeyHandlerType type, Action action, int keyCount, params char[] keysPressed) { }
-            public void AddKeyHandler(KeyHandlerType type, Action action, params char[] keysPressed) { }
-            public void ChangeCulture(CultureInfo culture) { }
         }
 
         private sealed class FakeAdvancedView : FakeView, IOrionMeIRProgrammingAdvancedFunctionUserControl
@@ -380,18 +278,23 @@ namespace CalvaVo.FieldSoftware.Tests.AdvancedFunctions
             public event EventHandler StartFlowRateStudy { add { On("StartFlowRateStudy", value); } remove { } }
         }
 
-        private sealed class FakeGpsDialog : IGPSInputDialog
+        /// <summary>A dialog's view: Display runs OnDisplay; Model is the view model the presenter bound.</summary>
+        private abstract class FakeDialog<TModel> where TModel : class
         {
-            public GPSInputViewModel Model { get; private set; }
+            public TModel Model { get; private set; }
             public Action OnDisplay { get; set; }
-            public int Closed { get; private set; }
-            public object DataContext { set { Model = value as GPSInputViewModel ?? Model; } }
+            public object DataContext { set { Model = value as TModel ?? Model; } }
             public void Invoke(Action action) { action(); }
+            public void Dispose() { }
+        }
+
+        private sealed class FakeGpsDialog : FakeDialog<GPSInputViewModel>, IGPSInputDialog
+        {
+            public int Closed { get; private set; }
             public bool Display() { OnDisplay(); return Closed > 0; }
             public void Close() { Closed++; }
             public void RaiseOK() { OK(this, EventArgs.Empty); }
             public event EventHandler OK;
-            public void Dispose() { }
         }
 
         private sealed class FakeAdePanel : FakeView, IOrionMeAdeStatusPanel
@@ -402,18 +305,13 @@ namespace CalvaVo.FieldSoftware.Tests.AdvancedFunctions
             public event EventHandler ChangeMeterInformation;
         }
 
-        private sealed class FakeMeterTypeDialog : IChangeMeterTypeAndUnitsDialog
+        private sealed class FakeMeterTypeDialog : FakeDialog<ChangeMeterTypeAndUnitsViewModel>, IChangeMeterTypeAndUnitsDialog
         {
-            public ChangeMeterTypeAndUnitsViewModel Model { get; private set; }
-            public Action OnDisplay { get; set; }
             public bool Accepted { get; private set; }
-            public object DataContext { set { Model = value as ChangeMeterTypeAndUnitsViewModel ?? Model; } }
-            public void Invoke(Action action) { action(); }
             public bool Display() { OnDisplay(); return Accepted; }
             public void Ok() { Accepted = true; }
             public void RaiseProgram() { Program(this, EventArgs.Empty); }
             public event EventHandler Program;
-            public void Dispose() { }
         }
 
         #endregion

@@ -1,11 +1,6 @@
 using System;
-using System.Collections.Concurrent;
-using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Text;
-using System.Threading;
-using CalvaVo.FieldSoftware.Communications;
 using CalvaVo.FieldSoftware.Orion;
 using EndpointStandIn;
 using Xunit;
@@ -63,8 +58,8 @@ namespace CalvaVo.FieldSoftware.Tests.Ce
         {
             var state = CeEndpointState.CreateDefault((int)EndpointType.GasIntegral, 70123456, 12345);
             state.Status |= 0x80; // tamper
-            using (var rig = new StandInRig(state))
-            using (var coms = new OrionCeIRCommunications(rig.Link))
+            using (var rig = new CeEndpointRig(state))
+            using (var coms = new OrionCeIRCommunications(rig.CreateLink()))
             {
                 var status = coms.GetStatus();
                 var gas = Assert.IsType<CeGasStatus>(status);
@@ -102,8 +97,8 @@ namespace CalvaVo.FieldSoftware.Tests.Ce
         {
             var state = CeEndpointState.CreateDefault((int)EndpointType.GasIntegral, 70123456, 12345);
             state.ProfileCount = 50;
-            using (var rig = new StandInRig(state))
-            using (var coms = new OrionCeIRCommunications(rig.Link))
+            using (var rig = new CeEndpointRig(state))
+            using (var coms = new OrionCeIRCommunications(rig.CreateLink()))
             {
                 Assert.True(coms.GetProfilingAbility());
                 Assert.Equal(15, coms.GetProfileInterval());
@@ -114,79 +109,6 @@ namespace CalvaVo.FieldSoftware.Tests.Ce
                 Assert.Equal(12345u, reads.Last().FullReading);
                 Assert.Equal(TimeSpan.FromMinutes(15), reads[1].ReadingDate.Value - reads[0].ReadingDate.Value);
             }
-        }
-
-        /// <summary>The CE stand-in core on a thread, joined to the program by an in-memory pipe.</summary>
-        private sealed class StandInRig : IDisposable
-        {
-            private readonly CeEndpoint endpoint;
-            private readonly BlockingCollection<byte> toEndpoint = new BlockingCollection<byte>();
-            private readonly BlockingCollection<byte> fromEndpoint = new BlockingCollection<byte>();
-            private readonly Thread thread;
-
-            public StandInRig(CeEndpointState state)
-            {
-                endpoint = new CeEndpoint(state) { RequireWakeup = true, FrameGap = TimeSpan.FromMilliseconds(20) };
-                var stream = new PipeStream(toEndpoint, fromEndpoint);
-                thread = new Thread(() => endpoint.Run(stream, stream)) { IsBackground = true };
-                thread.Start();
-                Link = new PipeLink(fromEndpoint, toEndpoint);
-            }
-
-            public PipeLink Link { get; private set; }
-
-            public void Dispose()
-            {
-                endpoint.Stop();
-                toEndpoint.CompleteAdding();
-                thread.Join(2000);
-            }
-        }
-
-        /// <summary>Answers each write with the next canned reply; reads past the end give -1 / 0.</summary>
-        private sealed class ScriptedLink : IRawCommunications
-        {
-            private readonly Queue<byte[]> replies;
-            private readonly Queue<byte> pending = new Queue<byte>();
-
-            public ScriptedLink(params byte[][] replies)
-            {
-                this.replies = new Queue<byte[]>(replies);
-            }
-
-            public int Writes { get; private set; }
-
-            public void Feed(byte[] bytes)
-            {
-                foreach (var b in bytes) pending.Enqueue(b);
-            }
-
-            public string Address { get { return "scripted"; } }
-            public object Locker { get { return this; } }
-
-            public int ReadByte()
-            {
-                return pending.Count > 0 ? pending.Dequeue() : -1;
-            }
-
-            public int Read(byte[] buffer, int offset, int count)
-            {
-                if (pending.Count == 0) throw new TimeoutException();
-                int n = 0;
-                while (n < count && pending.Count > 0) buffer[offset + n++] = pending.Dequeue();
-                return n;
-            }
-
-            public void Write(byte[] buffer)
-            {
-                Writes++;
-                if (replies.Count > 0) Feed(replies.Dequeue());
-            }
-
-            public event EventHandler ConnectionClosed { add { } remove { } }
-            public event EventHandler<EventArgs<byte[]>> DataReceived { add { } remove { } }
-
-            public void Dispose() { }
         }
     }
 }

@@ -1,21 +1,12 @@
 using System;
-using System.Collections;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.Drawing;
-using System.Globalization;
-using System.IO;
 using System.Linq;
-using System.Threading;
 using System.Windows.Forms;
-using CalvaVo.FieldSoftware.Communications;
 using CalvaVo.FieldSoftware.Model;
 using CalvaVo.FieldSoftware.Orion;
-using CalvaVo.FieldSoftware.OrionEndpointUtility;
 using CalvaVo.FieldSoftware.OrionEndpointUtility.Model;
 using CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter;
 using CalvaVo.FieldSoftware.OrionEndpointUtility.View;
-using CalvaVo.FieldSoftware.View;
 using EndpointStandIn;
 using Xunit;
 
@@ -39,7 +30,7 @@ namespace CalvaVo.FieldSoftware.Tests.CeProgramming
             var panels = new List<string>();
             var view = new FakePage();
 
-            using (var rig = new StandInRig(state))
+            using (var rig = new CeEndpointRig(state))
             using (var page = new OrionIRProgrammingPagePresenter(view, new Mediator(),
                 () => { throw new TimeoutException("no ME endpoint here"); },
                 () => new OrionCeIRCommunications(rig.CreateLink()),
@@ -111,7 +102,7 @@ namespace CalvaVo.FieldSoftware.Tests.CeProgramming
             var dialog = new FakeDriveCircleDialog();
             var panel = new FakeGasPanel();
 
-            using (var rig = new StandInRig(state))
+            using (var rig = new CeEndpointRig(state))
             {
                 var data = new OrionIRData();
                 using (var coms = new OrionCeIRCommunications(rig.CreateLink()))
@@ -196,39 +187,6 @@ namespace CalvaVo.FieldSoftware.Tests.CeProgramming
             public object DataContext { set { } }
             public void RaiseChangeMeterInformation() { ChangeMeterInformation(this, EventArgs.Empty); }
             public event EventHandler ChangeMeterInformation;
-        }
-
-        /// <summary>The CE stand-in core on a thread, joined to the program by an in-memory pipe.</summary>
-        private sealed class StandInRig : IDisposable
-        {
-            private readonly CeEndpoint endpoint;
-            private readonly BlockingCollection<byte> toEndpoint = new BlockingCollection<byte>();
-            private readonly BlockingCollection<byte> fromEndpoint = new BlockingCollection<byte>();
-            private readonly Thread thread;
-
-            public StandInRig(CeEndpointState state)
-            {
-                endpoint = new CeEndpoint(state) { RequireWakeup = true, FrameGap = TimeSpan.FromMilliseconds(20) };
-                var stream = new PipeStream(toEndpoint, fromEndpoint);
-                thread = new Thread(() => endpoint.Run(stream, stream)) { IsBackground = true };
-                thread.Start();
-                Link = new PipeLink(fromEndpoint, toEndpoint);
-            }
-
-            public PipeLink Link { get; private set; }
-
-            /// <summary>A fresh link per IR session, as the program opens the port per action.</summary>
-            public ISuspendedCommunications CreateLink()
-            {
-                return new PipeLink(fromEndpoint, toEndpoint);
-            }
-
-            public void Dispose()
-            {
-                endpoint.Stop();
-                toEndpoint.CompleteAdding();
-                thread.Join(2000);
-            }
         }
 
         #endregion

@@ -1,20 +1,13 @@
 using System;
-using System.Collections;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.Drawing;
-using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using CalvaVo.FieldSoftware.Communications;
 using CalvaVo.FieldSoftware.Model;
 using CalvaVo.FieldSoftware.Orion;
 using CalvaVo.FieldSoftware.OrionEndpointUtility;
 using CalvaVo.FieldSoftware.OrionEndpointUtility.Model;
 using CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter;
-using CalvaVo.FieldSoftware.OrionEndpointUtility.View;
-using CalvaVo.FieldSoftware.View;
 using EndpointStandIn;
 using Xunit;
 
@@ -40,7 +33,7 @@ namespace CalvaVo.FieldSoftware.Tests.IRProgramming
             var panels = new List<string>();
             var view = new FakePage();
 
-            using (var rig = new MeRig(state))
+            using (var rig = new MeEndpointRig(state))
             using (var page = new OrionIRProgrammingPagePresenter(view, new Mediator(),
                 () => new OrionMeIRCommunications(rig.CreateLink()),
                 () => { throw new TimeoutException("no CE endpoint here"); },
@@ -152,76 +145,7 @@ namespace CalvaVo.FieldSoftware.Tests.IRProgramming
             Assert.Equal("ME Dual ELCD", dualElcd.GetEndpointTypeString(40123456));
         }
 
-        #region Rig and fakes
-
-        /// <summary>The ME stand-in core on an in-memory pipe.</summary>
-        private sealed class MeRig : IDisposable
-        {
-            private readonly MeEndpoint endpoint;
-            private readonly BlockingCollection<byte> toEndpoint = new BlockingCollection<byte>();
-            private readonly BlockingCollection<byte> fromEndpoint = new BlockingCollection<byte>();
-            private readonly Thread thread;
-
-            public MeRig(MeEndpointState state)
-            {
-                endpoint = new MeEndpoint(state) { RequireWakeup = true };
-                var stream = new PipeStream(toEndpoint, fromEndpoint);
-                thread = new Thread(() => endpoint.Run(stream, stream)) { IsBackground = true };
-                thread.Start();
-            }
-
-            /// <summary>A fresh IR session, as each CreateIRSerialCommunications is.</summary>
-            public ISuspendedCommunications CreateLink()
-            {
-                return new PipeLink(fromEndpoint, toEndpoint);
-            }
-
-            public void Dispose()
-            {
-                endpoint.Stop();
-                toEndpoint.CompleteAdding();
-                thread.Join(2000);
-            }
-        }
-
-        /// <summary>Answers each write with the next canned reply; reads past the end give -1 / time out.</summary>
-        private class ScriptedLink : IRawCommunications
-        {
-            private readonly Queue<byte[]> replies;
-            private readonly Queue<byte> pending = new Queue<byte>();
-
-            public ScriptedLink(params byte[][] replies)
-            {
-                this.replies = new Queue<byte[]>(replies);
-            }
-
-            public void Feed(byte[] bytes)
-            {
-                foreach (var b in bytes) pending.Enqueue(b);
-            }
-
-            public string Address { get { return "scripted"; } }
-            public object Locker { get { return this; } }
-            public virtual int ReadByte() { return pending.Count > 0 ? pending.Dequeue() : -1; }
-
-            public virtual int Read(byte[] buffer, int offset, int count)
-            {
-                if (pending.Count == 0) throw new TimeoutException();
-                int n = 0;
-                while (n < count && pending.Count > 0) buffer[offset + n++] = pending.Dequeue();
-                return n;
-            }
-
-            public void Write(byte[] buffer)
-            {
-                if (replies.Count > 0) Feed(replies.Dequeue());
-            }
-
-            public void Dispose() { }
-
-            public event EventHandler ConnectionClosed { add { } remove { } }
-            public event EventHandler<EventArgs<byte[]>> DataReceived { add { } remove { } }
-        }
+        #region Fakes
 
         /// <summary>A serial port with nothing on the line: every read times out.</summary>
         private sealed class SilentLink : ScriptedLink

@@ -1,19 +1,12 @@
 using System;
-using System.Collections;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Threading;
-using CalvaVo.FieldSoftware.Communications;
 using CalvaVo.FieldSoftware.Model;
 using CalvaVo.FieldSoftware.Orion;
 using CalvaVo.FieldSoftware.Orion.MeIRCommands;
 using CalvaVo.FieldSoftware.OrionEndpointUtility.Model;
 using CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter;
-using CalvaVo.FieldSoftware.OrionEndpointUtility.View;
-using CalvaVo.FieldSoftware.View;
 using EndpointStandIn;
 using Xunit;
 
@@ -27,11 +20,11 @@ namespace CalvaVo.FieldSoftware.Tests.ProfileExtraction
             var state = CeEndpointState.CreateDefault((int)EndpointType.GasIntegral, 70123456, 12345);
             state.ProfileCount = 60;
             state.Status |= 0x80; // tamper
-            using (var rig = new StandInRig(state))
+            using (var rig = new CeEndpointRig(state))
             {
-                var view = new FakePage();
+                var view = new ProfilePage();
                 var presenter = new OrionProfileExtractionPagePresenter(view,
-                    () => new OrionCeIRCommunications(rig.Link), null, null, CreateSettings());
+                    () => new OrionCeIRCommunications(rig.CreateLink()), null, null, CreateSettings());
                 var model = presenter.Model;
                 Assert.Equal(ProfileExtractionMode.OrionCEIR, model.CommunicationMode);
                 Assert.False(model.ClearDataVisible);
@@ -94,7 +87,7 @@ namespace CalvaVo.FieldSoftware.Tests.ProfileExtraction
             Assert.Equal(raw.ToArray(), written.ToArray());
 
             // Blocks run from 0 to MaxBlockNumber; one past it is refused before anything is sent.
-            var link = new CountingLink();
+            var link = new ScriptedLink();
             var command = new HistoricalDataCommand(link);
             Assert.Equal(command.MaxBlockNumber, command.GetAvailableBlocks());
             Assert.Throws<ApplicationException>(() => command.Get(Unit.First, (ushort)(command.MaxBlockNumber + 1)));
@@ -187,74 +180,5 @@ namespace CalvaVo.FieldSoftware.Tests.ProfileExtraction
         {
             return new EndpointUtilitySettings(new Settings(new Mediator()), new GasDriveCircle[0], new TestCircle[0]);
         }
-
-        private sealed class FakePage : IOrionProfileExtractionPage
-        {
-            public ProfileDataGraph LastGraph { get; private set; }
-            public object DataContext { set { } }
-            public string SerialNumberText { get { return "40123456"; } }
-            public string GraphUnit { get { return "Gallons"; } }
-            public void ShowGraph(ProfileDataGraph graph, string period) { LastGraph = graph; }
-            public void ShowSavedFiles(FileTreeViewModel files) { }
-            public void RaiseMode(ProfileExtractionMode mode) { ModeChanged(this, new EventArgs<ProfileExtractionMode>(mode)); }
-            public event EventHandler<EventArgs<ProfileExtractionMode>> ModeChanged;
-            public event EventHandler Extract { add { } remove { } }
-            public event EventHandler Cancel { add { } remove { } }
-            public event EventHandler Save { add { } remove { } }
-            public event EventHandler ClearData { add { } remove { } }
-            public event EventHandler<EventArgs<DateTime>> SelectedDateChanged { add { } remove { } }
-            public event EventHandler<EventArgs<string>> SelectedPeriodChanged { add { } remove { } }
-            public event EventHandler GraphUnitChanged { add { } remove { } }
-            public void Invoke(Action action) { action(); }
-            public void Add(IList controls) { }
-            public void Remove() { }
-            public void Dispose() { }
-            public void AddKeyHandler(KeyHandlerType type, Func<bool> action, int keyCount, params char[] keysPressed) { }
-            public void AddKeyHandler(KeyHandlerType type, Func<bool> action, params char[] keysPressed) { }
-            public void AddKeyHandler(KeyHandlerType type, Action action, int keyCount, params char[] keysPressed) { }
-            public void AddKeyHandler(KeyHandlerType type, Action action, params char[] keysPressed) { }
-            public void ChangeCulture(CultureInfo culture) { }
-        }
-
-        private sealed class CountingLink : IRawCommunications
-        {
-            public int Writes { get; private set; }
-            public string Address { get { return "none"; } }
-            public object Locker { get { return this; } }
-            public int ReadByte() { throw new TimeoutException(); }
-            public int Read(byte[] buffer, int offset, int count) { throw new TimeoutException(); }
-            public void Write(byte[] buffer) { Writes++; }
-            public event EventHandler ConnectionClosed { add { } remove { } }
-            public event EventHandler<EventArgs<byte[]>> DataReceived { add { } remove { } }
-            public void Dispose() { }
-        }
-
-        // The CE stand-in core on a thread joined to the program by an in-memory pipe (as in Ce/CeIRProtocolTests).
-        private sealed class StandInRig : IDisposable
-        {
-            private readonly CeEndpoint endpoint;
-            private readonly BlockingCollection<byte> toEndpoint = new BlockingCollection<byte>();
-            private readonly BlockingCollection<byte> fromEndpoint = new BlockingCollection<byte>();
-            private readonly Thread thread;
-
-            public StandInRig(CeEndpointState state)
-            {
-                endpoint = new CeEndpoint(state) { RequireWakeup = true, FrameGap = TimeSpan.FromMilliseconds(20) };
-                var stream = new PipeStream(toEndpoint, fromEndpoint);
-                thread = new Thread(() => endpoint.Run(stream, stream)) { IsBackground = true };
-                thread.Start();
-                Link = new PipeLink(fromEndpoint, toEndpoint);
-            }
-
-            public PipeLink Link { get; private set; }
-
-            public void Dispose()
-            {
-                endpoint.Stop();
-                toEndpoint.CompleteAdding();
-                thread.Join(2000);
-            }
-        }
-
     }
 }

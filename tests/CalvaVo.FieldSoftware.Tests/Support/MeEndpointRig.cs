@@ -1,45 +1,27 @@
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
 using System.Windows.Forms;
-using CalvaVo.FieldSoftware.Communications;
 using CalvaVo.FieldSoftware.View;
 using EndpointStandIn;
 
 namespace CalvaVo.FieldSoftware.Tests
 {
     /// <summary>The ME stand-in core on its own thread, joined to the program by an in-memory pipe.</summary>
-    internal sealed class MeEndpointRig : IDisposable
+    internal sealed class MeEndpointRig : EndpointRig
     {
-        private readonly MeEndpoint endpoint;
-        private readonly BlockingCollection<byte> toEndpoint = new BlockingCollection<byte>();
-        private readonly BlockingCollection<byte> fromEndpoint = new BlockingCollection<byte>();
-        private readonly Thread thread;
-
         public MeEndpointRig(MeEndpointState state)
+            : this(new MeEndpoint(state) { RequireWakeup = true })
         {
-            endpoint = new MeEndpoint(state) { RequireWakeup = true };
-            var stream = new PipeStream(toEndpoint, fromEndpoint);
-            thread = new Thread(() => endpoint.Run(stream, stream)) { IsBackground = true };
-            thread.Start();
         }
 
-        public MeEndpoint Endpoint { get { return endpoint; } }
-
-        /// <summary>A fresh IR session, as each IR head port opened by the program is.</summary>
-        public ISuspendedCommunications CreateLink()
+        private MeEndpointRig(MeEndpoint endpoint)
+            : base(endpoint.Run, endpoint.Stop)
         {
-            return new PipeLink(fromEndpoint, toEndpoint);
+            Endpoint = endpoint;
         }
 
-        public void Dispose()
-        {
-            endpoint.Stop();
-            toEndpoint.CompleteAdding();
-            thread.Join(2000);
-        }
+        public MeEndpoint Endpoint { get; private set; }
     }
 
     /// <summary>Answers the TextDialogs an action shows (on the test's thread) with the first of the given buttons each has.</summary>

@@ -1,22 +1,7 @@
 using System;
-using System.Collections;
 using System.Collections.Concurrent;
-using System.Collections.Generic;
-using System.Drawing;
-using System.Globalization;
 using System.IO;
-using System.Linq;
-using System.Threading;
 using CalvaVo.FieldSoftware.Communications;
-using CalvaVo.FieldSoftware.Model;
-using CalvaVo.FieldSoftware.Orion;
-using CalvaVo.FieldSoftware.OrionEndpointUtility;
-using CalvaVo.FieldSoftware.OrionEndpointUtility.Model;
-using CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter;
-using CalvaVo.FieldSoftware.OrionEndpointUtility.View;
-using CalvaVo.FieldSoftware.View;
-using EndpointStandIn;
-using Xunit;
 
 namespace CalvaVo.FieldSoftware.Tests
 {

@@ -1,20 +1,11 @@
 using System;
-using System.Collections;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.Drawing;
-using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Threading;
-using CalvaVo.FieldSoftware.Communications;
 using CalvaVo.FieldSoftware.Model;
 using CalvaVo.FieldSoftware.Orion;
-using CalvaVo.FieldSoftware.OrionEndpointUtility;
 using CalvaVo.FieldSoftware.OrionEndpointUtility.Model;
 using CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter;
-using CalvaVo.FieldSoftware.OrionEndpointUtility.View;
-using CalvaVo.FieldSoftware.View;
 using EndpointStandIn;
 using Xunit;
 
@@ -37,7 +28,7 @@ namespace CalvaVo.FieldSoftware.Tests.WMBus
             var panels = new List<string>();
             var view = new FakePage();
 
-            using (var rig = new MeRig(state))
+            using (var rig = new MeEndpointRig(state))
             using (var page = new OrionIRProgrammingPagePresenter(view, new Mediator(),
                 () => new OrionMeIRCommunications(rig.CreateLink()),
                 () => { throw new TimeoutException("no CE endpoint here"); },
@@ -66,9 +57,9 @@ namespace CalvaVo.FieldSoftware.Tests.WMBus
                 view.DetailsView.Raise("Start");
                 Assert.Equal((byte)OperatingMode.MobileMode, state.OperatingMode);
 
-                Assert.True(Answer("No", () => view.DetailsView.Raise("Stop")));
+                Assert.True(Dialogs.Answering(() => view.DetailsView.Raise("Stop"), "No").Any());
                 Assert.Equal((byte)OperatingMode.MobileMode, state.OperatingMode);
-                Assert.True(Answer("Yes", () => view.DetailsView.Raise("Stop")));
+                Assert.True(Dialogs.Answering(() => view.DetailsView.Raise("Stop"), "Yes").Any());
                 Assert.Equal((byte)OperatingMode.SleepMode, state.OperatingMode);
 
                 // ACS firmware: Stop with no question.
@@ -76,7 +67,7 @@ namespace CalvaVo.FieldSoftware.Tests.WMBus
                 state.FirmwareVersion = new byte[] { 1, 4, 0, WMBusProgram.Acs };
                 view.RaiseRead();
                 Assert.Equal(FirmwareType.ACS, view.DetailsView.Data.FirmwareVersion.Type);
-                Assert.False(Answer("Yes", () => view.DetailsView.Raise("Stop")));
+                Assert.False(Dialogs.Answering(() => view.DetailsView.Raise("Stop"), "Yes").Any());
                 Assert.Equal((byte)OperatingMode.SleepMode, state.OperatingMode);
             }
         }
@@ -120,80 +111,5 @@ namespace CalvaVo.FieldSoftware.Tests.WMBus
 
             Assert.ThrowsAny<ArgumentException>(() => Status.Parse868(new byte[9]));
         }
-
-        /// <summary>
-        /// Runs action, answering a confirmation dialog that appears with the named button;
-        /// true when one appeared.
-        /// </summary>
-        private static bool Answer(string button, Action action)
-        {
-            var shown = false;
-            using (var timer = new System.Windows.Forms.Timer { Interval = 100 })
-            {
-                timer.Tick += (s, e) =>
-                {
-                    foreach (System.Windows.Forms.Form form in System.Windows.Forms.Application.OpenForms)
-                    {
-                        var dialog = form as TextDialog;
-                        if (dialog == null) continue;
-                        var match = FindButton(dialog, button);
-                        if (match == null) continue;
-                        shown = true;
-                        match.PerformClick();
-                        return;
-                    }
-                };
-                timer.Start();
-                action();
-                timer.Stop();
-            }
-            return shown;
-        }
-
-        private static System.Windows.Forms.Button FindButton(System.Windows.Forms.Control parent, string text)
-        {
-            foreach (System.Windows.Forms.Control control in parent.Controls)
-            {
-                var button = control as System.Windows.Forms.Button;
-                if (button != null && button.Text.Replace("&", "") == text) return button;
-                var inner = FindButton(control, text);
-                if (inner != null) return inner;
-            }
-            return null;
-        }
-
-        #region Rig and fakes
-
-        /// <summary>The ME stand-in core on an in-memory pipe.</summary>
-        private sealed class MeRig : IDisposable
-        {
-            private readonly MeEndpoint endpoint;
-            private readonly BlockingCollection<byte> toEndpoint = new BlockingCollection<byte>();
-            private readonly BlockingCollection<byte> fromEndpoint = new BlockingCollection<byte>();
-            private readonly Thread thread;
-
-            public MeRig(MeEndpointState state)
-            {
-                endpoint = new MeEndpoint(state) { RequireWakeup = true };
-                var stream = new PipeStream(toEndpoint, fromEndpoint);
-                thread = new Thread(() => endpoint.Run(stream, stream)) { IsBackground = true };
-                thread.Start();
-            }
-
-            /// <summary>A fresh IR session, as each CreateIRSerialCommunications is.</summary>
-            public ISuspendedCommunications CreateLink()
-            {
-                return new PipeLink(fromEndpoint, toEndpoint);
-            }
-
-            public void Dispose()
-            {
-                endpoint.Stop();
-                toEndpoint.CompleteAdding();
-                thread.Join(2000);
-            }
-        }
-
-        #endregion
     }
 }
