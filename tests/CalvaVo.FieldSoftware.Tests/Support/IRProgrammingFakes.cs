@@ -40,7 +40,7 @@ namespace CalvaVo.FieldSoftware.Tests
         public IOrionIRProgrammingDetailsUserControl Details { get { return details; } }
         public IParentView StatusPanelHost { get { return null; } }
         public IParentView AdvancedFunctionsHost { get { return null; } }
-        public IParentView V5FunctionsHost { get { return null; } }
+        public IParentView V5FunctionsHost { get { return this; } }
         public void Attach(IChildView child) { }
         public event EventHandler Read;
         public void RaiseRead() { Read(this, EventArgs.Empty); }

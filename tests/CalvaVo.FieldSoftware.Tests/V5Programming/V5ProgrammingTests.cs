@@ -36,7 +36,7 @@ namespace CalvaVo.FieldSoftware.Tests.V5Programming
             var view = new FakePage();
             var dialog = new FakeNetworkTestDialog();
             var mediator = new Mediator();
-            using (var rig = new V5Rig(state))
+            using (var rig = new V5EndpointRig(state))
             {
                 Func<IOrionCellularV5IRCommunications> v5 = () => new OrionCellularV5IRCommunications(rig.CreateLink());
                 using (var page = new OrionIRProgrammingPagePresenter(view, mediator,
@@ -98,28 +98,28 @@ namespace CalvaVo.FieldSoftware.Tests.V5Programming
         public void NetworkTestStepsFailOnErrorLinesAndOnTimeouts()
         {
             var state = V5EndpointState.CreateDefault(70123456, 45678, 1);
-            using (var rig = new V5Rig(state))
+            using (var rig = new V5EndpointRig(state))
             {
-                var encoder = rig.RunNetworkTest("encoder", TimeSpan.FromMinutes(3), TimeSpan.FromMinutes(1));
+                var encoder = RunNetworkTest(rig, "encoder", TimeSpan.FromMinutes(3), TimeSpan.FromMinutes(1));
                 Assert.Equal(StartupTaskState.Failure, encoder.CheckingEncoder);
                 Assert.Equal(StartupTaskState.Complete, encoder.StartingModem);
                 Assert.Equal(StartupTaskState.Complete, encoder.Registering);
                 Assert.Equal(StartupTaskState.Complete, encoder.SendingData);
                 Assert.Equal(1, state.Values[V5Keys.NetworkPowerStatus][0]);
 
-                var register = rig.RunNetworkTest("register", TimeSpan.FromMinutes(3), TimeSpan.FromMinutes(1));
+                var register = RunNetworkTest(rig, "register", TimeSpan.FromMinutes(3), TimeSpan.FromMinutes(1));
                 Assert.Equal(StartupTaskState.Complete, register.CheckingEncoder);
                 Assert.Equal(StartupTaskState.Complete, register.StartingModem);
                 Assert.Equal(StartupTaskState.Failure, register.Registering);
                 Assert.Equal(StartupTaskState.Pending, register.SendingData);
 
-                var silent = rig.RunNetworkTest("silent", TimeSpan.FromMinutes(3), TimeSpan.FromSeconds(2));
+                var silent = RunNetworkTest(rig, "silent", TimeSpan.FromMinutes(3), TimeSpan.FromSeconds(2));
                 Assert.Equal(StartupTaskState.Failure, silent.CheckingEncoder);
                 Assert.Equal(StartupTaskState.Pending, silent.StartingModem);
                 Assert.Equal(0, state.Values[V5Keys.NetworkPowerStatus][0]);
 
                 rig.Endpoint.LineInterval = TimeSpan.FromSeconds(1);
-                var slow = rig.RunNetworkTest("ok", TimeSpan.FromSeconds(2.5), TimeSpan.FromMinutes(1));
+                var slow = RunNetworkTest(rig, "ok", TimeSpan.FromSeconds(2.5), TimeSpan.FromMinutes(1));
                 Assert.Equal(StartupTaskState.Complete, slow.CheckingEncoder);
                 Assert.Equal(StartupTaskState.Failure, slow.StartingModem);
                 Assert.Equal(StartupTaskState.Pending, slow.SendingData);
@@ -133,57 +133,26 @@ namespace CalvaVo.FieldSoftware.Tests.V5Programming
             }
         }
 
-        /// <summary>The V5 stand-in core on an in-memory pipe; each link is a fresh IR session.</summary>
-        private sealed class V5Rig : IDisposable
+        /// <summary>
+        /// Powers the network on, starts a session ending as outcome says, and runs one pass
+        /// of the network test dialog over it, after the lines and replies of the pass before.
+        /// </summary>
+        private static NetworkTestInputViewModel RunNetworkTest(V5EndpointRig rig, string outcome, TimeSpan testTimeout, TimeSpan idleTimeout)
         {
-            private readonly BlockingCollection<byte> toEndpoint = new BlockingCollection<byte>();
-            private readonly BlockingCollection<byte> fromEndpoint = new BlockingCollection<byte>();
-            private readonly Thread thread;
-
-            public V5Rig(V5EndpointState state)
+            while (rig.Endpoint.PendingLineCount > 0) Thread.Sleep(50);
+            Thread.Sleep(200);
+            rig.DiscardSent();
+            rig.Endpoint.State.Values[V5Keys.NetworkPowerStatus] = V5EndpointState.U16(1);
+            var settings = new EndpointUtilitySettings(new Settings(new Mediator()), new GasDriveCircle[0], new TestCircle[0]);
+            var dialog = new FakeNetworkTestDialog();
+            var model = new NetworkTestInputViewModel();
+            using (var coms = new OrionCellularV5IRCommunications(rig.CreateLink()))
+            using (var presenter = new NetworkTestDialogPresenter(dialog, model, new Mediator(), settings) { TestTimeout = testTimeout, IdleTimeout = idleTimeout })
             {
-                Endpoint = new V5Endpoint(state) { LineInterval = TimeSpan.FromMilliseconds(50), TestStartDelay = TimeSpan.FromMilliseconds(300) };
-                var stream = new PipeStream(toEndpoint, fromEndpoint);
-                thread = new Thread(() => Endpoint.Run(stream, stream)) { IsBackground = true };
-                thread.Start();
+                rig.Endpoint.StartNetworkTest(outcome);
+                presenter.Display(coms, new FakeView(), new OrionIRData());
             }
-
-            public V5Endpoint Endpoint { get; private set; }
-
-            public ISuspendedCommunications CreateLink()
-            {
-                return new PipeLink(fromEndpoint, toEndpoint);
-            }
-
-            /// <summary>
-            /// Powers the network on, starts a session ending as outcome says, and runs one pass
-            /// of the network test dialog over it, after the lines and replies of the pass before.
-            /// </summary>
-            public NetworkTestInputViewModel RunNetworkTest(string outcome, TimeSpan testTimeout, TimeSpan idleTimeout)
-            {
-                byte stale;
-                while (Endpoint.PendingLineCount > 0) Thread.Sleep(50);
-                Thread.Sleep(200);
-                while (fromEndpoint.TryTake(out stale)) { }
-                Endpoint.State.Values[V5Keys.NetworkPowerStatus] = V5EndpointState.U16(1);
-                var settings = new EndpointUtilitySettings(new Settings(new Mediator()), new GasDriveCircle[0], new TestCircle[0]);
-                var dialog = new FakeNetworkTestDialog();
-                var model = new NetworkTestInputViewModel();
-                using (var coms = new OrionCellularV5IRCommunications(CreateLink()))
-                using (var presenter = new NetworkTestDialogPresenter(dialog, model, new Mediator(), settings) { TestTimeout = testTimeout, IdleTimeout = idleTimeout })
-                {
-                    Endpoint.StartNetworkTest(outcome);
-                    presenter.Display(coms, new FakeView(), new OrionIRData());
-                }
-                return model;
-            }
-
-            public void Dispose()
-            {
-                Endpoint.Stop();
-                toEndpoint.CompleteAdding();
-                thread.Join(2000);
-            }
+            return model;
         }
 
         /// <summary>Displays by waiting until the test pass has ended (Retry offered).</summary>
