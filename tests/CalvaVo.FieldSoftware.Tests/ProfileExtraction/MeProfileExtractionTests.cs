@@ -134,13 +134,13 @@ namespace CalvaVo.FieldSoftware.Tests.ProfileExtraction
             state.SetCurrentTime(now - now % 900 + 60);
         }
 
-        private static EndpointUtilitySettings CreateSettings()
+        internal static EndpointUtilitySettings CreateSettings()
         {
             return new EndpointUtilitySettings(new Settings(new Mediator()), new GasDriveCircle[0], new TestCircle[0]);
         }
 
         /// <summary>As the page's view: once disposed, updating it (Invoke) throws.</summary>
-        private sealed class ProfilePage : FakeView, IOrionProfileExtractionPage
+        internal sealed class ProfilePage : FakeView, IOrionProfileExtractionPage
         {
             private EventHandler cancel;
             private EventHandler extract;
