@@ -132,7 +132,7 @@ namespace CalvaVo.FieldSoftware.Tests.ProfileExtraction
             state.SetCurrentTime(now - now % 900 + 60);
         }
 
-        private static EndpointUtilitySettings CreateSettings()
+        internal static EndpointUtilitySettings CreateSettings()
         {
             return new EndpointUtilitySettings(new Settings(new Mediator()), new GasDriveCircle[0], new TestCircle[0]);
         }
