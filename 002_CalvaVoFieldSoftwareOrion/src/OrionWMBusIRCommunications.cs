@@ -13,7 +13,7 @@ namespace CalvaVo.FieldSoftware.Orion
     /// </summary>
     public class OrionWMBusIRCommunications : IOrionWMBusIRCommunications
     {
-        private ISuspendedCommunications comLayer;
+        protected ISuspendedCommunications comLayer;
 
         /// <summary>
         /// The wakeup sender and delay are set on the shared layer, so they apply to every command
@@ -117,7 +117,7 @@ namespace CalvaVo.FieldSoftware.Orion
         /// Gets the extended status from the device.
         /// </summary>
         /// <param name="unit">The unit from which to request the extended status.</param>
-        public Status GetExtendedStatus(Unit unit)
+        public virtual Status GetExtendedStatus(Unit unit)
         {
             var comLayer = new OrionwMBusExtendedStatusCommand(this.comLayer);
             var value = comLayer.Get(unit);
@@ -277,7 +277,7 @@ namespace CalvaVo.FieldSoftware.Orion
         /// </summary>
         /// <param name="data">The status being set</param>
         /// <param name="unit">The unit on which to set the status</param>
-        public SetResponse SetExtendedStatus(Status data, Unit unit)
+        public virtual SetResponse SetExtendedStatus(Status data, Unit unit)
         {
             var comLayer = new OrionwMBusExtendedStatusCommand(this.comLayer);
             var response = comLayer.Set(unit, data);
