@@ -68,28 +68,7 @@ namespace EndpointStandIn
 
         public void Run(Stream input, Stream output)
         {
-            var bytes = new BlockingCollection<int>();
-            var reader = new Thread(() =>
-            {
-                var buffer = new byte[512];
-                try
-                {
-                    while (!this.stopped)
-                    {
-                        int n = input.Read(buffer, 0, buffer.Length);
-                        if (n <= 0) break;
-                        for (int i = 0; i < n; i++) bytes.Add(buffer[i]);
-                    }
-                }
-                catch (Exception ex)
-                {
-                    if (!this.stopped) this.Write("input closed: " + ex.Message);
-                }
-                bytes.Add(-1);
-            });
-            reader.IsBackground = true;
-            reader.Name = "EndpointStandIn CE reader";
-            reader.Start();
+            var bytes = EndpointIO.StartReader(input, () => this.stopped, this.Write, "EndpointStandIn CE reader");
 
             int zeros = 0;
             while (!this.stopped)
@@ -157,25 +136,13 @@ namespace EndpointStandIn
                 reply[2] ^= 0x01;
                 request += " (CRC spoiled)";
             }
-            lock (output)
-            {
-                output.Write(reply, 0, reply.Length);
-                output.Flush();
-            }
+            EndpointIO.Send(output, reply);
             this.Write(request + " -> reply " + MeEndpointState.Hex(reply));
         }
 
         private void Write(string line)
         {
-            var log = this.Log;
-            if (log != null)
-            {
-                lock (log)
-                {
-                    log.WriteLine(DateTime.Now.ToString("HH:mm:ss.fff", CultureInfo.InvariantCulture) + " " + line);
-                    log.Flush();
-                }
-            }
+            EndpointIO.Log(this.Log, line);
         }
 
         #endregion

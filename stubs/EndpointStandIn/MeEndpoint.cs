@@ -67,28 +67,7 @@ namespace EndpointStandIn
         /// </summary>
         public void Run(Stream input, Stream output)
         {
-            var bytes = new BlockingCollection<int>();
-            var reader = new Thread(() =>
-            {
-                var buffer = new byte[512];
-                try
-                {
-                    while (!this.stopped)
-                    {
-                        int n = input.Read(buffer, 0, buffer.Length);
-                        if (n <= 0) break;
-                        for (int i = 0; i < n; i++) bytes.Add(buffer[i]);
-                    }
-                }
-                catch (Exception ex)
-                {
-                    if (!this.stopped) this.Write("input closed: " + ex.Message);
-                }
-                bytes.Add(-1);
-            });
-            reader.IsBackground = true;
-            reader.Name = "EndpointStandIn reader";
-            reader.Start();
+            var bytes = EndpointIO.StartReader(input, () => this.stopped, this.Write, "EndpointStandIn reader");
 
             while (!this.stopped)
             {
@@ -177,25 +156,13 @@ namespace EndpointStandIn
         private void Reply(Stream output, byte type, byte[] body, string what)
         {
             var reply = MeIRFrame.BuildReply(type, body);
-            lock (output)
-            {
-                output.Write(reply, 0, reply.Length);
-                output.Flush();
-            }
+            EndpointIO.Send(output, reply);
             this.Write(what + " -> reply " + MeEndpointState.Hex(reply));
         }
 
         private void Write(string line)
         {
-            var log = this.Log;
-            if (log != null)
-            {
-                lock (log)
-                {
-                    log.WriteLine(DateTime.Now.ToString("HH:mm:ss.fff", CultureInfo.InvariantCulture) + " " + line);
-                    log.Flush();
-                }
-            }
+            EndpointIO.Log(this.Log, line);
         }
 
         #endregion

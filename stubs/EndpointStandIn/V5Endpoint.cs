@@ -78,28 +78,7 @@ namespace EndpointStandIn
         /// </summary>
         public void Run(Stream input, Stream output)
         {
-            var bytes = new BlockingCollection<int>();
-            var reader = new Thread(() =>
-            {
-                var buffer = new byte[512];
-                try
-                {
-                    while (!this.stopped)
-                    {
-                        int n = input.Read(buffer, 0, buffer.Length);
-                        if (n <= 0) break;
-                        for (int i = 0; i < n; i++) bytes.Add(buffer[i]);
-                    }
-                }
-                catch (Exception ex)
-                {
-                    if (!this.stopped) this.Write("input closed: " + ex.Message);
-                }
-                bytes.Add(-1);
-            });
-            reader.IsBackground = true;
-            reader.Name = "V5 stand-in reader";
-            reader.Start();
+            var bytes = EndpointIO.StartReader(input, () => this.stopped, this.Write, "V5 stand-in reader");
 
             while (!this.stopped)
             {
@@ -221,11 +200,7 @@ namespace EndpointStandIn
 
         private void Send(Stream output, byte[] bytes, string what)
         {
-            lock (output)
-            {
-                output.Write(bytes, 0, bytes.Length);
-                output.Flush();
-            }
+            EndpointIO.Send(output, bytes);
             this.Write(what + " -> reply " + MeEndpointState.Hex(bytes));
         }
 
@@ -245,15 +220,7 @@ namespace EndpointStandIn
 
         private void Write(string line)
         {
-            var log = this.Log;
-            if (log != null)
-            {
-                lock (log)
-                {
-                    log.WriteLine(DateTime.Now.ToString("HH:mm:ss.fff", CultureInfo.InvariantCulture) + " " + line);
-                    log.Flush();
-                }
-            }
+            EndpointIO.Log(this.Log, line);
         }
 
         #endregion
