@@ -3,7 +3,6 @@
 using System;
 using System.Globalization;
 using System.IO;
-using System.IO.Ports;
 
 namespace EndpointStandIn
 {
@@ -30,7 +29,7 @@ Control commands on stdin (when serving a port), one per line:
             uint serial = 70123456, reading = 12345;
             ushort profileReads = 96;
             bool requireWakeup = false, quiet = false, stdio = false;
-            try
+            return Program.Guarded(Usage, () =>
             {
                 for (int i = 0; i < args.Length; i++)
                 {
@@ -69,37 +68,8 @@ Control commands on stdin (when serving a port), one per line:
                 if (!quiet) endpoint.Log = Console.Error;
                 Console.Error.WriteLine("Endpoint stand-in: " + state.Describe());
 
-                if (stdio)
-                {
-                    Console.Error.WriteLine("Serving stdin/stdout");
-                    endpoint.Run(Console.OpenStandardInput(), Console.OpenStandardOutput());
-                    return 0;
-                }
-
-                // 9600 8N1, as OrionCeIRCommunications.Create opens the IR head.
-                using (var serialPort = new SerialPort(port, 9600, Parity.None, 8, StopBits.One))
-                {
-                    serialPort.Handshake = Handshake.None;
-                    serialPort.Open();
-                    Console.Error.WriteLine("Listening on " + port);
-                    Console.CancelKeyPress += (s, e) => endpoint.Stop();
-                    StartControl(endpoint);
-                    var stream = serialPort.BaseStream;
-                    endpoint.Run(stream, stream);
-                }
-                return 0;
-            }
-            catch (ArgumentException ex)
-            {
-                Console.Error.WriteLine(ex.Message);
-                Console.Error.WriteLine(Usage);
-                return 2;
-            }
-            catch (IOException ex)
-            {
-                Console.Error.WriteLine("Port error: " + ex.Message + " (on a pty, start with LD_PRELOAD=.../libmodemshim.so)");
-                return 1;
-            }
+                return Program.Serve(port, stdio, endpoint.Run, endpoint.Stop, p => StartControl(endpoint));
+            });
         }
 
         /// <summary>Reads control commands from stdin on a background thread.</summary>

@@ -35,7 +35,7 @@ namespace EndpointStandIn
             uint serial = 40123456, reading = 45678;
             bool requireWakeup = false, quiet = false, stdio = false;
             int historyDays = 14, historyDelay = 0;
-            try
+            return Program.Guarded(Usage, () =>
             {
                 for (int i = 0; i < args.Length; i++)
                 {
@@ -74,30 +74,24 @@ namespace EndpointStandIn
                 if (!quiet) endpoint.Log = Console.Error;
                 Console.Error.WriteLine("Endpoint stand-in: " + state.Describe());
 
-                if (stdio)
-                {
-                    Console.Error.WriteLine("Serving stdin/stdout");
-                    endpoint.Run(Console.OpenStandardInput(), Console.OpenStandardOutput());
-                    return 0;
-                }
+                return Program.Serve(port, stdio, endpoint.Run, endpoint.Stop);
+            });
+        }
 
-                // 9600 8N1, as the program's IR head port (ConfiguredRawIRSerialCommunications).
-                // On a pty Mono's SerialPort needs the modem-line shim (stubs/modemshim).
-                using (var serialPort = new SerialPort(port, 9600, Parity.None, 8, StopBits.One))
-                {
-                    serialPort.Handshake = Handshake.None;
-                    serialPort.Open();
-                    Console.Error.WriteLine("Listening on " + port);
-                    Console.CancelKeyPress += (s, e) => endpoint.Stop();
-                    var stream = serialPort.BaseStream;
-                    endpoint.Run(stream, stream);
-                }
-                return 0;
+        /// <summary>
+        /// Runs a family's main: an argument error prints the usage (exit 2), a port error says
+        /// so (exit 1).
+        /// </summary>
+        internal static int Guarded(string usage, Func<int> main)
+        {
+            try
+            {
+                return main();
             }
             catch (ArgumentException ex)
             {
                 Console.Error.WriteLine(ex.Message);
-                Console.Error.WriteLine(Usage);
+                Console.Error.WriteLine(usage);
                 return 2;
             }
             catch (IOException ex)
@@ -105,6 +99,33 @@ namespace EndpointStandIn
                 Console.Error.WriteLine("Port error: " + ex.Message + " (on a pty, start with LD_PRELOAD=.../libmodemshim.so)");
                 return 1;
             }
+        }
+
+        /// <summary>
+        /// Serves an endpoint on stdin/stdout, or on the port at 9600 8N1 as the program opens its
+        /// IR head (ConfiguredRawIRSerialCommunications); on a pty Mono's SerialPort needs the
+        /// modem-line shim (stubs/modemshim). control, if any, starts the stdin control commands.
+        /// </summary>
+        internal static int Serve(string port, bool stdio, Action<Stream, Stream> run, Action stop, Action<SerialPort> control = null)
+        {
+            if (stdio)
+            {
+                Console.Error.WriteLine("Serving stdin/stdout");
+                run(Console.OpenStandardInput(), Console.OpenStandardOutput());
+                return 0;
+            }
+
+            using (var serialPort = new SerialPort(port, 9600, Parity.None, 8, StopBits.One))
+            {
+                serialPort.Handshake = Handshake.None;
+                serialPort.Open();
+                Console.Error.WriteLine("Listening on " + port);
+                Console.CancelKeyPress += (s, e) => stop();
+                if (control != null) control(serialPort);
+                var stream = serialPort.BaseStream;
+                run(stream, stream);
+            }
+            return 0;
         }
     }
 }

@@ -34,7 +34,7 @@ Control commands on stdin (when serving a port), one per line:
             V5Integrity? integrity = null;
             int lineInterval = 1000, testDelay = 2000, muteAfter = 0;
             bool quiet = false, stdio = false;
-            try
+            return Program.Guarded(Usage, () =>
             {
                 for (int i = 0; i < args.Length; i++)
                 {
@@ -75,36 +75,8 @@ Control commands on stdin (when serving a port), one per line:
                 if (!quiet) endpoint.Log = Console.Error;
                 Console.Error.WriteLine("Endpoint stand-in: " + state.Describe());
 
-                if (stdio)
-                {
-                    Console.Error.WriteLine("Serving stdin/stdout");
-                    endpoint.Run(Console.OpenStandardInput(), Console.OpenStandardOutput());
-                    return 0;
-                }
-
-                using (var serialPort = new SerialPort(port, 9600, Parity.None, 8, StopBits.One))
-                {
-                    serialPort.Handshake = Handshake.None;
-                    serialPort.Open();
-                    Console.Error.WriteLine("Listening on " + port);
-                    Console.CancelKeyPress += (s, e) => endpoint.Stop();
-                    StartControl(endpoint, serialPort);
-                    var stream = serialPort.BaseStream;
-                    endpoint.Run(stream, stream);
-                }
-                return 0;
-            }
-            catch (ArgumentException ex)
-            {
-                Console.Error.WriteLine(ex.Message);
-                Console.Error.WriteLine(Usage);
-                return 2;
-            }
-            catch (IOException ex)
-            {
-                Console.Error.WriteLine("Port error: " + ex.Message + " (on a pty, start with LD_PRELOAD=.../libmodemshim.so)");
-                return 1;
-            }
+                return Program.Serve(port, stdio, endpoint.Run, endpoint.Stop, p => StartControl(endpoint, p));
+            });
         }
 
         private static V5Integrity? ParseIntegrity(string text)

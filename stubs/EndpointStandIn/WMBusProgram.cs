@@ -4,7 +4,6 @@
 using System;
 using System.Globalization;
 using System.IO;
-using System.IO.Ports;
 
 namespace EndpointStandIn
 {
@@ -54,7 +53,7 @@ namespace EndpointStandIn
             string type = "ADE";
             uint serial = 50123456, reading = 12345;
             bool requireWakeup = false, quiet = false, stdio = false, acs = false, lowBattery = false;
-            try
+            return Program.Guarded(Usage, () =>
             {
                 for (int i = 0; i < args.Length; i++)
                 {
@@ -93,34 +92,8 @@ namespace EndpointStandIn
                 if (!quiet) endpoint.Log = Console.Error;
                 Console.Error.WriteLine("wM-Bus endpoint stand-in: " + state.Describe());
 
-                if (stdio)
-                {
-                    endpoint.Run(Console.OpenStandardInput(), Console.OpenStandardOutput());
-                    return 0;
-                }
-
-                using (var serialPort = new SerialPort(port, 9600, Parity.None, 8, StopBits.One))
-                {
-                    serialPort.Handshake = Handshake.None;
-                    serialPort.Open();
-                    Console.Error.WriteLine("Listening on " + port);
-                    Console.CancelKeyPress += (s, e) => endpoint.Stop();
-                    var stream = serialPort.BaseStream;
-                    endpoint.Run(stream, stream);
-                }
-                return 0;
-            }
-            catch (ArgumentException ex)
-            {
-                Console.Error.WriteLine(ex.Message);
-                Console.Error.WriteLine(Usage);
-                return 2;
-            }
-            catch (IOException ex)
-            {
-                Console.Error.WriteLine("Port error: " + ex.Message + " (on a pty, start with LD_PRELOAD=.../libmodemshim.so)");
-                return 1;
-            }
+                return Program.Serve(port, stdio, endpoint.Run, endpoint.Stop);
+            });
         }
     }
 }
