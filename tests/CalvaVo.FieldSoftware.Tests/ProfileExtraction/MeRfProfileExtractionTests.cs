@@ -21,7 +21,7 @@ namespace CalvaVo.FieldSoftware.Tests.ProfileExtraction
             var folder = Path.Combine(Path.GetTempPath(), "me-rf-profile-" + Guid.NewGuid().ToString("N"));
             try
             {
-                using (var link = new QuickReadTests.Link())
+                using (var link = new TransceiverLink())
                 {
                     var view = new ProfilePage(); // serial typed in: 40123456
                     var presenter = new OrionProfileExtractionPagePresenter(view, null, null,

@@ -5,8 +5,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Globalization;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using CalvaVo.FieldSoftware.Collections;
 using CalvaVo.FieldSoftware.Communications;
@@ -144,14 +142,14 @@ namespace CalvaVo.FieldSoftware.Tests.QuickRead
 
         private sealed class Rig : IDisposable
         {
-            private readonly Dictionary<string, Link> links = new Dictionary<string, Link>();
+            private readonly Dictionary<string, TransceiverLink> links = new Dictionary<string, TransceiverLink>();
 
             public Rig()
             {
                 Mediator = new Mediator();
                 Cache = new Cache<CacheKey, object>(key =>
                 {
-                    var link = new Link();
+                    var link = new TransceiverLink();
                     links[key.Name] = link;
                     return link.Protocol;
                 });
@@ -165,7 +163,7 @@ namespace CalvaVo.FieldSoftware.Tests.QuickRead
             public OrionQuickReadTabPagePresenter Presenter { get; private set; }
             public OrionQuickReadTabPageViewModel Model { get { return (OrionQuickReadTabPageViewModel)Page.Context; } }
 
-            public Link Link(string name) { return links[name]; }
+            public TransceiverLink Link(string name) { return links[name]; }
 
             public bool WaitFor(Func<bool> condition, int milliseconds = 5000)
             {
@@ -188,35 +186,6 @@ namespace CalvaVo.FieldSoftware.Tests.QuickRead
                 {
                     link.Dispose();
                 }
-            }
-        }
-
-        internal sealed class Link : IDisposable
-        {
-            private readonly TcpListener listener;
-            private readonly TcpClient served;
-
-            public Link()
-            {
-                listener = new TcpListener(IPAddress.Loopback, 0);
-                listener.Start();
-                var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-                var accept = listener.BeginAcceptTcpClient(null, null);
-                Protocol = new TransceiverProtocol(new TcpCommunications(IPAddress.Loopback, port));
-                served = listener.EndAcceptTcpClient(accept);
-                Core = new TransceiverCore(served.GetStream(), RadioEndpoint.Defaults());
-                new Thread(Core.Run) { IsBackground = true }.Start();
-            }
-
-            public TransceiverCore Core { get; private set; }
-            public TransceiverProtocol Protocol { get; private set; }
-
-            public void Dispose()
-            {
-                Protocol.Dispose();
-                Core.Dispose();
-                served.Close();
-                listener.Stop();
             }
         }
 

@@ -26,7 +26,7 @@ namespace CalvaVo.FieldSoftware.Tests.QuickRead
         [Fact]
         public void RFDetailsReadStatusVersionGpsAndRunsAFlowRateStudy()
         {
-            using (var link = new QuickReadTests.Link())
+            using (var link = new TransceiverLink())
             {
                 var cache = new Cache<CacheKey, object>(key => link.Protocol);
                 var panels = new List<string>();
@@ -72,7 +72,7 @@ namespace CalvaVo.FieldSoftware.Tests.QuickRead
         [Fact]
         public void RadioRawShowsPacketsBySourceSendsTypedHexAndRefusesMalformedHex()
         {
-            using (var link = new QuickReadTests.Link())
+            using (var link = new TransceiverLink())
             {
                 var mediator = new Mediator();
                 var page = new FakeRawPage();

@@ -88,43 +88,10 @@ namespace CalvaVo.FieldSoftware.Tests.Radio
             Assert.Equal(40123458u, packets[1].Source);
         }
 
-        /// <summary>
-        /// The program's TransceiverProtocol over a real TcpCommunications on loopback, the stand-in
-        /// transceiver core serving the accepted socket.
-        /// </summary>
-        private sealed class Link : IDisposable
-        {
-            private readonly TcpListener listener;
-            private readonly TcpClient served;
-
-            public Link()
-            {
-                listener = new TcpListener(IPAddress.Loopback, 0);
-                listener.Start();
-                var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-                var accept = listener.BeginAcceptTcpClient(null, null);
-                Protocol = new TransceiverProtocol(new TcpCommunications(IPAddress.Loopback, port));
-                served = listener.EndAcceptTcpClient(accept);
-                Core = new TransceiverCore(served.GetStream(), RadioEndpoint.Defaults());
-                new Thread(Core.Run) { IsBackground = true }.Start();
-            }
-
-            public TransceiverCore Core { get; private set; }
-            public TransceiverProtocol Protocol { get; private set; }
-
-            public void Dispose()
-            {
-                Protocol.Dispose();
-                Core.Dispose();
-                served.Close();
-                listener.Stop();
-            }
-        }
-
         [Fact]
         public void AMobileMessageFromTheTransceiverArrivesAsATypedPacket()
         {
-            using (var link = new Link())
+            using (var link = new TransceiverLink())
             {
                 var heard = new List<MobileMessageReceivedPacket>();
                 var all = new CountdownEvent(3);
@@ -149,7 +116,7 @@ namespace CalvaVo.FieldSoftware.Tests.Radio
         [Fact]
         public void ACommandGetsItsAcknowledgementAndTheEndpointsAnswerComesThrough()
         {
-            using (var link = new Link())
+            using (var link = new TransceiverLink())
             {
                 var command = new TCommandGenerator(40123456, 0x31);
                 command.Payload.AddPadding(0, 4);
