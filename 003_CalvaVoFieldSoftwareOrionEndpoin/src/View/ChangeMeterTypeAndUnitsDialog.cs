@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Threading;
 using System.Windows.Forms;
 using CalvaVo.FieldSoftware.OrionEndpointUtility.Model;
+using CalvaVo.FieldSoftware.View;
 
 namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
 {
@@ -11,7 +12,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
     /// The meter type and units dialog: two pick lists, Program (writes the choice to the
     /// endpoint; the presenter closes the dialog once the endpoint accepted it) and Cancel.
     /// </summary>
-    public class ChangeMeterTypeAndUnitsDialog : Form, IChangeMeterTypeAndUnitsDialog
+    public class ChangeMeterTypeAndUnitsDialog : BaseForm, IChangeMeterTypeAndUnitsDialog
     {
         private ComboBox cboMeterSizeAndType;
         private ComboBox cboUnitOfMeasure;
@@ -43,7 +44,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
 
             cboMeterSizeAndType.SelectedIndexChanged += OnSelectionChanged;
             cboUnitOfMeasure.SelectedIndexChanged += OnSelectionChanged;
-            // The write runs off the UI thread; its dialogs and Ok come back through Invoke.
+            // The write runs off the UI thread; its dialogs and Ok come back through InvokeIfRequired.
             btnProgram.Click += (sender, e) => ThreadPool.QueueUserWorkItem(state =>
             {
                 var handler = Program;
@@ -58,7 +59,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
 
         public object DataContext
         {
-            set { Invoke(() => SetModel(value as ChangeMeterTypeAndUnitsViewModel)); }
+            set { InvokeIfRequired(() => SetModel(value as ChangeMeterTypeAndUnitsViewModel)); }
         }
 
         private void SetModel(ChangeMeterTypeAndUnitsViewModel value)
@@ -92,7 +93,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
 
         private void OnModelPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            Invoke(() =>
+            InvokeIfRequired(() =>
             {
                 if (model != null && !IsDisposed)
                 {
@@ -119,23 +120,11 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
 
         public void Ok()
         {
-            Invoke(() =>
+            InvokeIfRequired(() =>
             {
                 DialogResult = DialogResult.OK;
                 Close();
             });
-        }
-
-        public void Invoke(Action action)
-        {
-            if (InvokeRequired)
-            {
-                BeginInvoke((MethodInvoker)(() => action()));
-            }
-            else
-            {
-                action();
-            }
         }
 
         protected override void Dispose(bool disposing)

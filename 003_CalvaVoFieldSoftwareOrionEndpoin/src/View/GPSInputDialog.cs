@@ -5,6 +5,7 @@ using System.Globalization;
 using System.Threading;
 using System.Windows.Forms;
 using CalvaVo.FieldSoftware.OrionEndpointUtility.Model;
+using CalvaVo.FieldSoftware.View;
 
 namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
 {
@@ -13,7 +14,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
     /// leaves its value unset), OK (writes them; the presenter closes the dialog once the endpoint
     /// accepted them) and Cancel.
     /// </summary>
-    public class GPSInputDialog : Form, IGPSInputDialog
+    public class GPSInputDialog : BaseForm, IGPSInputDialog
     {
         private CheckBox chkManualEntry;
         private TextBox txtLatitude;
@@ -70,7 +71,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
                     model.Longitude = ParseCoordinate(txtLongitude.Text);
                 }
             };
-            // The write runs off the UI thread; its dialogs and Close come back through Invoke.
+            // The write runs off the UI thread; its dialogs and Close come back through InvokeIfRequired.
             btnOK.Click += (sender, e) => ThreadPool.QueueUserWorkItem(state =>
             {
                 var handler = OK;
@@ -99,7 +100,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
 
         public object DataContext
         {
-            set { Invoke(() => SetModel(value as GPSInputViewModel)); }
+            set { InvokeIfRequired(() => SetModel(value as GPSInputViewModel)); }
         }
 
         private void SetModel(GPSInputViewModel value)
@@ -141,7 +142,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
 
         private void OnModelPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            Invoke(() =>
+            InvokeIfRequired(() =>
             {
                 if (model != null && !IsDisposed)
                 {
@@ -158,23 +159,11 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
 
         void IGPSInputDialog.Close()
         {
-            Invoke(() =>
+            InvokeIfRequired(() =>
             {
                 DialogResult = DialogResult.OK;
                 Close();
             });
-        }
-
-        public void Invoke(Action action)
-        {
-            if (InvokeRequired)
-            {
-                BeginInvoke((MethodInvoker)(() => action()));
-            }
-            else
-            {
-                action();
-            }
         }
 
         protected override void Dispose(bool disposing)
