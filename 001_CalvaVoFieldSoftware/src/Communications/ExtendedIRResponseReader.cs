@@ -9,45 +9,14 @@ namespace CalvaVo.FieldSoftware.Communications
     /// 16-bit length, then that many bytes (a zero byte, the message type, the body and a
     /// checksum, the low byte of the sum of every byte before it).
     /// </summary>
-    public class ExtendedIRResponseReader : IResponseReader
+    public class ExtendedIRResponseReader : IRResponseReader
     {
-        private readonly IRawCommunications comLayer;
-        private readonly byte responseHeader;
-        private readonly int readAttempts;
+        public ExtendedIRResponseReader(IRawCommunications comLayer, byte responseHeader) : base(comLayer, responseHeader) { }
 
-        public ExtendedIRResponseReader(IRawCommunications comLayer, byte responseHeader) : this(comLayer, responseHeader, 3) { }
+        public ExtendedIRResponseReader(IRawCommunications comLayer, byte responseHeader, int readAttempts) : base(comLayer, responseHeader, readAttempts) { }
 
-        public ExtendedIRResponseReader(IRawCommunications comLayer, byte responseHeader, int readAttempts)
-        {
-            this.comLayer = comLayer;
-            this.responseHeader = responseHeader;
-            this.readAttempts = readAttempts;
-        }
-
-        public byte[] ReadResponse()
-        {
-            byte[] response = null;
-            // As in IRResponseReader, only timeouts are retried.
-            for (int i = 0; i < readAttempts; ++i)
-            {
-                try
-                {
-                    response = ReadResponseCore();
-                }
-                catch (TimeoutException)
-                {
-                    continue;
-                }
-                break;
-            }
-
-            if (response == null)
-                throw new TimeoutException();
-
-            return response;
-        }
-
-        public byte[] ReadResponseCore()
+        /// <summary>As IRResponseReader reads a reply, with the two length bytes; the retries are its own.</summary>
+        public override byte[] ReadResponseCore()
         {
             int response;
 

@@ -11,8 +11,8 @@ namespace CalvaVo.FieldSoftware.Communications
     /// </summary>
     public class IRResponseReader : IResponseReader
     {
-        private readonly IRawCommunications comLayer;
-        private readonly byte responseHeader;
+        protected readonly IRawCommunications comLayer;
+        protected readonly byte responseHeader;
         private readonly int readAttempts;
 
         public IRResponseReader(IRawCommunications comLayer, byte responseHeader) : this(comLayer, responseHeader, 3) { }
@@ -49,7 +49,7 @@ namespace CalvaVo.FieldSoftware.Communications
             return response;
         }
 
-        public byte[] ReadResponseCore()
+        public virtual byte[] ReadResponseCore()
         {
             int response;
 
