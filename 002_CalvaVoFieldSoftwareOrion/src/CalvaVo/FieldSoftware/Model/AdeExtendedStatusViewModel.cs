@@ -5,49 +5,21 @@ using CalvaVo.FieldSoftware.Orion.Properties;
 namespace CalvaVo.FieldSoftware.Model
 {
     /// <summary>
-    /// Editable view of an ADEExtendedStatus; each field is copied once at construction, and only
-    /// the meter size and type and the unit of measure can be changed. Next to the RTR flags it
-    /// shows the encoder flags, the dials and the encoder protocol.
+    /// Editable view of an ADEExtendedStatus: the meter information and, next to the RTR flags,
+    /// the encoder flags, the dials and the encoder protocol.
     /// </summary>
-    public class AdeExtendedStatusViewModel : SynchronizedBaseEntity
+    public class AdeExtendedStatusViewModel : MeterInformationExtendedStatusViewModel
     {
         public AdeExtendedStatusViewModel(ADEExtendedStatus status)
+            : base(status, status.Leak, status.NoUsage, status.Tamper, status.MeterSizeAndType, status.UnitOfMeasure)
         {
             this.Status = status;
-            this.actionsEnabled = true;
-            this.leak = status.Leak;
-            this.lowBattery = status.LowBattery;
-            this.mobileModeIndicator = status.MobileModeIndicator;
-            this.noUsage = status.NoUsage;
-            this.programmed = status.Programmed;
-            this.tamper = status.Tamper;
             this.badEncoder = status.BadEncoder;
             this.encoderError = status.EncoderError;
             this.reverseFlow = status.ReverseFlow;
             // An unknown dial count shows as a blank field, as on the ELCD status.
             this.dials = status.Dials == null || status.Dials == 0 ? string.Empty : status.Dials.ToString();
             this.encoderProtocol = Resources.ResourceManager.GetEnumString(status.EncoderProtocol, Resources.Culture);
-
-            // Shown as localized strings; the enum values are kept separately, and Previous holds
-            // the starting text so the Changed flags read false until the user edits.
-            this.meterSizeAndType = this.MeterSizeAndTypePrevious = Resources.ResourceManager.GetEnumString(status.MeterSizeAndType, Resources.Culture);
-            this.MeterSizeAndTypeValue = status.MeterSizeAndType;
-            this.unitOfMeasure = this.UnitOfMeasurePrevious = Resources.ResourceManager.GetEnumString(status.UnitOfMeasure, Resources.Culture);
-            this.UnitOfMeasureValue = status.UnitOfMeasure;
-        }
-
-        private bool actionsEnabled;
-        public bool ActionsEnabled
-        {
-            get { return this.actionsEnabled; }
-            set { this.Set(ref this.actionsEnabled, value); }
-        }
-
-        private bool isEditable;
-        public bool IsEditable
-        {
-            get { return this.isEditable; }
-            set { this.Set(ref this.isEditable, value); }
         }
 
         public ADEExtendedStatus Status { get; set; }
@@ -80,95 +52,11 @@ namespace CalvaVo.FieldSoftware.Model
             set { this.Set(ref this.encoderProtocol, value); }
         }
 
-        private bool leak;
-        public bool Leak
-        {
-            get { return leak; }
-            set { this.Set(ref this.leak, value); }
-        }
-
-        private bool lowBattery;
-        public bool LowBattery
-        {
-            get { return lowBattery; }
-            set { this.Set(ref this.lowBattery, value); }
-        }
-
-        private string meterSizeAndType;
-        public string MeterSizeAndType
-        {
-            get { return meterSizeAndType; }
-            set
-            {
-                this.Set(ref this.meterSizeAndType, value);
-                this.OnPropertyChanged("MeterSizeAndTypeChanged");
-            }
-        }
-
-        public bool MeterSizeAndTypeChanged
-        {
-            get { return !string.Equals(this.meterSizeAndType, this.MeterSizeAndTypePrevious); }
-            set { }
-        }
-
-        public string MeterSizeAndTypePrevious { get; set; }
-
-        public MeterSizeAndType MeterSizeAndTypeValue { get; set; }
-
-        private bool mobileModeIndicator;
-        public bool MobileModeIndicator
-        {
-            get { return mobileModeIndicator; }
-            set { this.Set(ref this.mobileModeIndicator, value); }
-        }
-
-        private bool noUsage;
-        public bool NoUsage
-        {
-            get { return noUsage; }
-            set { this.Set(ref this.noUsage, value); }
-        }
-
-        private bool programmed;
-        public bool Programmed
-        {
-            get { return programmed; }
-            set { this.Set(ref this.programmed, value); }
-        }
-
         private bool reverseFlow;
         public bool ReverseFlow
         {
             get { return reverseFlow; }
             set { this.Set(ref this.reverseFlow, value); }
         }
-
-        private bool tamper;
-        public bool Tamper
-        {
-            get { return tamper; }
-            set { this.Set(ref this.tamper, value); }
-        }
-
-        private string unitOfMeasure;
-        public string UnitOfMeasure
-        {
-            get { return unitOfMeasure; }
-            set
-            {
-                this.Set(ref this.unitOfMeasure, value);
-                this.OnPropertyChanged("UnitOfMeasureChanged");
-            }
-        }
-
-        public bool UnitOfMeasureChanged
-        {
-            get { return !string.Equals(this.unitOfMeasure, this.UnitOfMeasurePrevious); }
-            set { }
-        }
-
-        public string UnitOfMeasurePrevious { get; set; }
-
-        public UnitOfMeasure UnitOfMeasureValue { get; set; }
     }
 }
