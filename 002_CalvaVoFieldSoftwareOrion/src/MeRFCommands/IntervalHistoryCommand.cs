@@ -27,23 +27,24 @@ namespace CalvaVo.FieldSoftware.Orion.MeRFCommands
         }
 
         /// <summary>
-        /// Blocks needed for the days at the interval, at least one and at most 255.
+        /// Blocks needed for the days at the interval, at least one and at most 255; days 0 or less
+        /// (all) asks for the most the request can hold, 255.
         /// </summary>
         public static byte CalculateBlocksToGet(int days, ushort interval)
         {
-            var readings = (double)Math.Max(days, 1) * 1440 / Math.Max((int)interval, 1);
+            var readings = days <= 0 ? 255 * ReadingsPerBlock : (double)days * 1440 / Math.Max((int)interval, 1);
             return (byte)Math.Min(Math.Max(Math.Ceiling(readings / ReadingsPerBlock), 1), 255);
         }
 
         /// <summary>
-        /// Blocks until every block came, or 16 seconds passed without one; null unless all came.
+        /// Blocks until every block came, 16 seconds passed without one, or the reporter is
+        /// canceled; null unless all came.
         /// </summary>
         public IList<HistoryBlock> Get(uint serialNumber, int days, ushort interval, IProgressReporter reporter)
         {
             var blocksToGet = CalculateBlocksToGet(days, interval);
             var blocks = new List<HistoryBlock>();
             var done = new ManualResetEvent(false);
-            var timedOut = false;
 
             reporter.Style = ProgressStyle.Gradient;
             reporter.MaxProgress = blocksToGet;
@@ -60,12 +61,14 @@ namespace CalvaVo.FieldSoftware.Orion.MeRFCommands
                         done.Set();
                     }
                 }
-            }, () => { timedOut = true; done.Set(); });
+            }, () => done.Set());
 
-            done.WaitOne();
+            while (!done.WaitOne(100) && !reporter.Canceled)
+            {
+            }
             lock (blocks)
             {
-                return (timedOut && blocks.Count < blocksToGet) ? null : blocks;
+                return blocks.Count < blocksToGet ? null : blocks;
             }
         }
 

@@ -168,8 +168,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
 
             try
             {
-                // The RF mode's serial number is the one typed in: read it before the model changes
-                // below, whose bindings refresh the text box with the model's serial number.
+                // The RF mode's serial number is the one typed in.
                 var serialNumberText = model.CommunicationMode == ProfileExtractionMode.OrionMERF ? view.SerialNumberText : null;
                 model.ActionsEnabled = false;
                 model.Canceled = false;
@@ -278,7 +277,18 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
             {
                 coms.AttemptRFAction(view, (rf, errors) =>
                 {
-                    var status = rf.GetExtendedStatus(serialNumber);
+                    // The wait for the status (up to 16 s) and the history read end on Cancel,
+                    // which leaves the page as it was.
+                    Status status = null;
+                    var answered = new System.Threading.ManualResetEvent(false);
+                    rf.GetExtendedStatus(serialNumber, value => { status = value; answered.Set(); }, () => answered.Set());
+                    while (!answered.WaitOne(100) && !model.Canceled)
+                    {
+                    }
+                    if (model.Canceled)
+                    {
+                        return;
+                    }
                     if (status == null)
                     {
                         errors.Add(Resources.Unable_to_retrieve_extended_status_from_endpoint);
@@ -291,6 +301,10 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
                     // The radio gives no profile interval of its own; the one shown (or hourly).
                     extraction.Interval = model.Interval == 0 ? (ushort)60 : model.Interval;
                     var blocks = rf.GetIntervalHistory(serialNumber, days, extraction.Interval, model);
+                    if (model.Canceled)
+                    {
+                        return;
+                    }
                     if (blocks == null)
                     {
                         errors.Add(Resources.Unable_to_extract_data_from_endpoint);
@@ -424,15 +438,16 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
         /// </summary>
         public FileInfo SaveProfile()
         {
-            if (readings == null || !model.SerialNumber.HasValue)
+            if (readings == null)
             {
                 return null;
             }
 
             try
             {
+                // The extracted endpoint's serial number: in RF mode the box may hold a newer one.
                 var outputer = new LegacyCSVProfileOutputer();
-                outputer.SerialNumber = model.SerialNumber.Value.ToString();
+                outputer.SerialNumber = profile.SerialNumber;
                 outputer.Interval = model.Interval.ToString();
                 outputer.Status = model.Status;
                 outputer.ReadResolutionCode = model.ReadResolution;
@@ -455,16 +470,16 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
         }
 
         /// <summary>
-        /// The files saved for the current serial number, newest first.
+        /// The files saved for the extracted endpoint's serial number, newest first.
         /// </summary>
         public FileTreeViewModel GetSavedFiles()
         {
-            if (!model.SerialNumber.HasValue)
+            if (profile == null)
             {
                 return null;
             }
 
-            var serialNumber = model.SerialNumber.Value.ToString();
+            var serialNumber = profile.SerialNumber;
             var files = new FileTreeViewModel(serialNumber);
             var folder = new DirectoryInfo(Path.Combine(SaveFolder.Concat(new[] { serialNumber }).ToArray()));
             if (folder.Exists)

@@ -68,7 +68,15 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
             txtSerialNumber.Name = "txtSerialNumber";
             txtSerialNumber.Location = new Point(110, 59);
             txtSerialNumber.Size = new Size(120, 23);
-            txtSerialNumber.DataBindings.Add(new Binding("Text", bsDataContext, "SerialNumber", true, DataSourceUpdateMode.Never));
+            // What is typed goes to the model, so page updates keep it in the box; text that is no
+            // serial number gives none (Mono's binding would throw on it).
+            var serialNumberBinding = new Binding("Text", bsDataContext, "SerialNumber", true, DataSourceUpdateMode.OnPropertyChanged);
+            serialNumberBinding.Parse += (sender, e) =>
+            {
+                uint value;
+                e.Value = uint.TryParse((string)e.Value, out value) ? (object)value : null;
+            };
+            txtSerialNumber.DataBindings.Add(serialNumberBinding);
             txtSerialNumber.DataBindings.Add(new Binding("ReadOnly", bsDataContext, "SerialNumberReadOnly", true, DataSourceUpdateMode.Never));
 
             AddLabel(this, "Days (0 = all)", 8, 92, 100);

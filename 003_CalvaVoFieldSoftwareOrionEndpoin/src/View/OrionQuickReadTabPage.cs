@@ -126,7 +126,9 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
 
         public IBindingList ReadingsDataSource
         {
-            set { InvokeIfRequired(() => bsReadings.DataSource = value); }
+            // Back to the first row first: the grid keeps the position on the new list, which the
+            // shorter unique list may not have (Mono throws then).
+            set { InvokeIfRequired(() => { bsReadings.Position = 0; bsReadings.DataSource = value; }); }
         }
 
         public event EventHandler ClearGrid
@@ -174,7 +176,9 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
         {
             var row = grdReadings.CurrentRow;
             object item = row != null ? row.DataBoundItem : null;
-            Events.CallThreadedEvent(selectionChangedEventKey, this, new EventArgs<object>(item));
+            // On this thread, in order: the grid changes its row several times while its list is
+            // swapped, and the presenter's handler is not safe to run for two rows at once.
+            Events.CallEvent(selectionChangedEventKey, this, new EventArgs<object>(item));
         }
 
         private Button CreateButton(string name, string text, Point location, string eventKey)

@@ -4,7 +4,9 @@ using System.Linq;
 using CalvaVo.FieldSoftware.Orion;
 using CalvaVo.FieldSoftware.OrionEndpointUtility.Model;
 using CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter;
+using CalvaVo.FieldSoftware.OrionEndpointUtility.View;
 using CalvaVo.FieldSoftware.Tests.QuickRead;
+using TransceiverStandIn;
 using Xunit;
 
 namespace CalvaVo.FieldSoftware.Tests.ProfileExtraction
@@ -74,6 +76,91 @@ namespace CalvaVo.FieldSoftware.Tests.ProfileExtraction
             finally
             {
                 if (Directory.Exists(folder)) Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void DaysZeroAsksForAllTheRequestHoldsAndGivesEveryReadingTheEndpointHolds()
+        {
+            using (var link = new TransceiverLink())
+            {
+                var view = new ProfilePage();
+                var presenter = new OrionProfileExtractionPagePresenter(view, null, null,
+                    () => new OrionMeRFCommunications(link.Protocol), MeProfileExtractionTests.CreateSettings());
+                var model = presenter.Model;
+                view.RaiseMode(ProfileExtractionMode.OrionMERF);
+                model.Days = 0;
+                model.Interval = 60;
+
+                Assert.Empty(Dialogs.Answering(presenter.ExtractProfile, "Cancel"));
+
+                // 255 blocks, the most one request holds; the stand-in holds 30 days: 720 hourly readings.
+                Assert.Equal(255, model.MaxProgress);
+                Assert.Equal(RadioEndpoint.HistoryDays * 24, model.Quantity);
+            }
+        }
+
+        [Fact]
+        public void CancelDuringTheWaitForAnEndpointThatDoesNotAnswerStopsWithoutAnError()
+        {
+            using (var link = new TransceiverLink())
+            {
+                var view = new ProfilePage { SerialNumberText = "40999999" };
+                var presenter = new OrionProfileExtractionPagePresenter(view, null, null,
+                    () => new OrionMeRFCommunications(link.Protocol), MeProfileExtractionTests.CreateSettings());
+                var model = presenter.Model;
+                view.RaiseMode(ProfileExtractionMode.OrionMERF);
+
+                var started = DateTime.UtcNow;
+                var dialogs = Dialogs.Answering(() =>
+                {
+                    var extraction = new System.Threading.Thread(presenter.ExtractProfile);
+                    extraction.Start();
+                    System.Threading.Thread.Sleep(1000);
+                    view.RaiseCancel();
+                    while (extraction.IsAlive) System.Windows.Forms.Application.DoEvents();
+                }, "Cancel");
+
+                Assert.Empty(dialogs);
+                Assert.InRange(DateTime.UtcNow - started, TimeSpan.Zero, TimeSpan.FromSeconds(5));
+                Assert.True(model.ActionsEnabled);
+                Assert.False(model.ProgressVisible);
+                Assert.Null(model.SerialNumber);
+            }
+        }
+
+        [Fact]
+        public void TheTypedSerialNumberStaysThroughPageUpdatesAndIsTheOneExtracted()
+        {
+            using (var link = new TransceiverLink())
+            using (var form = new System.Windows.Forms.Form { Width = 1000, Height = 740 })
+            {
+                var view = new OrionProfileExtractionPage();
+                var presenter = new OrionProfileExtractionPagePresenter(view, null, null,
+                    () => new OrionMeRFCommunications(link.Protocol), MeProfileExtractionTests.CreateSettings());
+                form.Controls.Add(view);
+                form.Show();
+                var model = presenter.Model;
+                ((System.Windows.Forms.RadioButton)view.Controls.Find("btnModeMeRF", true)[0]).Checked = true;
+                var serialNumber = view.Controls["txtSerialNumber"];
+                serialNumber.Text = "40123456";
+
+                model.Days = 1;
+                System.Windows.Forms.Application.DoEvents();
+                Assert.Equal("40123456", serialNumber.Text);
+
+                Assert.Empty(Dialogs.Answering(presenter.ExtractProfile, "Cancel"));
+                Assert.Equal(40123456u, model.SerialNumber);
+                Assert.Equal("40123456", serialNumber.Text);
+
+                // A serial typed after the extraction does not rename the saved readings.
+                var folder = Path.Combine(Path.GetTempPath(), "me-rf-typed-" + Guid.NewGuid().ToString("N"));
+                presenter.SaveFolder = new[] { folder };
+                serialNumber.Text = "40999999";
+                FileInfo file = null;
+                Dialogs.Answering(() => file = presenter.SaveProfile(), "OK");
+                Directory.Delete(folder, true);
+                Assert.StartsWith("40123456 ", file.Name);
             }
         }
     }

@@ -6,6 +6,7 @@ using System.Drawing;
 using System.Globalization;
 using System.Linq;
 using System.Threading;
+using System.Windows.Forms;
 using CalvaVo.FieldSoftware.Collections;
 using CalvaVo.FieldSoftware.Communications;
 using CalvaVo.FieldSoftware.Orion;
@@ -127,6 +128,40 @@ namespace CalvaVo.FieldSoftware.Tests.QuickRead
             }
         }
 
+        [Fact]
+        public void SwitchingBetweenAllAndUniqueWithTheCurrentRowPastTheUniqueListShowsTheChosenList()
+        {
+            var page = new OrionQuickReadTabPage();
+            using (var form = new Form { Width = 1000, Height = 600 })
+            using (var rig = new Rig(page))
+            {
+                form.Controls.Add(page);
+                form.Show();
+                var grid = (DataGridView)page.Controls["grdReadings"];
+                var unique = (CheckBox)page.Controls["chkUnique"];
+                unique.Checked = false;
+                ((Button)page.Controls["btnOrionMe"]).PerformClick();
+                Func<Func<bool>, bool> pumpUntil = condition =>
+                {
+                    var until = DateTime.UtcNow.AddSeconds(5);
+                    while (!condition() && DateTime.UtcNow < until) { Application.DoEvents(); Thread.Sleep(20); }
+                    return condition();
+                };
+                Assert.True(pumpUntil(() => rig.Cache.ContainsEntry<ITransceiverProtocol>("OrionMe")));
+                for (int i = 0; i < 4; i++) rig.Link("OrionMe").Core.SendMobileMessages();
+                Assert.True(pumpUntil(() => grid.Rows.Count == 12), "rows: " + grid.Rows.Count);
+                grid.CurrentCell = grid.Rows[10].Cells[0];
+
+                unique.Checked = true;
+                Application.DoEvents();
+                Assert.Equal(3, grid.Rows.Count);
+                Assert.Equal(new[] { 40123456u, 40123458u, 71234567u }, grid.Rows.Cast<DataGridViewRow>().Select(r => ((MobileMessageViewModel)r.DataBoundItem).SerialNumber).OrderBy(s => s).ToArray());
+                unique.Checked = false;
+                Application.DoEvents();
+                Assert.Equal(12, grid.Rows.Count);
+            }
+        }
+
         private static string[] Save(Rig rig)
         {
             var folder = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "ORION");
@@ -144,7 +179,9 @@ namespace CalvaVo.FieldSoftware.Tests.QuickRead
         {
             private readonly Dictionary<string, TransceiverLink> links = new Dictionary<string, TransceiverLink>();
 
-            public Rig()
+            public Rig() : this(new FakePage()) { }
+
+            public Rig(IOrionQuickReadTabPage page)
             {
                 Mediator = new Mediator();
                 Cache = new Cache<CacheKey, object>(key =>
@@ -153,8 +190,8 @@ namespace CalvaVo.FieldSoftware.Tests.QuickRead
                     links[key.Name] = link;
                     return link.Protocol;
                 });
-                Page = new FakePage();
-                Presenter = new OrionQuickReadTabPagePresenter(Page, Cache, Mediator, () => null);
+                Page = page as FakePage;
+                Presenter = new OrionQuickReadTabPagePresenter(page, Cache, Mediator, () => null);
             }
 
             public Mediator Mediator { get; private set; }

@@ -20,7 +20,7 @@ namespace CalvaVo.FieldSoftware.Tests
         public void RaiseExtract() { extract(this, EventArgs.Empty); }
         public ProfileDataGraph LastGraph { get; private set; }
         public object DataContext { set { } }
-        public string SerialNumberText { get { return "40123456"; } }
+        public string SerialNumberText { get; set; } = "40123456";
         public string GraphUnit { get { return "Gallons"; } }
         public void ShowGraph(ProfileDataGraph graph, string period) { LastGraph = graph; }
         public void ShowSavedFiles(FileTreeViewModel files) { }
