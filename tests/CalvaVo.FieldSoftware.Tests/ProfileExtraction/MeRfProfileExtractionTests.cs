@@ -26,8 +26,7 @@ namespace CalvaVo.FieldSoftware.Tests.ProfileExtraction
                 using (var link = new TransceiverLink())
                 {
                     var view = new ProfilePage(); // serial typed in: 40123456
-                    var presenter = new OrionProfileExtractionPagePresenter(view, null, null,
-                        () => new OrionMeRFCommunications(link.Protocol), MeProfileExtractionTests.CreateSettings());
+                    var presenter = RfPresenter(view, link);
                     presenter.SaveFolder = new[] { folder };
                     var model = presenter.Model;
                     view.RaiseMode(ProfileExtractionMode.OrionMERF);
@@ -85,8 +84,7 @@ namespace CalvaVo.FieldSoftware.Tests.ProfileExtraction
             using (var link = new TransceiverLink())
             {
                 var view = new ProfilePage();
-                var presenter = new OrionProfileExtractionPagePresenter(view, null, null,
-                    () => new OrionMeRFCommunications(link.Protocol), MeProfileExtractionTests.CreateSettings());
+                var presenter = RfPresenter(view, link);
                 var model = presenter.Model;
                 view.RaiseMode(ProfileExtractionMode.OrionMERF);
                 model.Days = 0;
@@ -106,8 +104,7 @@ namespace CalvaVo.FieldSoftware.Tests.ProfileExtraction
             using (var link = new TransceiverLink())
             {
                 var view = new ProfilePage { SerialNumberText = "40999999" };
-                var presenter = new OrionProfileExtractionPagePresenter(view, null, null,
-                    () => new OrionMeRFCommunications(link.Protocol), MeProfileExtractionTests.CreateSettings());
+                var presenter = RfPresenter(view, link);
                 var model = presenter.Model;
                 view.RaiseMode(ProfileExtractionMode.OrionMERF);
 
@@ -136,8 +133,7 @@ namespace CalvaVo.FieldSoftware.Tests.ProfileExtraction
             using (var form = new System.Windows.Forms.Form { Width = 1000, Height = 740 })
             {
                 var view = new OrionProfileExtractionPage();
-                var presenter = new OrionProfileExtractionPagePresenter(view, null, null,
-                    () => new OrionMeRFCommunications(link.Protocol), MeProfileExtractionTests.CreateSettings());
+                var presenter = RfPresenter(view, link);
                 form.Controls.Add(view);
                 form.Show();
                 var model = presenter.Model;
@@ -162,6 +158,13 @@ namespace CalvaVo.FieldSoftware.Tests.ProfileExtraction
                 Directory.Delete(folder, true);
                 Assert.StartsWith("40123456 ", file.Name);
             }
+        }
+
+        /// <summary>The page's presenter as the program joins it, in RF mode over the link.</summary>
+        private static OrionProfileExtractionPagePresenter RfPresenter(IOrionProfileExtractionPage view, TransceiverLink link)
+        {
+            return new OrionProfileExtractionPagePresenter(view, null, null,
+                () => new OrionMeRFCommunications(link.Protocol), MeProfileExtractionTests.CreateSettings());
         }
     }
 }

@@ -141,15 +141,9 @@ namespace CalvaVo.FieldSoftware.Tests.QuickRead
                 var unique = (CheckBox)page.Controls["chkUnique"];
                 unique.Checked = false;
                 ((Button)page.Controls["btnOrionMe"]).PerformClick();
-                Func<Func<bool>, bool> pumpUntil = condition =>
-                {
-                    var until = DateTime.UtcNow.AddSeconds(5);
-                    while (!condition() && DateTime.UtcNow < until) { Application.DoEvents(); Thread.Sleep(20); }
-                    return condition();
-                };
-                Assert.True(pumpUntil(() => rig.Cache.ContainsEntry<ITransceiverProtocol>("OrionMe")));
+                Assert.True(rig.WaitFor(() => rig.Cache.ContainsEntry<ITransceiverProtocol>("OrionMe")));
                 for (int i = 0; i < 4; i++) rig.Link("OrionMe").Core.SendMobileMessages();
-                Assert.True(pumpUntil(() => grid.Rows.Count == 12), "rows: " + grid.Rows.Count);
+                Assert.True(rig.WaitFor(() => grid.Rows.Count == 12), "rows: " + grid.Rows.Count);
                 grid.CurrentCell = grid.Rows[10].Cells[0];
 
                 unique.Checked = true;
@@ -211,6 +205,8 @@ namespace CalvaVo.FieldSoftware.Tests.QuickRead
                     {
                         return false;
                     }
+                    // Rows reach a real page through its message loop.
+                    Application.DoEvents();
                     Thread.Sleep(20);
                 }
                 return true;
