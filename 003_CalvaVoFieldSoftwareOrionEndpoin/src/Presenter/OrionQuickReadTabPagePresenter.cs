@@ -324,9 +324,13 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
                         // The column order in this header has to match the order of the fields
                         // written by each reading's WriteToCsv.
                         sw.WriteLine("S/N, Curr Reading, Midnight Reading, Read UTC Date/Time, RSSI, Via Ir/RF, Tamper, No Usage, Low Battery, Meter Type, Cover Removal, Reverse Flow, Index Changed");
-                        foreach (var reading in this.model.Unique ? this.model.UniqueReadings : this.model.Readings)
+                        // Under the readings lock: radio callbacks insert readings while this runs.
+                        lock (this.model.ReadingsLocker)
                         {
-                            reading.WriteToCsv(sw);
+                            foreach (var reading in this.model.Unique ? this.model.UniqueReadings : this.model.Readings)
+                            {
+                                reading.WriteToCsv(sw);
+                            }
                         }
 
                         sw.Flush();

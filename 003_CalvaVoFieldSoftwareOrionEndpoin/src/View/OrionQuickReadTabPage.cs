@@ -41,6 +41,8 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
             bsDataContext.DataSource = typeof(OrionQuickReadTabPageViewModel);
             refresher = new BindingRefresher(this, bsDataContext);
             bsReadings = new SynchronizedBindingSource(this);
+            // The layout below is for this size; the anchors keep it when the page is resized.
+            Size = new Size(960, 470);
 
             btnOrionMe = CreateButton("btnOrionMe", "ORION ME", new Point(8, 8), toggleOrionMeEventKey);
             btnOrionMe.DataBindings.Add(new Binding("Enabled", bsDataContext, "EnableOrionMe", true, DataSourceUpdateMode.Never));

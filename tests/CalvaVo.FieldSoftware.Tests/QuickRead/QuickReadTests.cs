@@ -156,6 +156,22 @@ namespace CalvaVo.FieldSoftware.Tests.QuickRead
             }
         }
 
+        [Fact]
+        public void ThePageDockedInItsTabKeepsTheGridInsideIt()
+        {
+            using (var form = new Form { Width = 1000, Height = 740 })
+            using (var page = new OrionQuickReadTabPage())
+            {
+                var tab = new Panel { Dock = DockStyle.Fill };
+                form.Controls.Add(tab);
+                form.Show();
+                page.Add(tab.Controls);
+                Application.DoEvents();
+                Assert.Equal(tab.ClientSize, page.Size);
+                Assert.True(page.ClientRectangle.Contains(page.Controls["grdReadings"].Bounds), "grid: " + page.Controls["grdReadings"].Bounds + " page: " + page.Size);
+            }
+        }
+
         private static string[] Save(Rig rig)
         {
             var folder = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "ORION");
