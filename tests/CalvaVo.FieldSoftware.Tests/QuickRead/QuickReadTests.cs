@@ -1,9 +1,7 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
-using System.Globalization;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
@@ -238,7 +236,7 @@ namespace CalvaVo.FieldSoftware.Tests.QuickRead
             }
         }
 
-        internal sealed class FakePage : IOrionQuickReadTabPage
+        internal sealed class FakePage : FakeView, IOrionQuickReadTabPage
         {
             private readonly Dictionary<string, EventHandler> handlers = new Dictionary<string, EventHandler>();
 
@@ -258,15 +256,6 @@ namespace CalvaVo.FieldSoftware.Tests.QuickRead
             private void Add(string name, EventHandler value) { handlers[name] = value; }
 
             public void ShowOn(string text, string caption) { }
-            public void Invoke(Action action) { action(); }
-            public void Add(IList controls) { }
-            public void Remove() { }
-            public void Dispose() { }
-            public void AddKeyHandler(KeyHandlerType type, Func<bool> action, int keyCount, params char[] keysPressed) { }
-            public void AddKeyHandler(KeyHandlerType type, Func<bool> action, params char[] keysPressed) { }
-            public void AddKeyHandler(KeyHandlerType type, Action action, int keyCount, params char[] keysPressed) { }
-            public void AddKeyHandler(KeyHandlerType type, Action action, params char[] keysPressed) { }
-            public void ChangeCulture(CultureInfo culture) { }
         }
     }
 }
