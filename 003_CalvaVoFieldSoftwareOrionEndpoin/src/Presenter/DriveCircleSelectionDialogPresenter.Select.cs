@@ -1,6 +1,7 @@
 using System;
 using CalvaVo.FieldSoftware.Model;
 using CalvaVo.FieldSoftware.OrionEndpointUtility.Model;
+using CalvaVo.FieldSoftware.View;
 
 namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
 {
@@ -15,36 +16,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
             CalvaVo.FieldSoftware.Orion.MeterDirection? meterDirection, Func<DriveCircleSelectionDialogViewModel, Boolean> programAction)
         {
             DriveCircleSelectionDialogViewModel result = null;
-            if (synchronizer == null)
-            {
-                return Select(gasDriveCircle, pressureFactor, meterDirection, programAction);
-            }
-
-            using (var done = new System.Threading.ManualResetEvent(false))
-            {
-                Exception error = null;
-                synchronizer.Invoke(() =>
-                {
-                    try
-                    {
-                        result = Select(gasDriveCircle, pressureFactor, meterDirection, programAction);
-                    }
-                    catch (Exception ex)
-                    {
-                        error = ex;
-                    }
-                    finally
-                    {
-                        done.Set();
-                    }
-                });
-                done.WaitOne();
-                if (error != null)
-                {
-                    throw error;
-                }
-            }
-
+            DialogDisplay.RunOn(synchronizer, () => result = Select(gasDriveCircle, pressureFactor, meterDirection, programAction));
             return result;
         }
     }
