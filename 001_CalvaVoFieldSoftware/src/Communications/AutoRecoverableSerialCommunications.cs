@@ -68,8 +68,8 @@ namespace CalvaVo.FieldSoftware.Communications
 
         void OnDeviceChanged(DeviceChanged msg)
         {
-            // The lock covers only queuing the work item; the reconnect itself runs later on a
-            // pool thread without holding Locker. msg is not inspected, so every DeviceChanged
+            // The reconnect runs later on a pool thread and holds Locker while it releases or
+            // replaces the port. msg is not inspected, so every DeviceChanged
             // cycles the port.
             lock (this.Locker)
             {
@@ -78,26 +78,39 @@ namespace CalvaVo.FieldSoftware.Communications
                     try
                     {
                         Thread.Sleep(1000); // WaitForReattach
-                        if (this.serialPort != null)
+                        lock (this.Locker)
                         {
-                            this.ReleaseSerialPort();
+                            if (this.serialPort != null)
+                            {
+                                this.ReleaseSerialPort();
+                            }
                         }
                         Thread.Sleep(1000); // GiveSerialPortSomeTimeToBe ready again
                         // The port is reopened only if its name is listed again; otherwise
                         // serialPort stays null until the next DeviceChanged.
-                        if (Array.IndexOf(SerialPort.GetPortNames(), this.portName) != -1)
+                        lock (this.Locker)
                         {
-                            this.serialPort = new DisposableSerialPort(this.portName, this.baudRate, this.parity, this.dataBits, this.stopBits);
-                            this.serialPort.Open();
-                            this.serialPort.DataReceived += OnSerialPortDataReceived;
+                            if (Array.IndexOf(SerialPort.GetPortNames(), this.portName) != -1)
+                            {
+                                if (this.serialPort != null)
+                                {
+                                    this.ReleaseSerialPort();
+                                }
+                                this.serialPort = new DisposableSerialPort(this.portName, this.baudRate, this.parity, this.dataBits, this.stopBits);
+                                this.serialPort.Open();
+                                this.serialPort.DataReceived += OnSerialPortDataReceived;
+                            }
                         }
                     }
                     catch
                     {
                         // Any failure while reopening leaves the port released and null.
-                        if (this.serialPort != null)
+                        lock (this.Locker)
                         {
-                            this.ReleaseSerialPort();
+                            if (this.serialPort != null)
+                            {
+                                this.ReleaseSerialPort();
+                            }
                         }
                     }
                 });
@@ -126,7 +139,11 @@ namespace CalvaVo.FieldSoftware.Communications
                         // bytes.
                         int bytesRead = this.serialPort.BytesToRead;
                         data = new byte[bytesRead];
-                        this.serialPort.Read(data, 0, bytesRead);
+                        int read = this.serialPort.Read(data, 0, bytesRead);
+                        if (read < bytesRead)
+                        {
+                            Array.Resize(ref data, read);
+                        }
                     }
                     if (data != null)
                     {
@@ -160,29 +177,32 @@ namespace CalvaVo.FieldSoftware.Communications
 
         public int ReadByte()
         {
-            if (this.serialPort == null)
+            SerialPort port = this.serialPort;
+            if (port == null)
             {
                 throw new ApplicationException(Resources.Communication_port_disconnected);
             }
-            return this.serialPort.ReadByte();
+            return port.ReadByte();
         }
 
         public int Read(byte[] buffer, int offset, int count)
         {
-            if (this.serialPort == null)
+            SerialPort port = this.serialPort;
+            if (port == null)
             {
                 throw new ApplicationException(Resources.Communication_port_disconnected);
             }
-            return this.serialPort.Read(buffer, offset, count);
+            return port.Read(buffer, offset, count);
         }
 
         public void Write(byte[] buffer)
         {
-            if (this.serialPort == null)
+            SerialPort port = this.serialPort;
+            if (port == null)
             {
                 throw new ApplicationException(Resources.Communication_port_disconnected);
             }
-            this.serialPort.Write(buffer, 0, buffer.Length);
+            port.Write(buffer, 0, buffer.Length);
         }
 
         #region IRawCommunications Members
