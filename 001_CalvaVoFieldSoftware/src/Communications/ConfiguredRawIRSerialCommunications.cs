@@ -122,7 +122,9 @@ namespace CalvaVo.FieldSoftware.Communications {
         /// </remarks>
         public int ReadByte() {
             int result = this.serialCommunications.ReadByte();
-            UpdateLastKnowGoodOperation();
+            if (result >= 0) {
+                UpdateLastKnowGoodOperation();
+            }
             return result;
         } // ReadByte() : int
 
