@@ -70,7 +70,8 @@ namespace CalvaVo.FieldSoftware.Communications.Ftp
         {
             // Closing the listener in Stop completes the pending accept. _listening is already
             // false by then, so the callback returns without accepting again.
-            if (this._listening)
+            Socket listener = this._listener;
+            if (this._listening && listener != null)
             {
                 try
                 {
@@ -84,10 +85,14 @@ namespace CalvaVo.FieldSoftware.Communications.Ftp
                     {
                         client = new TcpClient();
                         // Wraps the accepted socket so the connection can work through TcpClient.
-                        client.Client = _listener.EndAccept(result);
+                        client.Client = listener.EndAccept(result);
 
                         FtpClientConnection con = new FtpClientConnection(client, this);
-                        this._activeConnections.Add(con);
+                        List<FtpClientConnection> connections = this._activeConnections;
+                        lock (connections)
+                        {
+                            connections.Add(con);
+                        }
 
                         // remove the connection from the active list once it is disposed
                         EventHandler disposeAct = null;
@@ -95,7 +100,10 @@ namespace CalvaVo.FieldSoftware.Communications.Ftp
                         // handler detaches itself after that single call.
                         disposeAct = (sender, e) =>
                         {
-                            this._activeConnections.Remove(con);
+                            lock (connections)
+                            {
+                                connections.Remove(con);
+                            }
                             con.Disposed -= disposeAct;
                         };
                         con.Disposed += disposeAct;
@@ -117,7 +125,16 @@ namespace CalvaVo.FieldSoftware.Communications.Ftp
                 {
                     // Re-armed in finally so that one failed accept does not stop further
                     // connections.
-                    _listener.BeginAccept(new AsyncCallback(AcceptCallback), null);
+                    if (this._listening)
+                    {
+                        try
+                        {
+                            listener.BeginAccept(new AsyncCallback(AcceptCallback), null);
+                        }
+                        catch (ObjectDisposedException)
+                        {
+                        }
+                    }
                 }
             }
         }
@@ -137,13 +154,21 @@ namespace CalvaVo.FieldSoftware.Communications.Ftp
                     // Client connections are disposed before the listener is stopped.
                     if (this._activeConnections != null && this._activeConnections.Count > 0)
                     {
-                        this._activeConnections.ForEach((conn) =>
+                        List<FtpClientConnection> connections;
+                        lock (this._activeConnections)
+                        {
+                            connections = this._activeConnections.ToList();
+                        }
+                        connections.ForEach((conn) =>
                         {
                             conn.Dispose();
                         });
 
                         // clear the collection of active connections
-                        this._activeConnections.Clear();
+                        lock (this._activeConnections)
+                        {
+                            this._activeConnections.Clear();
+                        }
                     }
 
                     // stop the server if running
