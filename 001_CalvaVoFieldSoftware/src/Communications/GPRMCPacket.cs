@@ -12,7 +12,7 @@ namespace CalvaVo.FieldSoftware.Communications
 			Longitude = GpsHelper.ParseGeographicCoordinate(packet.Fields[4], packet.Fields[5]);
 			Speed = packet.Fields[6].ToDouble();
 			TrackAngle = packet.Fields[7].ToDouble();
-			MagneticVariation = GpsHelper.ParseGeographicCoordinate(packet.Fields[9], packet.Fields[10]);
+			MagneticVariation = packet.Fields[10] == "W" ? -packet.Fields[9].ToDouble() : packet.Fields[9].ToDouble();
 		}
 		public DateTime? DateCaptured { get; private set; }
 		public String Status { get; private set; }
