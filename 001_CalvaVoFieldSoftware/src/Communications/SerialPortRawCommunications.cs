@@ -153,9 +153,25 @@ namespace CalvaVo.FieldSoftware.Communications
                     {
                         // Reads exactly what is buffered at this moment, which can be zero. An
                         // empty array is still passed to subscribers.
-                        int size = serialPort.BytesToRead;
-                        data = new byte[size];
-                        serialPort.Read(data, 0, size);
+                        // Dispose may close and release the port on another thread at any time.
+                        SerialPort port = this.serialPort;
+                        if (port != null)
+                        {
+                            try
+                            {
+                                int size = port.BytesToRead;
+                                data = new byte[size];
+                                int read = port.Read(data, 0, size);
+                                if (read < size)
+                                {
+                                    Array.Resize(ref data, read);
+                                }
+                            }
+                            catch (InvalidOperationException)
+                            {
+                                data = null;
+                            }
+                        }
                     }
 
                     // call parent event handler
