@@ -52,8 +52,8 @@ namespace CalvaVo.FieldSoftware.Communications
 				{
 					try
 					{
-						// Closing completes the pending accept, whose EndAccept then throws and
-						// ends the callback loop through its catch.
+						// Closing completes the pending accept, whose EndAccept then throws; the
+						// callback then sees Disposed and posts no further accept.
 						this.listener.Close();
 					}
 					catch { /* ignore */ }
@@ -76,11 +76,18 @@ namespace CalvaVo.FieldSoftware.Communications
 				// The next accept is posted only after this handler returns, so connections are
 				// handed over one at a time.
 				this.onConnectionReceived(communications);
-
-				// restart the listening operation
-				this.listener.BeginAccept(this.AcceptCallback, null);
 			}
 			catch { /* ignore errors in asynchronous callbacks, must be caught here */ }
+
+			if (!this.Disposed)
+			{
+				try
+				{
+					// restart the listening operation
+					this.listener.BeginAccept(this.AcceptCallback, null);
+				}
+				catch { /* ignore errors in asynchronous callbacks, must be caught here */ }
+			}
 		}
 
 		private void Start(IPEndPoint endpoint)
