@@ -17,9 +17,9 @@ namespace CalvaVo.FieldSoftware
 		{
 			T valueType = default(T);
 
-			// GetFields without flags returns only public static fields here, which for an enum
+			// GetFields restricted to public static fields returns only those fields, which for an enum
 			// are its members.
-			return (from fieldInfo in typeof(T).GetFields()
+			return (from fieldInfo in typeof(T).GetFields(BindingFlags.Public | BindingFlags.Static)
                     select (T) fieldInfo.GetValue(valueType)).Distinct().Select(item => new FieldItem<T>(item, resourceManager.GetEnumString(item, culture))).ToList();
 		}
 
