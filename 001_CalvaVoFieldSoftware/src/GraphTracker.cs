@@ -298,7 +298,7 @@ namespace CalvaVo.FieldSoftware {
                     // Before its tracker leaves the graph, each of its outgoing edges is removed
                     // through its own Remove. This releases, in turn, descendants that nothing
                     // else references. ToList is needed because Remove changes the edges.
-                    this.Graph.GetEdges(tracker).ToList().ForEach(item => ((IGraphManipulator)tracker).Remove(item));
+                    this.Graph.GetEdges(tracker).ToList().ForEach(item => ((IGraphManipulator)tracker).Remove(item.Target));
                 }
 
                 this.Graph.RemoveVertex(tracker);
