@@ -142,8 +142,8 @@ namespace CalvaVo.FieldSoftware.Model
 
         public bool Remove(string key)
         {
-            // Does not load the file first, so calling this before any other member throws on the
-            // null dictionary.
+            // Loads the file first, so this works before any other member has been used.
+            this.EnsureIsFileLoaded();
             return values.Remove(key);
         }
 
