@@ -156,9 +156,9 @@ namespace CalvaVo.FieldSoftware.Model {
             doc.Load(this.fileLocation.FullName);
             XmlNodeList nodes = doc.SelectNodes("/TestCircles/TestCircle");
             foreach (XmlNode node in nodes) {
-                // Only nodes whose first child is an ID element can match, and the flag is written
+                // Only nodes whose first child is an ID or Code element can match, and the flag is written
                 // to the first attribute, whatever its name.
-                if (node.FirstChild.Name == "ID" && node.FirstChild.InnerText == id.ToString()) {
+                if ((node.FirstChild.Name == "ID" || node.FirstChild.Name == "Code") && node.FirstChild.InnerText == id.ToString()) {
                     // Lower-case "true" or "false" keeps the value readable by Boolean parsing on
                     // the next load.
                     node.Attributes[0].Value = enable.ToString().ToLower();
