@@ -100,7 +100,7 @@ namespace CalvaVo.FieldSoftware.Native {
                 // The device list is fetched lazily on the first enumeration.
                 Refresh();
             }
-            return this.devices.GetEnumerator();
+            return (this.devices ?? new List<WirelessDevice>()).GetEnumerator();
         } // GetEnumerator() : IEnumerator<WirelessDevice>
 
         IEnumerator IEnumerable.GetEnumerator() {
