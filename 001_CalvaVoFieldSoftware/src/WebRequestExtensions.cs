@@ -10,7 +10,7 @@ namespace CalvaVo.FieldSoftware {
     public static void Sign(this WebRequest request, Stream requestStream, String secretKey, String accessKey) {
         // The RFC1123 "r" format is used, and the same string is both signed and sent in the
         // auth-date header.
-        var requestDate = DateTime.Now.ToString("r");
+        var requestDate = DateTime.UtcNow.ToString("r");
 
         var canonicalRepresentation = new StringBuilder()
             .AppendLine(request.Method);
