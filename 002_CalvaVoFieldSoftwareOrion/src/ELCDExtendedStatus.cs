@@ -95,7 +95,7 @@ namespace CalvaVo.FieldSoftware.Orion
 		/// Gets the estimated dial rollover point on a meter that doesn't return that info.
 		/// </summary>
 		public override uint EstimatedRollover
-		{ get { return Dials.HasValue ? (uint)Math.Pow(10, Dials.Value) : 1000000u; } }
+		{ get { return Dials.HasValue ? (uint)Math.Pow(10, Dials.Value) : 100000000u; } }
 
 		/// <summary>
 		/// Collects all the status indicators for a given type and set of flags.
