@@ -167,7 +167,7 @@ namespace CalvaVo.FieldSoftware.Orion
       {
          // Six decimals plus the point gives at least eight characters, so 51.5 becomes
          // "51.500000" and is padded with zeros to "51.500000000".
-         string formattedValue = value.ToString("F6");
+         string formattedValue = value.ToString("F6", System.Globalization.CultureInfo.InvariantCulture);
 
          if (formattedValue.Length < 12)
          {
@@ -237,7 +237,8 @@ namespace CalvaVo.FieldSoftware.Orion
             return null;
          }
 
-         return s.ToDouble();
+         double result;
+         return double.TryParse(s, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out result) ? result : (double?)null;
       }
 
       public override string ToString()
