@@ -76,12 +76,12 @@ namespace CalvaVo.FieldSoftware.Orion
 
             byte[] buffer = new byte[4096];
 
-            // Copies whole 4096-byte chunks, so it can copy past byteCount; the last chunk is not
-            // trimmed to the limit.
+            // Copies chunks of up to 4096 bytes; the last chunk is trimmed to the byteCount
+            // limit.
             while (stream.NotAtEnd() && bytesCopied < byteCount)
             {
                 long remainingBytes = (stream.Length - stream.Position);
-                int count = stream.Read(buffer, 0, (int)Math.Min(remainingBytes, buffer.Length));
+                int count = stream.Read(buffer, 0, (int)Math.Min(Math.Min(remainingBytes, buffer.Length), byteCount - bytesCopied));
                 file.Data.Write(buffer, 0, count);
                 bytesCopied += count;
             }
