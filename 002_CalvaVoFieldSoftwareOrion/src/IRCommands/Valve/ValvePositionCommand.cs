@@ -64,6 +64,7 @@ namespace CalvaVo.FieldSoftware.Orion.IRCommands.Valve
             request.MessageType = SetCommand;
 
             var writeStream = request.GetRequestStream();
+            writeStream.WriteByte(value);
 
 
             // Get the response
@@ -91,6 +92,7 @@ namespace CalvaVo.FieldSoftware.Orion.IRCommands.Valve
             request.MessageType = SetHomeCommand;
 
             var writeStream = request.GetRequestStream();
+            writeStream.WriteByte(value);
 
 
             // Get the response
