@@ -747,7 +747,9 @@ namespace CalvaVo.FieldSoftware.Orion
                             if (GetProfileCRCCheck (buffer)) {
                                 // start is always in here
                                 start = GetProfileStartingReadInFrame (buffer);
-                                conFrame.StartReadingnumber = start;
+                                if (count == conFrame.EstimatedLength) {
+                                    conFrame.StartReadingnumber = start;
+                                }
                                 // parse out reads
                                 var reads = ParseCeProfileFrame (buffer, interval, readingDateTimeStart, rollover, indexOffset);
 
