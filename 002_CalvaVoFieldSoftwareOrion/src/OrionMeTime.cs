@@ -28,9 +28,9 @@ namespace CalvaVo.FieldSoftware.Orion
         /// <exception cref="ArgumentOutOfRangeException" />
         public static uint FormatOrionMeTime(this DateTime dt)
         {
-            // The kind is relabelled as UTC, not converted, so a local time is read as if it were
-            // already UTC.
-            dt = DateTime.SpecifyKind(dt, DateTimeKind.Utc);
+            // A local time is converted to universal time; any other kind is relabelled as UTC,
+            // not converted.
+            dt = (dt.Kind == DateTimeKind.Local) ? dt.ToUniversalTime() : DateTime.SpecifyKind(dt, DateTimeKind.Utc);
             var temp = dt.Subtract(OrionMeTime.StartDateTime);
 
             if (temp.TotalSeconds < 0)
