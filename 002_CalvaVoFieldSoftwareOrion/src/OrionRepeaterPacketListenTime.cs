@@ -5,13 +5,19 @@ namespace CalvaVo.FieldSoftware.Orion
     public class OrionRepeaterPacketListenTime : OrionRepeaterPacket
     {
         /// <summary>
-        /// Reads two bytes from the stream. The return value of Read is ignored, so a short stream
+        /// Reads two bytes from the stream, calling Read until both arrive; a stream that ends early
         /// leaves the missing bytes as zero.
         /// </summary>
         public OrionRepeaterPacketListenTime(Stream stream)
         {
             var bytes = new byte[2];
-            stream.Read(bytes, 0, bytes.Length);
+            int read = 0;
+            while (read < bytes.Length)
+            {
+                int n = stream.Read(bytes, read, bytes.Length - read);
+                if (n == 0) break;
+                read += n;
+            }
             Value = new OrionSerialRepeaterListenKeepAlivePacket(bytes);
         }
 
