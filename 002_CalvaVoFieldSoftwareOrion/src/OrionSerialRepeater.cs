@@ -58,14 +58,21 @@ namespace CalvaVo.FieldSoftware.Orion
         }
 
         /// <summary>
-        /// Reads a fixed 16-byte listen packet, and a short read leaves the rest of the buffer as
-        /// zeros.
+        /// Reads a fixed 16-byte listen packet, and a stream that ends early leaves the rest of the
+        /// buffer as zeros.
         /// </summary>
         public OrionRepeaterPacketListen(System.IO.Stream stream)
         {
             var bytes = new byte[16];
 
-            stream.Read(bytes, 0, bytes.Length);
+            int offset = 0;
+            while (offset < bytes.Length)
+            {
+                int read = stream.Read(bytes, offset, bytes.Length - offset);
+                if (read <= 0)
+                    break;
+                offset += read;
+            }
 
             Value = new OrionSerialRepeaterListenPacket(bytes);
         }
