@@ -24,13 +24,12 @@ namespace CalvaVo.FieldSoftware.Orion
             fieldActions.Add("GC", (data) => ELCD = true);
             fieldActions.Add("M", (data) =>
                 {
-                    // The size/type and status bytes are hex, while the units byte is parsed as
-                    // decimal, so a units value such as "0a" throws.
+                    // The size/type, units and status bytes are all parsed as hex.
                     var sizeType = byte.Parse(data.Substring(0, 2), System.Globalization.NumberStyles.HexNumber);
                     Meter = (MeterSizeAndType)sizeType;
                     // Size/type codes 28 to 30 count as E-Series.
                     ESeries = (sizeType > 27) && (sizeType < 31);
-                    Units = FormatUnits(byte.Parse(data.Substring(2, 2)));
+                    Units = FormatUnits(byte.Parse(data.Substring(2, 2), System.Globalization.NumberStyles.HexNumber));
                     var status = byte.Parse(data.Substring(4, 2), System.Globalization.NumberStyles.HexNumber);
                     Tamper = ((status & 0x80) == 0x80);
                     Leak = ((status & 0x20) == 0x20);
