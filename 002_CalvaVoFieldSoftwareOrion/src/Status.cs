@@ -220,6 +220,14 @@ namespace CalvaVo.FieldSoftware.Orion
             {
                 return new ELCDWMBusExtendedStatus(EndpointType.ELCD, RawData);
             });
+            wMBusExtendedStatusCreators.Add(EndpointType.DualADE, delegate(byte[] rawData)
+            {
+                return new SCRWMBusExtendedStatus(EndpointType.DualADE, rawData);
+            });
+            wMBusExtendedStatusCreators.Add(EndpointType.DualELCD, delegate(byte[] RawData)
+            {
+                return new ELCDWMBusExtendedStatus(EndpointType.DualELCD, RawData);
+            });
         }
 
         /// <summary>
