@@ -37,8 +37,8 @@ namespace CalvaVo.FieldSoftware.Orion.TransceiverCommands
             var wrapper = new RollingChecksumStream();
 
             wrapper.WriteByte((byte)0x43);
-            // Three channel bytes plus two gives the length 4 used by the general form above.
-            wrapper.WriteByte((byte)4);
+            // Three channel bytes plus two gives the length 5 used by the general form above.
+            wrapper.WriteByte((byte)5);
             wrapper.WriteByte(low);
             wrapper.WriteByte(medium);
             wrapper.WriteByte(high);
