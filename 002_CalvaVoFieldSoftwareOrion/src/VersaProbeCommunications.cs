@@ -206,7 +206,7 @@ namespace CalvaVo.FieldSoftware.Orion
 					byte[] packet = new byte[] { 0x0e, (byte)0x80, (byte)0x80, (byte)0x01, (byte)0x0f };
 					// This shares the same counter as the data-available reply, so every outgoing
 					// packet advances it.
-					packet[2] = this.currentSequenceNumber++;
+					packet[2] = (byte)(0x80 | this.currentSequenceNumber++);
 					packet[3] = code;
 
 					communications.Write(packet);
