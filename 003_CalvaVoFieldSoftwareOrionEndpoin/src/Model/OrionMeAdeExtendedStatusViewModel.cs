@@ -35,7 +35,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Model
         public string EncoderProtocol
         {
             get { return encoderType; }
-            set { Set(ref encoderType, value, "EncoderType"); }
+            set { Set(ref encoderType, value, "EncoderProtocol"); }
         }
 
         public bool EndpointProgrammed
