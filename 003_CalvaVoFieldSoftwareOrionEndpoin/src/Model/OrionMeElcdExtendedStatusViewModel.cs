@@ -104,13 +104,13 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Model
         }
 
         /// <summary>
-        /// The public name is EncoderProtocol but the change notification is raised as
-        /// "EncoderType", so a binding to EncoderProtocol is not told when the value changes.
+        /// The public name is EncoderProtocol and the change notification is raised as
+        /// "EncoderProtocol", so a binding to EncoderProtocol is told when the value changes.
         /// </summary>
         public string EncoderProtocol
         {
             get { return encoderType; }
-            set { Set(ref encoderType, value, "EncoderType"); }
+            set { Set(ref encoderType, value, "EncoderProtocol"); }
         }
 
         public bool EndpointProgrammed
