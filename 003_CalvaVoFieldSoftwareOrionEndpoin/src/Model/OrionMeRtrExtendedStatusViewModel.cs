@@ -71,7 +71,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Model
 		{
 			get { return this.lowBattery; }
 			// The bound screen receives exactly the string given here as the property name.
-			set { this.Set(ref this.lowBattery, value, "Lowbattery"); }
+			set { this.Set(ref this.lowBattery, value, "LowBattery"); }
 		}
 
 		public string MeterSizeType
