@@ -71,8 +71,8 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
             //CubicMeter
             unitToUnitTable.Add("CubicMeter", new Dictionary<string, Func<double, double>>());
             unitToUnitTable["CubicMeter"].Add("Gallons", (original) => { return original * 264.172; });
-            unitToUnitTable["CubicMeter"].Add("CubicFeet", (original) => { return original * 0.3531466; });
-            unitToUnitTable["CubicMeter"].Add("CCubicFeet", (original) => { return original * 35.31466 ; });
+            unitToUnitTable["CubicMeter"].Add("CubicFeet", (original) => { return original * 35.31466; });
+            unitToUnitTable["CubicMeter"].Add("CCubicFeet", (original) => { return original * 0.3531466 ; });
             unitToUnitTable["CubicMeter"].Add("CubicMeter", (original) => { return original; });
             //Electronic 
             unitToUnitTable.Add("Electronic", new Dictionary<string, Func<double, double>>());
@@ -167,17 +167,14 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
                 // early for an empty list so these are never reached with one.
                 var result = new List<DataProfileConsumptionEntry>();
                 //figure out how many entries we need
-                for (DateTime now = list.First().CDateTime; (now.Hour <= list.Last().CDateTime.Hour)
-                                       && (now.Day <= list.Last().CDateTime.Day)
-                                       && (now.Month <= list.Last().CDateTime.Month)
-                                       && (now.Year <= list.Last().CDateTime.Year);
+                for (DateTime now = list.First().CDateTime; now.Date.AddHours(now.Hour) <= list.Last().CDateTime.Date.AddHours(list.Last().CDateTime.Hour);
                     now = now.AddHours(1))
                 {
-                    // Each step sums every entry in the list whose Hour equals the step's hour.
-                    // The step's own timestamp becomes the entry time.
+                    // Each step sums every entry in the list whose date and hour equal the
+                    // step's. The step's own timestamp becomes the entry time.
                     result.Add(new DataProfileConsumptionEntry(now, list.Where(item => 
                                                                             { 
-                                                                                return item.CDateTime.Hour == now.Hour; 
+                                                                                return item.CDateTime.Date == now.Date && item.CDateTime.Hour == now.Hour; 
                                                                             })
                                                                             .Sum(item => 
                                                                             { 
@@ -193,16 +190,14 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
             {
                 var result = new List<DataProfileConsumptionEntry>();
                 //figure out how many entries we need
-                for (DateTime now = list.First().CDateTime; (now.Day <= list.Last().CDateTime.Day)
-                                       && (now.Month <= list.Last().CDateTime.Month)
-                                       && (now.Year <= list.Last().CDateTime.Year);
+                for (DateTime now = list.First().CDateTime; now.Date <= list.Last().CDateTime.Date;
                     now = now.AddDays(1))
                 {
-                    // Entries are matched on day of month only, across whatever span the filtered
+                    // Entries are matched on calendar date, across whatever span the filtered
                     // list covers.
                     result.Add(new DataProfileConsumptionEntry(now, list.Where(item =>
                     {
-                        return item.CDateTime.Day == now.Day;
+                        return item.CDateTime.Date == now.Date;
                     })
                                                                             .Sum(item =>
                                                                             {
@@ -218,14 +213,13 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
                 var result = new List<DataProfileConsumptionEntry>();
                 //figure out how many entries we need
                 for (DateTime now = list.First().CDateTime;
-                                       (now.Month <= list.Last().CDateTime.Month)
-                                       && (now.Year <= list.Last().CDateTime.Year);
+                                       (now.Year < list.Last().CDateTime.Year || (now.Year == list.Last().CDateTime.Year && now.Month <= list.Last().CDateTime.Month));
                     now = now.AddMonths(1))
                 {
-                    // Entries are matched on month number only.
+                    // Entries are matched on year and month.
                     result.Add(new DataProfileConsumptionEntry(now, list.Where(item =>
                     {
-                        return item.CDateTime.Month == now.Month;
+                        return item.CDateTime.Year == now.Year && item.CDateTime.Month == now.Month;
                     })
                                                                             .Sum(item =>
                                                                             {

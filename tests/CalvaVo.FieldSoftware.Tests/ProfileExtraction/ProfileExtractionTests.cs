@@ -119,6 +119,8 @@ namespace CalvaVo.FieldSoftware.Tests.ProfileExtraction
             Assert.Equal("CubicFeet", months.Unit);
 
             Assert.Equal(180 * .00378, profile.GetData(DateTime.Now, "all", "year", "CubicMeter").Single().Consumption, 6);
+            Assert.Equal(35.31466, new DataProfileConsumptionEntry(start, 1).ConvertUnits("CubicMeter", "CubicFeet").Consumption, 5);
+            Assert.Equal(0.3531466, new DataProfileConsumptionEntry(start, 1).ConvertUnits("CubicMeter", "CCubicFeet").Consumption, 7);
             Assert.Empty(profile.GetData(new DateTime(2025, 1, 1), "year", "month", "Gallons"));
             // Unknown units are left as they are.
             Assert.Equal(5, new DataProfileConsumptionEntry(start, 5).ConvertUnits("Litres", "Gallons").Consumption);
