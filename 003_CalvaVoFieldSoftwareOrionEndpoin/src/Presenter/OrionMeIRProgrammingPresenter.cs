@@ -88,6 +88,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter {
                 currently selected communications method.  */
                 this.model.ActionsEnabled = true;
                 this.model.ReadActionEnabled = true;
+                this.model.ReadingReadOnly = !this.model.Status.EndpointType.CanEditReading();
             }
         }
 

@@ -64,6 +64,13 @@ namespace CalvaVo.FieldSoftware.Tests.IRProgramming
                 view.DetailsView.Raise("Start");
                 Assert.Equal((byte)OperatingMode.MobileMode, state.OperatingMode);
                 Assert.Equal("Mobile Mode", view.DetailsView.Data.RadioStatus);
+
+                // Another endpoint in front of the head: Program fails, and the RTR reading can be
+                // typed again for a retry.
+                state.Units[0].SerialNumber = 40999999;
+                Assert.Equal(new[] { "Serial Number Mismatch" }, Dialogs.Answering(() => view.DetailsView.Raise("Program"), "OK"));
+                Assert.True(view.DetailsView.Data.ActionsEnabled);
+                Assert.False(view.DetailsView.Data.ReadingReadOnly);
             }
 
             var rows = File.ReadAllLines(log);
