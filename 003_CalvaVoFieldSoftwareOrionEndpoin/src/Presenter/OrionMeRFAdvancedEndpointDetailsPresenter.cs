@@ -289,6 +289,12 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
         /// </summary>
         protected override void DisposeManaged()
         {
+            if (currentStatusPresenter != null)
+            {
+                currentStatusPresenter.SafeDispose();
+                currentStatusPresenter = null;
+            }
+
             // The handlers added in the constructor are removed here, except GetExtendedStatus.
             if (view != null)
             {
