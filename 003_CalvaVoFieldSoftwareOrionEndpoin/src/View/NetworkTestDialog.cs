@@ -417,6 +417,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
                 switch (state)
                 {
                     case StartupTaskState.Pending:
+                        pb.Tag = null;
                         pb.Image = null;
                         break;
                     case StartupTaskState.Active:

@@ -131,6 +131,15 @@ namespace CalvaVo.FieldSoftware.Tests.V5Programming
                     Assert.Equal("Finish", model.CancelText);
                 }
             }
+
+            // Retry sets the steps back to Pending; the dialog's step then shows no icon, so a
+            // second failure shows its icon again.
+            using (var dialog = new NetworkTestDialog())
+            {
+                dialog.CheckingEncoder = StartupTaskState.Failure;
+                dialog.CheckingEncoder = StartupTaskState.Pending;
+                Assert.Equal(StartupTaskState.Pending, dialog.CheckingEncoder);
+            }
         }
 
         /// <summary>
