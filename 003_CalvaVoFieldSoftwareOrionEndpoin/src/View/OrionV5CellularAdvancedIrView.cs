@@ -34,7 +34,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
 
             // The control's own EngineeringMode follows the view model's, so register-type
             // controls show or hide as the mode changes.
-            DataBindings.Add(new Binding("EngineeringMode", bsDataContext, "EngineeringMode", false,  DataSourceUpdateMode.OnPropertyChanged)); 
+            DataBindings.Add(new Binding("EngineeringMode", bsDataContext, "EngineeringMode", false,  DataSourceUpdateMode.Never)); 
         }
         
         public object DataContext
