@@ -85,6 +85,10 @@ namespace CalvaVo.FieldSoftware.Shell.Presenter
                 // Save is enabled only once both type and port are non-empty.
                 type = value;
 
+                // A port chosen before the type may be taken by the counterpart reader type
+                if (!string.IsNullOrEmpty(port) && !DetermineAllablePortSelections(settings, type).Contains(port))
+                    port = null;
+
                 // Enable left soft key when chain of soft satisfied
                 host.LeftEnabled = !string.IsNullOrEmpty(port) && !string.IsNullOrEmpty(type);
             }
