@@ -157,7 +157,7 @@ namespace CalvaVo.FieldSoftware.Shell.Presenter
             host.RightEnabled = true;
             host.RightText = Resources.Exit;
             host.Title = Resources.Badger_Field_Applications;
-            // Activation triggers the delayed item refresh; the handler is never removed in
+            // Activation triggers the delayed item refresh; the handler is removed in
             // DisposeManaged.
             host.Activated += OnActivated;
 
@@ -196,6 +196,9 @@ namespace CalvaVo.FieldSoftware.Shell.Presenter
             // Host is only set by Attach, so it stays null if the page was never shown.
             if (host != null)
             {
+                // Detach the activation callback from the host
+                host.Activated -= OnActivated;
+
                 // Clear any configured menus on the host
                 host.ClearMenus();
 
