@@ -66,9 +66,8 @@ namespace CalvaVo.FieldSoftware.RouteReading.View
             {
                 g.DrawRectangle(new Pen(Color.Black), 0, 0, this.Width, this.Height);
                 float percent = 0;
-                // Float division never throws, so when maximum equals minimum percent is NaN or
-                // infinity rather than 0.
-                try { percent = ((float)pvalue - (float)minimum) / ((float)maximum - (float)minimum); }
+                // Float division never throws, so an empty range is skipped and percent stays 0.
+                try { if (maximum != minimum) percent = ((float)pvalue - (float)minimum) / ((float)maximum - (float)minimum); }
                 catch (DivideByZeroException) { }
                 Color clr = Color.FromArgb(56, 193, 13);
 
@@ -153,8 +152,8 @@ namespace CalvaVo.FieldSoftware.RouteReading.View
         /// <returns></returns>
         public System.Drawing.Graphics GetBackBuffer()
         {
-            // The bitmap is made once at the first paint, at the size the control has then.
-            if (this.backBuffer == null)
+            // The bitmap is made at the first paint and remade whenever the control's size changes.
+            if (this.backBuffer == null || this.backBuffer.Width != this.Width || this.backBuffer.Height != this.Height)
             {
                 if (this.backBuffer != null)
                 {
