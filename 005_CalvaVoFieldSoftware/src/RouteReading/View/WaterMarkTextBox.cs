@@ -171,6 +171,22 @@ namespace CalvaVo.FieldSoftware.RouteReading.View
         }
 
         /// <summary>
+        /// Clears the prompt before a paste so the pasted value becomes the real text.
+        /// </summary>
+        /// <param name="m"></param>
+        protected override void WndProc(ref Message m)
+        {
+            const int WM_PASTE = 0x0302;
+            if (m.Msg == WM_PASTE && UsePrompt)
+            {
+                UsePrompt = false;
+                base.Text = String.Empty;
+            }
+
+            base.WndProc(ref m);
+        }
+
+        /// <summary>
         /// Overrides the protected onkeypress method to watch for keypress events.
         /// </summary>
         /// <param name="e"></param>
