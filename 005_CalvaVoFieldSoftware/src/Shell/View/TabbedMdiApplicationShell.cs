@@ -376,9 +376,17 @@ namespace CalvaVo.FieldSoftware.Shell.View
             }
 
             // Only the closing tab itself is renumbered-safe here: its Index still holds its old
-            // position, so this selects the tab that sat to its left. The home tab has index 0 and
-            // cannot be closed, so a closable tab always has an index of at least 1.
-            SelectTab(TabPages[tab.Index - 1]);
+            // position, so when it was the selected tab this selects the tab that sat to its left.
+            // The home tab has index 0 and cannot be closed, so a closable tab always has an index
+            // of at least 1.
+            if (selected == tab)
+            {
+                SelectTab(TabPages[tab.Index - 1]);
+            }
+            else
+            {
+                Invalidate();
+            }
         }
 
         #region IApplicationShell Members
