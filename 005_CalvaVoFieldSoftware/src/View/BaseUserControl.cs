@@ -39,6 +39,21 @@ namespace CalvaVo.FieldSoftware.View
             }
         }
 
+        private void DetachKeyHandlers(Control control)
+        {
+            BaseUserControl baseControl = control as BaseUserControl;
+
+            if (baseControl != null && baseControl.KeyHandler != null)
+            {
+                baseControl.KeyHandler.Detach();
+            }
+
+            foreach (Control controlChild in control.Controls)
+            {
+                this.DetachKeyHandlers(controlChild);
+            }
+        }
+
         private CultureInfo language = null;
 
         protected virtual void ChangeComponentsCulture(ComponentResourceManager resources, CultureInfo culture)
@@ -90,7 +105,7 @@ namespace CalvaVo.FieldSoftware.View
         {
             // Detach runs on the calling thread before the queued removal, so shortcuts stop even
             // if the removal itself runs later.
-            this.KeyHandler.Detach();
+            this.DetachKeyHandlers(this);
 
             this.InvokeIfRequired(() =>
             {
