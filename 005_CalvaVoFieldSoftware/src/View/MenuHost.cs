@@ -351,9 +351,15 @@ namespace CalvaVo.FieldSoftware.View
         {
             if (menuEvents.ContainsKey(menuTitle))
             {
-                // The menu item stays visible; clicking it afterwards throws KeyNotFoundException
-                // because its action is gone.
+                // The shown menu item is removed with its action, so it cannot be clicked
+                // without one.
                 menuEvents.Remove(menuTitle);
+                MenuItem item;
+                if (menuItems.TryGetValue(menuTitle, out item))
+                {
+                    btnMenu.MenuItems.Remove(item);
+                    menuItems.Remove(menuTitle);
+                }
             }
         }
 
