@@ -385,7 +385,9 @@ namespace CalvaVo.FieldSoftware.View
                 // is added to the scroll value.
                 var yMove = diff.Y * -1;
 
-                VerticalScrollBar.Value += yMove;
+                var newValue = Math.Max(VerticalScrollBar.Minimum, Math.Min(VerticalScrollBar.Maximum - VerticalScrollBar.LargeChange + 1, VerticalScrollBar.Value + yMove));
+                yMove = newValue - VerticalScrollBar.Value;
+                VerticalScrollBar.Value = newValue;
                 // The image has just moved by yMove under the pointer, whose coordinates are
                 // relative to that image. The reference point is shifted by the same amount so the
                 // next delta is not counted twice.
@@ -567,7 +569,7 @@ namespace CalvaVo.FieldSoftware.View
 
                 if (displayProperty != null)
                 {
-                    textSelector = (obj) => displayProperty.GetValue(obj).ToString();
+                    textSelector = (obj) => { var value = displayProperty.GetValue(obj); return value == null ? string.Empty : value.ToString(); };
                 }
             }
 
@@ -589,6 +591,7 @@ namespace CalvaVo.FieldSoftware.View
         /// </summary>
         private void Render()
         {
+            var drawingSuspended = false;
             try
             {
                 if (currencyManager == null || currencyManager.Count == 0)
@@ -636,10 +639,13 @@ namespace CalvaVo.FieldSoftware.View
                     VerticalScrollBar.Maximum = totalHeight;
 
                     this.SuspendDrawing();
+                    drawingSuspended = true;
 
                     if (cachedRendering.Image != null)
                     {
-                        cachedRendering.Image.Dispose();
+                        var oldImage = cachedRendering.Image;
+                        cachedRendering.Image = null;
+                        oldImage.Dispose();
                     }
 
                     // The bitmap is at least as tall as the viewport, so a short list still fills
@@ -693,11 +699,16 @@ namespace CalvaVo.FieldSoftware.View
                     cachedRendering.Image = cache;
 
                     this.ResumeDrawing();
+                    drawingSuspended = false;
                 }
             }
             catch
             {
                 // Rendering failures are ignored; the next rendering pass redraws the list.
+                if (drawingSuspended)
+                {
+                    this.ResumeDrawing();
+                }
             }
             // Cleared even after a failed pass, so later updates are not blocked.
             isRendering = false;
