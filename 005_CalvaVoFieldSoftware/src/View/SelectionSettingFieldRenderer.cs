@@ -52,9 +52,9 @@ namespace CalvaVo.FieldSoftware.View
             }
             else if (sizeName.Width > (clientSize.Width * .75))
             {
-                // When a title already takes more than 75% of the row, its width is ignored here,
-                // so only the value's width decides the extra line.
-                sizeName = new SizeF(0, 0);
+                // When a title already takes more than 75% of the row, its width is capped at the
+                // 85% that Render shrinks it to before deciding the extra line.
+                sizeName = new SizeF((float)Math.Min(sizeName.Width, clientSize.Width * .85), sizeName.Height);
             }
 
             // If the title and value together would overflow the row less the arrow column, one
@@ -122,13 +122,13 @@ namespace CalvaVo.FieldSoftware.View
             {
                 string strToDisplay = "(" + model.ValueString + ")";
 
-                SizeF determinedSize = g.MeasureString(strToDisplay,
-                    new Font(model.ValueFont.Name, model.ValueFont.Size + estimationAmt, model.ValueFont.Style));
                 sizeProp = g.MeasureString(strToDisplay, model.ValueFont);
+                SizeF determinedSize = sizeProp.Width > (width * .30) ? g.MeasureString(strToDisplay,
+                    new Font(model.ValueFont.Name, model.ValueFont.Size + (estimationAmt - 1), model.ValueFont.Style)) : sizeProp;
 
                 // The two-line decision uses the enlarged estimate, like ComputeItemHeight, so the
                 // layout agrees with the height that was reserved.
-                displayOnTwoLine = width - padding < sizeName.Width + determinedSize.Width;
+                displayOnTwoLine = width - g.Scale(25) < sizeName.Width + determinedSize.Width;
 
                 // The value is right-aligned just left of the arrow column. On two lines it drops
                 // below the title by the title's measured height.
