@@ -96,13 +96,14 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
 				}, model.SerialNumber, model.EndpointUnit);
 
 			// On success the read is left to unlock the controls; on failure they are unlocked
-			// here, but ReadingReadOnly stays true.
+			// here, and the reading is editable again where the endpoint type allows it.
 			if (success)
 				PreformRead();
 			else
 			{
 				model.ActionsEnabled = true;
 				model.ReadActionEnabled = true;
+				model.ReadingReadOnly = !model.Status.EndpointType.CanEditReading();
 			}
 		}
 		#endregion
