@@ -30,9 +30,9 @@ namespace CalvaVo.FieldSoftware.Orion
         /// <exception cref="ArgumentOutOfRangeException" />
         public static uint FormatOrionCellularTime(this DateTime dt)
         {
-            // The kind is relabelled as UTC without any conversion, so the caller must already
-            // pass a UTC value.
-            dt = DateTime.SpecifyKind(dt, DateTimeKind.Utc);
+            // A local time is converted to universal time; any other kind is relabelled as UTC,
+            // not converted.
+            dt = (dt.Kind == DateTimeKind.Local) ? dt.ToUniversalTime() : DateTime.SpecifyKind(dt, DateTimeKind.Utc);
             var temp = dt.Subtract(OrionCellularTime.StartDateTime);
 
             if (temp.TotalSeconds < 0)
