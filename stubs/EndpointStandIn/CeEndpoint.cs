@@ -1,6 +1,6 @@
 // Stand-in for an Orion CE endpoint's IR side: reads CE IR requests from one stream and writes the
 // replies to another, answering from CeEndpointState. Command types, request bodies and reply
-// lengths follow 002 OrionCeIRCommunications (and OrionCeWakeUpSender for the wake-up).
+// lengths follow OrionCeIRCommunications (and OrionCeWakeUpSender for the wake-up).
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

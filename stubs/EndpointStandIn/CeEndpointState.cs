@@ -1,5 +1,5 @@
 // Stand-in for an Orion CE endpoint's state: the memory the program reads and writes through the
-// CE IR commands 08/09 (addresses and widths from 002 OrionCeIRCommunications), the serial number
+// CE IR commands 08/09 (addresses and widths from OrionCeIRCommunications), the serial number
 // and the stored profile.
 using System;
 using System.Collections.Generic;
@@ -51,7 +51,7 @@ namespace EndpointStandIn
         /// <summary>Path of the state file, or null to keep the state in memory only.</summary>
         public string StateFile { get; set; }
 
-        /// <summary>Low three bits of the status byte (002 Status.Parse for one and seven byte statuses).</summary>
+        /// <summary>Low three bits of the status byte (Status.Parse for one and seven byte statuses).</summary>
         public int EndpointType { get { return this.Memory[StatusAddress] & 0x07; } }
 
         public byte Status
@@ -84,7 +84,7 @@ namespace EndpointStandIn
             set { this.Write(RolloverAddress, new[] { (byte)value, (byte)(value >> 8), (byte)(value >> 16), (byte)(value >> 24) }); }
         }
 
-        /// <summary>Types with a three-bit code (002 EndpointType 0..7).</summary>
+        /// <summary>Types with a three-bit code (EndpointType 0..7).</summary>
         public static int ParseType(string text)
         {
             int type = MeEndpointState.ParseType(text);

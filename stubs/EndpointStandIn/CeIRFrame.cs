@@ -1,6 +1,6 @@
 // Stand-in for an Orion CE endpoint's IR link: framing of the CE IR protocol as the program
-// builds and reads it (002 OrionCeIRRequest, OrionCeIRResponseReader,
-// OrionCeVariableIRResponseReader, 001 CRC16 "CE").
+// builds and reads it (OrionCeIRRequest, OrionCeIRResponseReader,
+// OrionCeVariableIRResponseReader, CRC16 "CE").
 using System;
 using System.IO;
 

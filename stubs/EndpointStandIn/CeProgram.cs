@@ -11,7 +11,7 @@ namespace EndpointStandIn
         private const string Usage =
 @"Usage: mono EndpointStandIn.exe <port> --family ce [type] [options]
   <port>               serial device or pty, e.g. /tmp/endpoint (needs LD_PRELOAD=libmodemshim.so)
-  [type] / --type T    CE endpoint type: 002 EndpointType name or number 0..7, default GasIntegral
+  [type] / --type T    CE endpoint type: EndpointType name or number 0..7, default GasIntegral
   --serial N           serial number, default 70123456
   --reading N          current reading, default 12345
   --profile-reads N    stored profile entries, default 96 (a day at 15 minutes)

@@ -1,7 +1,7 @@
 // Stand-in for an Orion ME endpoint's IR side: reads ME IR requests from one stream and writes
 // the replies to another, answering from MeEndpointState. Command type bytes, request bodies and
-// reply layouts follow 002 MeIRCommands/*.cs (and, where those have none, the same-numbered
-// commands of 002 OrionCellularIRCommunications / CellularIRCommand).
+// reply layouts follow MeIRCommands/*.cs (and, where those have none, the same-numbered
+// commands of OrionCellularIRCommunications / CellularIRCommand).
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -17,7 +17,7 @@ namespace EndpointStandIn
     /// </summary>
     public partial class MeEndpoint
     {
-        // SetResponse values (002 Enumerations.cs).
+        // SetResponse values (Enumerations.cs).
         public const byte Ok = 0;
         public const byte ChecksumError = 254;
         public const byte CommandFailed = 255;
@@ -212,7 +212,7 @@ namespace EndpointStandIn
             }
         }
 
-        /// <summary>Unit byte (002 Unit: First = 0, Second = 1) to the unit's state, or null.</summary>
+        /// <summary>Unit byte (Unit: First = 0, Second = 1) to the unit's state, or null.</summary>
         private MeUnitState Unit(byte[] body, int index)
         {
             if (body.Length <= index) return null;
@@ -432,14 +432,14 @@ namespace EndpointStandIn
                 return Ok;
             });
 
-            // 0x19 / 0x1A GPS Location (MeIRCommands/LocationCommand, 002 GPSCoordinates): latitude
+            // 0x19 / 0x1A GPS Location (MeIRCommands/LocationCommand, GPSCoordinates): latitude
             // then longitude, six bytes each, two characters per byte (digits, D '.', F '-');
             // twelve AA bytes = not set.
             this.Setting(0x19, 0x1A, "Location", 12);
 
             // 0x54 Start / 0x55 Get Flow Rate Study (MeIRCommands/FlowRateStudyResultsCommand):
             // Start has no body and replies a status byte; Get takes the unit byte and replies
-            // (002 IRFlowRateResultParser) start time u32 (OrionMeTime seconds), interval count
+            // (IRFlowRateResultParser) start time u32 (OrionMeTime seconds), interval count
             // u16, minimum, maximum, total read u32, all LE. The study counts one 15-minute
             // interval per quarter hour since its start (at most 96); its reads are made up from
             // the unit: minimum unit+1, maximum 3(unit+1), total 2(unit+1) per interval. Never

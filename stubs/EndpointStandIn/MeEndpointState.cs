@@ -14,18 +14,18 @@ namespace EndpointStandIn
     {
         public uint SerialNumber { get; set; }
         public uint Reading { get; set; }
-        /// <summary>The 10-byte extended status (002 Status.Parse / MeStatus / ADEExtendedStatus layout).</summary>
+        /// <summary>The 10-byte extended status (Status.Parse / MeStatus / ADEExtendedStatus layout).</summary>
         public byte[] ExtendedStatus { get; set; }
     }
 
     /// <summary>
-    /// State of the stand-in endpoint. Endpoint type numbers are those of 002 EndpointType.cs
+    /// State of the stand-in endpoint. Endpoint type numbers are those of EndpointType.cs
     /// (0..23); the type is carried in extended status byte 1, bits 0..4, where Status.Parse
     /// reads it. Types 10..19 are dual (two units), as Status.IsDual says.
     /// </summary>
     public partial class MeEndpointState
     {
-        /// <summary>EndpointType names and numbers, as in 002 EndpointType.cs (non-negative ones).</summary>
+        /// <summary>EndpointType names and numbers, as in EndpointType.cs (non-negative ones).</summary>
         public static readonly IDictionary<string, int> EndpointTypes = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase)
         {
             { "RTR", 0 }, { "ADE", 1 }, { "GasIntegral", 2 }, { "ELCD", 3 }, { "Permalog", 4 },
@@ -35,7 +35,7 @@ namespace EndpointStandIn
             { "Repeater", 20 }, { "RepeatedGas", 21 }, { "RepeatedWater", 22 }, { "RepeatedPermalog", 23 },
         };
 
-        /// <summary>OperatingMode.MobileMode in 002 Enumerations.cs.</summary>
+        /// <summary>OperatingMode.MobileMode in Enumerations.cs.</summary>
         public const byte DefaultOperatingMode = 2;
 
         private readonly object locker = new object();
@@ -147,7 +147,7 @@ namespace EndpointStandIn
             }
             else if (single == 6)
             {
-                // The mag meter layout chosen for 002 MagMeterExtendedStatus (stubs/README.md).
+                // The mag meter layout chosen for MagMeterExtendedStatus (stubs/README.md).
                 status[2] = 0x04;                       // MagMeterSize.FifteenMillimeters
                 status[3] = (byte)(2 | (8 << 4));       // MagMeterUnitOfMeasure.M3, resolution code 8 = 1
                 status[4] = (byte)(3 | (2 << 3) | (1 << 6)); // 6 dials, M5000, Bidirectional

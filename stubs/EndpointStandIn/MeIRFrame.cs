@@ -1,5 +1,5 @@
 // Stand-in for an Orion ME endpoint's IR link: framing of the ME IR protocol as the program
-// builds and reads it (001 IRRequest/IRResponseReader, 002 OrionMeWakeUpSender).
+// builds and reads it (IRRequest/IRResponseReader, OrionMeWakeUpSender).
 using System.IO;
 
 namespace EndpointStandIn

@@ -1,7 +1,7 @@
 // Stand-in for an Orion ME endpoint's interval (profile) history: the readings the endpoint
 // records once per profile interval, held per unit, and the IR commands that read and clear them
-// (002 MeIRCommands/HistoricalDataCommand, OrionMeIRCommunications.GetIntervalHistory /
-// ClearIntervalHistory), with blocks in the layout 002 IntervalHistoryBlockParser reads.
+// (MeIRCommands/HistoricalDataCommand, OrionMeIRCommunications.GetIntervalHistory /
+// ClearIntervalHistory), with blocks in the layout IntervalHistoryBlockParser reads.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -28,7 +28,7 @@ namespace EndpointStandIn
 
         public const int Capacity = ReadingsPerBlock * Blocks;
 
-        // Status bits of an entry (002 OrionProfileReadExtensions.ParseMeStatus, shifted to bit 28).
+        // Status bits of an entry (OrionProfileReadExtensions.ParseMeStatus, shifted to bit 28).
         public const uint Programming = 0x1, DeviceError = 0x2, Tamper = 0x4, ReverseFlow = 0x8;
 
         private readonly List<uint> entries = new List<uint>();
@@ -181,7 +181,7 @@ namespace EndpointStandIn
 
     public partial class MeEndpoint
     {
-        /// <summary>OperatingMode.SleepMode (002 Enumerations.cs).</summary>
+        /// <summary>OperatingMode.SleepMode (Enumerations.cs).</summary>
         private const byte SleepMode = 0;
 
         /// <summary>Time each history block takes to answer (a slow link, to watch progress and Cancel).</summary>

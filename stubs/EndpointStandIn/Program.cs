@@ -12,7 +12,7 @@ namespace EndpointStandIn
         private const string Usage =
 @"Usage: mono EndpointStandIn.exe <port> [type] [options]
   <port>               serial device or pty, e.g. /tmp/endpoint (needs LD_PRELOAD=libmodemshim.so)
-  [type] / --type T    endpoint type (002 EndpointType name or number), default ADE
+  [type] / --type T    endpoint type (EndpointType name or number), default ADE
   --serial N           serial number, default 40123456
   --reading N          current reading of unit 0, default 45678
   --state FILE         load the state from FILE if it exists; save it there after every Set

@@ -1,9 +1,9 @@
 // Stand-in for an Orion cellular V5 (LTE) endpoint's IR side: reads Aquarius packets from one
-// stream and writes the replies to another, answering from V5EndpointState as 002
+// stream and writes the replies to another, answering from V5EndpointState as
 // OrionCellularV5IRCommunications expects (a Get is a key with no value and is answered with the
 // key and its value; a Set is a key with a value and is answered with an ExtendedAcknowledge entry
 // of key and status), and sends the modem status lines of a network test as DebugOutput packets
-// (the lines 003 NetworkTestDialogPresenter reads).
+// (the lines NetworkTestDialogPresenter reads).
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

@@ -1,6 +1,6 @@
 // Stand-in for an Orion cellular V5 (LTE) endpoint's IR link: the Aquarius packet framing as the
-// program builds and reads it (002 Aquarius/AquariusPacketBuilder, AquariusFramingPacket,
-// AquariusSerialPacketSession, Integrity/*IntegrityStrategy, 001 CRC16 "CE" / CRC32 "Aquarius").
+// program builds and reads it (Aquarius/AquariusPacketBuilder, AquariusFramingPacket,
+// AquariusSerialPacketSession, Integrity/*IntegrityStrategy, CRC16 "CE" / CRC32 "Aquarius").
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -197,9 +197,9 @@ namespace EndpointStandIn
         }
 
         /// <summary>
-        /// The extended reply to the cellular wake-up (zeros, then 95) that 002
+        /// The extended reply to the cellular wake-up (zeros, then 95) that
         /// OrionCellularWakeupSender waits for: 4B, u16 LE length 3, 00, type 02, checksum (low
-        /// byte of the sum of all bytes before it), as 001 ExtendedIRResponseReader reads it.
+        /// byte of the sum of all bytes before it), as ExtendedIRResponseReader reads it.
         /// </summary>
         public static byte[] WakeUpReply()
         {

@@ -15,7 +15,7 @@ namespace EndpointStandIn
   <port>                 serial device or pty, e.g. /tmp/endpoint (needs LD_PRELOAD=libmodemshim.so)
   --serial N             serial number (DeviceID), default 70123456
   --reading N            current reading, default 45678
-  --type T               meter type in status byte 1 (002 EndpointType name or number), default ADE
+  --type T               meter type in status byte 1 (EndpointType name or number), default ADE
   --integrity K          reply integrity: same (as the request, default), checksum, crc16, crc32
   --network-test O       how network tests end: ok (default), encoder, modem, register, send, silent
   --line-interval MS     gap between network test lines, default 1000

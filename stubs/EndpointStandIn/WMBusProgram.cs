@@ -1,6 +1,6 @@
 // Stand-in for an Orion wireless M-Bus endpoint seen through an IR head (`--family wmbus`): the ME
 // stand-in (MeEndpoint, same IR framing and commands) with a wM-Bus firmware type and the wM-Bus
-// extended status layout (002 WMBusStatus / SCRWMBusExtendedStatus), from its own state.
+// extended status layout (WMBusStatus / SCRWMBusExtendedStatus), from its own state.
 using System;
 using System.Globalization;
 using System.IO;
@@ -21,7 +21,7 @@ namespace EndpointStandIn
   --quiet              no request/reply log on stderr
   --stdio              serve stdin/stdout instead of a port (log still on stderr)";
 
-        /// <summary>FirmwareType.MBus868Radio and FirmwareType.ACS in 002 FirmwareType.cs.</summary>
+        /// <summary>FirmwareType.MBus868Radio and FirmwareType.ACS in FirmwareType.cs.</summary>
         public const byte MBus868Radio = 2, Acs = 7;
 
         /// <summary>

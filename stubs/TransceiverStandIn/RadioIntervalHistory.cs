@@ -1,5 +1,5 @@
 // Stands in for: an ME radio endpoint's interval (profile) history, the readings it records every
-// 15 minutes and sends back over the radio in blocks (002 MeRFCommands/IntervalHistoryCommand,
+// 15 minutes and sends back over the radio in blocks (MeRFCommands/IntervalHistoryCommand,
 // IntervalHistoryReceivedPacket, IntervalHistoryBlockParser).
 using System;
 using System.Collections.Generic;

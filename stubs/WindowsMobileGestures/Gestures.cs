@@ -1,5 +1,5 @@
 // Stand-in for Windows Mobile 6.5's Microsoft.WindowsMobile.Gestures (GestureRecognizer, GestureEventArgs,
-// GestureScrollEventArgs, PhysicsEngine): only the members 005 MenuListBox uses. On the device the
+// GestureScrollEventArgs, PhysicsEngine): only the members MenuListBox uses. On the device the
 // recognizer turns the touch screen's gesture messages into events and the engine animates kinetic
 // scrolling. Off the device there are no gesture messages: the recognizer never raises its events and
 // the engine does not animate. MenuListBox creates them only on a Ranger 3 (SafeNativeMethods.IsRanger3).

@@ -14,7 +14,7 @@ namespace CalvaVo.FieldSoftware.Tests.Start
     public class ProgramStartTests : IDisposable
     {
         private static readonly string ExeFolder = Path.GetFullPath(Path.Combine(
-            AppDomain.CurrentDomain.BaseDirectory, "../../../../../006_OrionEndpointUtilityLaptopLaunch/bin",
+            AppDomain.CurrentDomain.BaseDirectory, "../../../../../OrionEndpointUtility.Laptop.Launcher/bin",
             new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory).Parent.Name, "net48"));
 
         private readonly string home = Path.Combine(Path.GetTempPath(), "start-test-" + Guid.NewGuid().ToString("N"));

@@ -37,8 +37,8 @@ namespace CalvaVo.FieldSoftware.Orion
             FullScaleFlow = rawData.ReadFlag(9, 6);
         }
 
-        // The mag meter values that the status screens show (002 MagMeterExtendedStatusViewModel,
-        // 003 OrionMeMagMeterStatusPanelPresenter).
+        // The mag meter values that the status screens show (MagMeterExtendedStatusViewModel,
+        // OrionMeMagMeterStatusPanelPresenter).
         public bool ADERangeAlarm { get; set; }
         public bool DetectorAlarm { get; set; }
         public bool RolloverErrorAlarm { get; set; }

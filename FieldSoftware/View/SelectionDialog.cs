@@ -3,8 +3,8 @@ namespace CalvaVo.FieldSoftware.View
     using System.Collections.Generic;
 
     /// <summary>
-    /// The selection list dialog for callers that have no ISelectionDialogDisplayer at hand (003
-    /// DriveCircleSelectionDialogPresenter's meter direction).
+    /// The selection list dialog for callers that have no ISelectionDialogDisplayer at hand
+    /// (DriveCircleSelectionDialogPresenter's meter direction).
     /// </summary>
     public static class SelectionDialog
     {
