@@ -16,8 +16,8 @@ namespace CalvaVo.FieldSoftware
         /// Lookup tables are built once for each polynomial and then shared by every instance, with
         /// separate caches for normal and reflected order.
         /// </summary>
-        private static Cache<ushort, ushort[]> PrecomuptedTables = new Cache<ushort, ushort[]>(CreateComputedTable);
-        private static Cache<ushort, ushort[]> ReflectedPrecomuptedTables = new Cache<ushort, ushort[]>(CreateReflectedComputedTable);
+        private static Cache<ushort, ushort[]> PrecomputedTables = new Cache<ushort, ushort[]>(CreateComputedTable);
+        private static Cache<ushort, ushort[]> ReflectedPrecomputedTables = new Cache<ushort, ushort[]>(CreateReflectedComputedTable);
         private static Dictionary<string, Func<CRC16>> WellKnown = new Dictionary<string, Func<CRC16>>();
 
         private ushort finalXORValue;
@@ -162,12 +162,12 @@ namespace CalvaVo.FieldSoftware
 
             if (reflected)
             {
-                precomputedTable = ReflectedPrecomuptedTables.Get(polynomial);
+                precomputedTable = ReflectedPrecomputedTables.Get(polynomial);
                 hashFunction = HashCoreReflect;
             }
             else
             {
-                precomputedTable = PrecomuptedTables.Get(polynomial);
+                precomputedTable = PrecomputedTables.Get(polynomial);
                 hashFunction = HashCore;
             }
         }

@@ -20,10 +20,10 @@ namespace CalvaVo.FieldSoftware
 		/// Tables are cached per polynomial and shared across instances, one cache for each bit
 		/// order.
 		/// </summary>
-		private static Cache<uint,uint[]> PrecomuptedTables = new Cache<uint, uint[]>(CreateComputedTable);
-		private static Cache<uint,uint[]> ReflectedPrecomuptedTables = new Cache<uint, uint[]>(CreateReflectedComputedTable);
+		private static Cache<uint,uint[]> PrecomputedTables = new Cache<uint, uint[]>(CreateComputedTable);
+		private static Cache<uint,uint[]> ReflectedPrecomputedTables = new Cache<uint, uint[]>(CreateReflectedComputedTable);
 
-		private static Dictionary<string, Func<CRC32>> WellKonwn;
+		private static Dictionary<string, Func<CRC32>> WellKnown;
 
 		private Action<byte> hashFunction;
 		private uint[] precomputedTable;
@@ -41,18 +41,18 @@ namespace CalvaVo.FieldSoftware
 
 		static CRC32()
 		{
-			WellKonwn = new Dictionary<string , Func<CRC32>>();
+			WellKnown = new Dictionary<string , Func<CRC32>>();
 			// Reflected form with initial and final value all ones; look it up through Create by
 			// this name.
-			WellKonwn.Add("Cellular" , () => new CRC32(0xEDB88320u, 0xFFFFFFFFu, 0xFFFFFFFFu, true));
+			WellKnown.Add("Cellular" , () => new CRC32(0xEDB88320u, 0xFFFFFFFFu, 0xFFFFFFFFu, true));
 			// CRC32IntegrityStrategy asks for "Aquarius": the same standard CRC-32.
-			WellKonwn.Add("Aquarius" , () => new CRC32(0xEDB88320u, 0xFFFFFFFFu, 0xFFFFFFFFu, true));
+			WellKnown.Add("Aquarius" , () => new CRC32(0xEDB88320u, 0xFFFFFFFFu, 0xFFFFFFFFu, true));
 		}
 
 		public static CRC32 Create(string name)
 		{
 			// An unknown name throws KeyNotFoundException.
-			return WellKonwn[name].Invoke();
+			return WellKnown[name].Invoke();
 		}
 
         private void HashCore(byte value)
@@ -154,12 +154,12 @@ namespace CalvaVo.FieldSoftware
             if (reflected)
             {
                 this.hashFunction = HashCoreReflected;
-                this.precomputedTable = ReflectedPrecomuptedTables.Get(this.polynomial);
+                this.precomputedTable = ReflectedPrecomputedTables.Get(this.polynomial);
             }
             else
             {
                 this.hashFunction = HashCore;
-                this.precomputedTable = PrecomuptedTables.Get(this.polynomial);
+                this.precomputedTable = PrecomputedTables.Get(this.polynomial);
             }
 
         }

@@ -23,12 +23,12 @@ namespace CalvaVo.FieldSoftware
 			this.container = container;
 		}
 
-		public void ExecuteCommand (Type commandType, params KeyValuePair<Type,object>[] requestedParmeters)
+		public void ExecuteCommand (Type commandType, params KeyValuePair<Type,object>[] requestedParameters)
 		{
-			ExecuteCommand (container.GetInstance (commandType), requestedParmeters);
+			ExecuteCommand (container.GetInstance (commandType), requestedParameters);
 		}
 
-		public void ExecuteCommand (object target, params KeyValuePair<Type,object>[] requestedParmeters)
+		public void ExecuteCommand (object target, params KeyValuePair<Type,object>[] requestedParameters)
 		{
 			// Types not supplied explicitly are resolved lazily from the container on first
 			// lookup.
@@ -36,7 +36,7 @@ namespace CalvaVo.FieldSoftware
 				return container.GetInstance(type);
 			});
 
-			foreach (var setVars in requestedParmeters) {
+			foreach (var setVars in requestedParameters) {
 				// Explicit values override container resolution for their type; a later duplicate
 				// type replaces an earlier one.
 				parameterLocator [setVars.Key] = setVars.Value;

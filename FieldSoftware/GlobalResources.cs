@@ -29,7 +29,7 @@ static GlobalResources() { OnCultureChangedActions = new List<Action<CultureInfo
 /// Returns the file name without directory as the lookup key, or an empty string when the name is
 /// empty or the file does not exist.
 /// </summary>
-public static string RegisterFileResoruce(string fileName) { string returnValue = string.Empty; if(string.IsNullOrEmpty(fileName)) { return returnValue; }
+public static string RegisterFileResource(string fileName) { string returnValue = string.Empty; if(string.IsNullOrEmpty(fileName)) { return returnValue; }
 
 var sourceFile = new FileInfo(fileName);
 if(sourceFile.Exists)

@@ -14,7 +14,7 @@ namespace CalvaVo.FieldSoftware.Communications {
     public class ConfiguredRawIRSerialCommunications : ISuspendedCommunications {
         private long lastKnownGoodOperation;
         private Stopwatch stopwatch;
-        private IWakupSender wakupSender = new NullWakeupSender();
+        private IWakeupSender wakeupSender = new NullWakeupSender();
         private IRawCommunications serialCommunications;
         #region IDisposable Members
         public ConfiguredRawIRSerialCommunications(string portName, int baudRate, Parity parity, int dataBits, StopBits stopBits)
@@ -140,7 +140,7 @@ namespace CalvaVo.FieldSoftware.Communications {
         public virtual void Write(byte[] buffer) {
             // The wakeup is tried at most twice, and the second try happens only if the first
             // returns false; if both fail, nothing is written.
-            if (NeedsWakeup && !wakupSender.Wakeup(serialCommunications) && !wakupSender.Wakeup(serialCommunications)) {
+            if (NeedsWakeup && !wakeupSender.Wakeup(serialCommunications) && !wakeupSender.Wakeup(serialCommunications)) {
                 throw new ApplicationException(Resources.Wakeup_message_sent_twice_neither_elicited_a_response);
             }
             this.serialCommunications.Write(buffer);
@@ -155,12 +155,12 @@ namespace CalvaVo.FieldSoftware.Communications {
             }
         } // DataReceived
 
-        private event EventHandler ef;
+        private event EventHandler connectionClosed;
         public event EventHandler ConnectionClosed {
             // Synchronized accessors lock on this instance, so concurrent subscribe and
             // unsubscribe calls do not lose handlers.
-            [MethodImpl(MethodImplOptions.Synchronized)] add { this.ef = (EventHandler)System.Delegate.Combine(this.ef, value); }
-            [MethodImpl(MethodImplOptions.Synchronized)] remove { this.ef = (EventHandler)System.Delegate.Remove(this.ef, value); }
+            [MethodImpl(MethodImplOptions.Synchronized)] add { this.connectionClosed = (EventHandler)System.Delegate.Combine(this.connectionClosed, value); }
+            [MethodImpl(MethodImplOptions.Synchronized)] remove { this.connectionClosed = (EventHandler)System.Delegate.Remove(this.connectionClosed, value); }
         } // ConnectionClosed
 
 
@@ -172,12 +172,12 @@ namespace CalvaVo.FieldSoftware.Communications {
             set;
         }
 
-        public IWakupSender WakeupSender {
+        public IWakeupSender WakeupSender {
             set {
                 // Resetting to zero makes idle time count from the stopwatch start, so a new
                 // sender is used once that span exceeds WakeupDelay.
                 lastKnownGoodOperation = 0;
-                this.wakupSender = value;
+                this.wakeupSender = value;
             }
         } // WakeupSender
         #endregion 

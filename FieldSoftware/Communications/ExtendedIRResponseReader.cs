@@ -5,7 +5,7 @@ using CalvaVo.FieldSoftware.Properties;
 namespace CalvaVo.FieldSoftware.Communications
 {
     /// <summary>
-    /// Reads one extended reply, the form ExtendedIRReqeust sends: a header byte, a little-endian
+    /// Reads one extended reply, the form ExtendedIRRequest sends: a header byte, a little-endian
     /// 16-bit length, then that many bytes (a zero byte, the message type, the body and a
     /// checksum, the low byte of the sum of every byte before it).
     /// </summary>

@@ -11,6 +11,6 @@ namespace CalvaVo.FieldSoftware.Communications
         /// <summary>
         /// Write-only: the code that creates the connection injects the wakeup sender.
         /// </summary>
-        IWakupSender WakeupSender { set; }
+        IWakeupSender WakeupSender { set; }
     }
 }

@@ -1,6 +1,6 @@
 namespace CalvaVo.FieldSoftware.Communications
 {
-    public interface IWakupSender
+    public interface IWakeupSender
     {
         /// <summary>
         /// Returns true when the wakeup succeeded.

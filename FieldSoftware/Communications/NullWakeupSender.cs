@@ -5,7 +5,7 @@ namespace CalvaVo.FieldSoftware.Communications
     /// <summary>
     /// A wakeup sender that does nothing
     /// </summary>
-    public class NullWakeupSender : IWakupSender
+    public class NullWakeupSender : IWakeupSender
     {
         /// <summary>
         /// Sends no wakeup at all

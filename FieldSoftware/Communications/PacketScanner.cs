@@ -6,17 +6,17 @@ private SlidingBuffer pendingHeader;
 
 private FramingPacket pendingPacket;
 
-private List<ProtocalHeader> possibleHeaders;
+private List<ProtocolHeader> possibleHeaders;
 
 private MemoryStream rawData;
 
-public PacketScanner(Action<FramingPacket> packetHandler) { this.packetHandler = packetHandler; possibleHeaders = new List<ProtocalHeader>(); rawData = new MemoryStream(); }
+public PacketScanner(Action<FramingPacket> packetHandler) { this.packetHandler = packetHandler; possibleHeaders = new List<ProtocolHeader>(); rawData = new MemoryStream(); }
 
 /// <summary>
 /// Adding a strategy drops any packet in progress; the header window only grows, so it always fits
 /// the longest header.
 /// </summary>
-public void AddFramingStrategy(byte[] header, Func<IEnumerable<byte>, FramingPacket> builder) { possibleHeaders.Add(new ProtocalHeader(header, builder)); pendingPacket = null; if(pendingHeader == null || pendingHeader.BufferLength < header.Length) { pendingHeader = new SlidingBuffer(header.Length); } }
+public void AddFramingStrategy(byte[] header, Func<IEnumerable<byte>, FramingPacket> builder) { possibleHeaders.Add(new ProtocolHeader(header, builder)); pendingPacket = null; if(pendingHeader == null || pendingHeader.BufferLength < header.Length) { pendingHeader = new SlidingBuffer(header.Length); } }
 
 public void Process(byte[] buffer) { Process(buffer, 0, buffer.Length); }
 
@@ -52,10 +52,10 @@ while(rawData.NotAtEnd() && lengthSatisfied != false)
 
         // Headers are tried in registration order; the first one whose bytes end the recent window
         // starts a packet.
-        var protocalHeader = possibleHeaders.FirstOrDefault(item => pendingHeader.SequenceEndsWith(item.Value));
-        if(protocalHeader != null)
+        var protocolHeader = possibleHeaders.FirstOrDefault(item => pendingHeader.SequenceEndsWith(item.Value));
+        if(protocolHeader != null)
         {
-            pendingPacket = protocalHeader.Builder(protocalHeader.Value);
+            pendingPacket = protocolHeader.Builder(protocolHeader.Value);
             // Clearing the window keeps header bytes from being matched again inside the packet.
             pendingHeader.Flush();
         }

@@ -7,9 +7,9 @@ namespace CalvaVo.FieldSoftware.Communications
     /// Pairs the header bytes with the factory that builds a FramingPacket from the bytes that
     /// follow.
     /// </summary>
-    public class ProtocalHeader
+    public class ProtocolHeader
     {
-        public ProtocalHeader(byte[] value, Func<IEnumerable<byte>, FramingPacket> builder)
+        public ProtocolHeader(byte[] value, Func<IEnumerable<byte>, FramingPacket> builder)
         {
             Value = value;
             Builder = builder;

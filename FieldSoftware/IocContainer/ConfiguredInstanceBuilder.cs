@@ -14,7 +14,7 @@ namespace CalvaVo.FieldSoftware.IocContainer
     public class ConfiguredInstanceBuilder<T> : IInstanceBuilder
     {
         private string name;
-        private Type tragetType;
+        private Type targetType;
         private Func<IContainer, object> func;
         private Func<IContainer, Func<IContainer, T>, object> cachingFunc;
         private Func<IContainer, T, T> onCreation;
@@ -24,7 +24,7 @@ namespace CalvaVo.FieldSoftware.IocContainer
         public ConfiguredInstanceBuilder(Func<IContainer, T> func)
         {
             name = Guid.NewGuid().ToString();
-            tragetType = typeof (T);
+            targetType = typeof (T);
             // Default caching passes straight through, so every Build makes a new instance.
             cachingFunc = (context, createFunc) => createFunc.Invoke(context);
             // Reads cachingFunc at call time, not at construction, so a later Singleton call still

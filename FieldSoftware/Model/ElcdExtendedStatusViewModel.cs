@@ -130,10 +130,10 @@ namespace CalvaVo.FieldSoftware.Model
         /// The property name is spelled this way and raises change notification under the same
         /// name, so bindings must use that exact spelling.
         /// </summary>
-        public bool EncdoerRemoval
+        public bool EncoderRemoval
         {
             get { return _EncodeRemoval; }
-            set { Set(ref _EncodeRemoval, value, "EncdoerRemoval"); }
+            set { Set(ref _EncodeRemoval, value, "EncoderRemoval"); }
         }
 
         public string EncoderRemovalText

@@ -14,7 +14,7 @@ namespace CalvaVo.FieldSoftware.Orion
         public int? Resolution { get; set; }
         public EncoderProtocol EncoderProtocol { get; set; }
 
-        public ADEExtendedStatus(EndpointType endpintType, byte[] rawData) : base(endpintType, rawData)
+        public ADEExtendedStatus(EndpointType endpointType, byte[] rawData) : base(endpointType, rawData)
         {
             MeterSizeAndType = (MeterSizeAndType)rawData.ReadData(2, 0, 6);
             UnitOfMeasure = (UnitOfMeasure)rawData.ReadData(3, 0, 3);

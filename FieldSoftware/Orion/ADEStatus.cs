@@ -16,7 +16,7 @@ namespace CalvaVo.FieldSoftware.Orion
 
         public bool BadEncoder { get; set; }
 
-        public ADEStatus(EndpointType endpintType, byte[] rawData) : base(endpintType, rawData)
+        public ADEStatus(EndpointType endpointType, byte[] rawData) : base(endpointType, rawData)
         {
             EncoderError = rawData.ReadFlag(0, 1);
 
@@ -26,7 +26,7 @@ namespace CalvaVo.FieldSoftware.Orion
             BadEncoder = rawData.ReadFlag(1, 7);
         }
 
-        protected override void CollectStatusIncators(IList<StatusIndicator> indicators)
+        protected override void CollectStatusIndicators(IList<StatusIndicator> indicators)
         {
             // Unlike ELCD, both BadEncoder and EncoderError produce their own indicator.
             if (BadEncoder) indicators.Add(StatusIndicator.BadEncoder);
@@ -35,7 +35,7 @@ namespace CalvaVo.FieldSoftware.Orion
             if (Leak) indicators.Add(StatusIndicator.Leak);
             if (ReverseFlow) indicators.Add(StatusIndicator.ReverseFlow);
 
-            base.CollectStatusIncators(indicators);
+            base.CollectStatusIndicators(indicators);
         }
 
         protected override void Format()

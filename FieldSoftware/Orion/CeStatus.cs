@@ -46,7 +46,7 @@ namespace CalvaVo.FieldSoftware.Orion
             SerialNumber = serialNumber;
         }
 
-        protected override void CollectStatusIncators(IList<StatusIndicator> indicators)
+        protected override void CollectStatusIndicators(IList<StatusIndicator> indicators)
         {
             if (Leak)
             {
@@ -63,7 +63,7 @@ namespace CalvaVo.FieldSoftware.Orion
                 indicators.Add(StatusIndicator.EncoderError);
             }
 
-            base.CollectStatusIncators(indicators);
+            base.CollectStatusIndicators(indicators);
         }
 
         protected override void Format()

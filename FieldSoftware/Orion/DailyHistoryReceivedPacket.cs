@@ -53,13 +53,13 @@ namespace CalvaVo.FieldSoftware.Orion {
             List<ParsedTransceiverReceivedPacket> result = new List<ParsedTransceiverReceivedPacket>();
 
             DailyHistoryReceivedPacket p = new DailyHistoryReceivedPacket(framingPacket);
-            result.Add(p.AdujstSerialNumber(true));
+            result.Add(p.AdjustSerialNumber(true));
 
             // Must be built after p, because it takes its block number from p.Block instead of
             // reading one.
             DailyHistoryReceivedPacket p2 = new DailyHistoryReceivedPacket(framingPacket, p);
 
-            result.Add(p2.AdujstSerialNumber(false));
+            result.Add(p2.AdjustSerialNumber(false));
             return result;
         }
     }

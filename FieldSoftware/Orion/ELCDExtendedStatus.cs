@@ -101,7 +101,7 @@ namespace CalvaVo.FieldSoftware.Orion
 		/// Collects all the status indicators for a given type and set of flags.
 		/// </summary>
 		/// <param name="indicators">The list to collect the status indicators.</param>
-		protected override void CollectStatusIncators(IList<StatusIndicator> indicators)
+		protected override void CollectStatusIndicators(IList<StatusIndicator> indicators)
 		{
 			// Gas meters are recognised by their enum range, so new gas sizes must be added inside
 			// this range for them to get the gas indicators.
@@ -130,7 +130,7 @@ namespace CalvaVo.FieldSoftware.Orion
 			}
 
 			// Base indicators are added after the encoder ones, so they come later in the list.
-			base.CollectStatusIncators(indicators);
+			base.CollectStatusIndicators(indicators);
 		}
 
 		/// <summary>

@@ -48,7 +48,7 @@ namespace CalvaVo.FieldSoftware.Orion
             }
         }
 
-        protected override void CollectStatusIncators(IList<StatusIndicator> indicators)
+        protected override void CollectStatusIndicators(IList<StatusIndicator> indicators)
         {
             if (ReverseFlow) indicators.Add(StatusIndicator.ReverseFlow);
             if (Leak) indicators.Add(StatusIndicator.Leak);
@@ -59,7 +59,7 @@ namespace CalvaVo.FieldSoftware.Orion
             if (EncoderEndOfLife) indicators.Add(StatusIndicator.EncoderEndOfLife);
             if (EncoderProgrammed) indicators.Add(StatusIndicator.EncoderProgramAlarm);
 
-            base.CollectStatusIncators(indicators);
+            base.CollectStatusIndicators(indicators);
         }
 
         protected override void Format()

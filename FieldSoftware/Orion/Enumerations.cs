@@ -213,7 +213,7 @@ namespace CalvaVo.FieldSoftware.Orion
     {
         Status,
         Actuation,
-        SetMaintenanceIntervalRespose,
+        SetMaintenanceIntervalResponse,
         ForceValveUpdate,
         Extended,
     }

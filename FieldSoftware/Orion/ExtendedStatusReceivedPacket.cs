@@ -48,8 +48,8 @@ namespace CalvaVo.FieldSoftware.Orion
             // for the second constructor.
             var common = new ExtendedStatusReceivedPacket(rawPacket, false, null);
 
-            modules.Add(common.AdujstSerialNumber(isFirst: true));
-            modules.Add(new ExtendedStatusReceivedPacket(rawPacket, readRssi: true, other: common).AdujstSerialNumber(isFirst: false));
+            modules.Add(common.AdjustSerialNumber(isFirst: true));
+            modules.Add(new ExtendedStatusReceivedPacket(rawPacket, readRssi: true, other: common).AdjustSerialNumber(isFirst: false));
 
             return modules;
         }
@@ -90,8 +90,8 @@ namespace CalvaVo.FieldSoftware.Orion
 
             var common = new Gen2ExtendedStatusReceivedPacket(rawPacket, false, null);
 
-            modules.Add(common.AdujstSerialNumber(isFirst: true));
-            modules.Add(new Gen2ExtendedStatusReceivedPacket(rawPacket, readTail: true, other: common).AdujstSerialNumber(isFirst: false));
+            modules.Add(common.AdjustSerialNumber(isFirst: true));
+            modules.Add(new Gen2ExtendedStatusReceivedPacket(rawPacket, readTail: true, other: common).AdjustSerialNumber(isFirst: false));
 
             return modules;
         }

@@ -43,12 +43,12 @@ namespace CalvaVo.FieldSoftware.Orion
             var packet1 = new FlowRateResultsReceivedPacket(rawPacket);
             // The first result is adjusted with true and the second with false, so each parsed
             // result gets its own serial number.
-            results.Add(packet1.AdujstSerialNumber(true));
+            results.Add(packet1.AdjustSerialNumber(true));
 
             // packet1 must be built first, because its start time is the input for parsing
             // packet2.
             var packet2 = new FlowRateResultsReceivedPacket(rawPacket, packet1.FlowRateResults.StartTime);
-            results.Add(packet2.AdujstSerialNumber(false));
+            results.Add(packet2.AdjustSerialNumber(false));
 
             return results;
         }

@@ -31,7 +31,7 @@ namespace CalvaVo.FieldSoftware.Orion
         /// them to theueued indicators list.
         /// </summary>
         /// <param name="indicators">The queued list of status indicators.</param>
-        protected override void CollectStatusIncators(IList<StatusIndicator> indicators)
+        protected override void CollectStatusIndicators(IList<StatusIndicator> indicators)
         {
             // Gas indicators are added before the base ones, so they come first in the list.
             if (this.CoveralRemoval)
@@ -49,7 +49,7 @@ namespace CalvaVo.FieldSoftware.Orion
                 indicators.Add(StatusIndicator.ReverseFlow);
             }
 
-            base.CollectStatusIncators(indicators);
+            base.CollectStatusIndicators(indicators);
         }
 
         /// <summary>

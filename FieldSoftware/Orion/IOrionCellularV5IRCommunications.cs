@@ -186,7 +186,7 @@ namespace CalvaVo.FieldSoftware.Orion
         /// <param name="fileSize">The file size to bootload.</param>
         /// <param name="fileCrc">The file crc to bootload.</param>
         /// <param name="hash">The md5 hash for the file.</param>
-        AquariusBootloadCommandResponse EnterBootlooder(uint productCode, string firmwareVersion, uint fileSize, uint fileCrc, byte[] hash);
+        AquariusBootloadCommandResponse EnterBootloader(uint productCode, string firmwareVersion, uint fileSize, uint fileCrc, byte[] hash);
 
         /// <summary>
         /// Bootloads a block to the file.

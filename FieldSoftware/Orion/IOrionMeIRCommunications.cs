@@ -57,7 +57,7 @@ namespace CalvaVo.FieldSoftware.Orion
         /// </summary>
         /// <param name="value">The value to set in the battery fuel gauge.</param>
         /// <returns>Returns a value indicating whether or not command was a success.</returns>
-        SetResponse SetBatteryFuelGuage(uint value);
+        SetResponse SetBatteryFuelGauge(uint value);
 
         /// <summary>
         /// Sets the RF Configuration Registers of the device.
@@ -372,9 +372,9 @@ namespace CalvaVo.FieldSoftware.Orion
         /// <summary>
         /// Sets the RF power amplifier table.
         /// </summary>
-        /// <param name="valeu">The value to set.</param>
+        /// <param name="value">The value to set.</param>
         /// <returns>Returns a value indicating whether or not command was a success.</returns>
-        SetResponse SetRFPATable(byte[] valeu);
+        SetResponse SetRFPATable(byte[] value);
 
         /// <summary>
         /// Sets the RF stats.

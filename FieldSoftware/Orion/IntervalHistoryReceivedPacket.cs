@@ -33,8 +33,8 @@ namespace CalvaVo.FieldSoftware.Orion
         {
             var list = new List<ParsedTransceiverReceivedPacket>();
             var primaryReport = new IntervalHistoryReceivedPacket(framingPacket);
-            list.Add(primaryReport.AdujstSerialNumber(true));
-            list.Add(new IntervalHistoryReceivedPacket(framingPacket, primaryReport).AdujstSerialNumber(false));
+            list.Add(primaryReport.AdjustSerialNumber(true));
+            list.Add(new IntervalHistoryReceivedPacket(framingPacket, primaryReport).AdjustSerialNumber(false));
             return list;
         }
 

@@ -26,7 +26,7 @@ namespace CalvaVo.FieldSoftware.Orion
         public bool Leak { get; set; }
         public bool ReverseFlow { get; set; }
 
-        protected override void CollectStatusIncators(System.Collections.Generic.IList<StatusIndicator> indicators)
+        protected override void CollectStatusIndicators(System.Collections.Generic.IList<StatusIndicator> indicators)
         {
             if (this.EncoderError) indicators.Add(StatusIndicator.EncoderError);
             if (this.ReverseFlow) indicators.Add(StatusIndicator.ReverseFlow);
@@ -34,7 +34,7 @@ namespace CalvaVo.FieldSoftware.Orion
             if (this.BadEncoder) indicators.Add(StatusIndicator.BadEncoder);
             // The base indicators are added after the mag meter flags, so these four come first in
             // the list.
-            base.CollectStatusIncators(indicators);
+            base.CollectStatusIndicators(indicators);
         }
 
         protected override void Format()

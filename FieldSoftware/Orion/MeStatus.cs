@@ -84,7 +84,7 @@ namespace CalvaVo.FieldSoftware.Orion
         /// Add status indicators
         /// </summary>
         /// <param name="indicators">add to list of indicators</param>
-        protected override void CollectStatusIncators(IList<StatusIndicator> indicators)
+        protected override void CollectStatusIndicators(IList<StatusIndicator> indicators)
         {
             // Indicators are added from the most derived class first, so the base indicators come
             // last in the list.
@@ -103,7 +103,7 @@ namespace CalvaVo.FieldSoftware.Orion
                 indicators.Add(StatusIndicator.Programmed);
             }
 
-            base.CollectStatusIncators(indicators);
+            base.CollectStatusIndicators(indicators);
         }
 
         /// <summary>

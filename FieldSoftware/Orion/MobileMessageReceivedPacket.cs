@@ -82,8 +82,8 @@ namespace CalvaVo.FieldSoftware.Orion
       List<ParsedTransceiverReceivedPacket> packets = new List<ParsedTransceiverReceivedPacket>();
       // One frame yields two packets, one for each serial number adjustment, so callers can match
       // either.
-      packets.Add(new MobileMessageReceivedPacket(rawPacket).AdujstSerialNumber(true));
-      packets.Add(new MobileMessageReceivedPacket(rawPacket).AdujstSerialNumber(false));
+      packets.Add(new MobileMessageReceivedPacket(rawPacket).AdjustSerialNumber(true));
+      packets.Add(new MobileMessageReceivedPacket(rawPacket).AdjustSerialNumber(false));
       return packets;
     }
 

@@ -9,7 +9,7 @@ namespace CalvaVo.FieldSoftware.Orion
     /// (memory 0x213, as GetStatus) in the CE framing, in one write. Awake when a CE reply with a
     /// good CRC comes back; false on timeout.
     /// </summary>
-    public class OrionCeWakeUpSender : IWakupSender
+    public class OrionCeWakeUpSender : IWakeupSender
     {
         public bool Wakeup(IRawCommunications communications)
         {

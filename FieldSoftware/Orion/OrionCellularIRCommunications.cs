@@ -278,7 +278,7 @@ namespace CalvaVo.FieldSoftware.Orion
         {
             // The request is written before this returns. The caller reads the outcome from the
             // returned receiver, which accepts only packets whose type matches the request's 0x62.
-            var request = new OrionCelluarIRRequest(Coms);
+            var request = new OrionCellularIRRequest(Coms);
             request.MessageType = 0x62;
 
             Coms.Write(request.BuildPacket());

@@ -587,7 +587,7 @@ namespace CalvaVo.FieldSoftware.Orion
         /// Starts an update session by describing the whole image with its product, version,
         /// length, CRC32 and MD5. The reply gives the index to resume from.
         /// </summary>
-        public AquariusBootloadCommandResponse EnterBootlooder(uint productCode, string firmwareVersion, uint fileSize, uint fileCrc, byte[] hash)
+        public AquariusBootloadCommandResponse EnterBootloader(uint productCode, string firmwareVersion, uint fileSize, uint fileCrc, byte[] hash)
         {
             var result = new AquariusBootloadCommandResponse();
             result.Response = SetResponse.CommandFailed;
@@ -899,7 +899,7 @@ namespace CalvaVo.FieldSoftware.Orion
             // The seek moves the image to the index the endpoint already holds.
             SuppressTimeoutTwice(reporter, errors, Resources.Retrying_to_start_update, Resources.Unable_to_start_update_Align_IR_head_with_endpoint_LED_and_retry, () =>
             {
-                response = EnterBootlooder(productCode, firmwareVersion, (uint)bootloadImage.Length, crc, hash);
+                response = EnterBootloader(productCode, firmwareVersion, (uint)bootloadImage.Length, crc, hash);
                 bootloadImage.Seek(response.FileIndex, SeekOrigin.Begin);
             });
 

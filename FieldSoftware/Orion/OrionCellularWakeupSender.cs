@@ -6,7 +6,7 @@ namespace CalvaVo.FieldSoftware.Orion
 {
     using CalvaVo;
 
-    public class OrionCellularWakeupSender : IWakupSender
+    public class OrionCellularWakeupSender : IWakeupSender
     {
         public bool Wakeup(IRawCommunications communications)
         {

@@ -78,7 +78,7 @@ namespace CalvaVo.FieldSoftware.Orion
             return new AssignedEndpointsCommand(this.comLayer).Set(endpoints);
         }
 
-        public SetResponse SetBatteryFuelGuage(uint value)
+        public SetResponse SetBatteryFuelGauge(uint value)
         {
             return new BatteryFuelGaugeCommand(this.comLayer).Set(value);
         }
@@ -306,7 +306,7 @@ namespace CalvaVo.FieldSoftware.Orion
             throw NotSupported("SetRepeaterOperationalMode");
         }
 
-        public SetResponse SetRFPATable(byte[] valeu)
+        public SetResponse SetRFPATable(byte[] value)
         {
             throw NotSupported("SetRFPATable");
         }

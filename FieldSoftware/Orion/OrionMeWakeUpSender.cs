@@ -6,7 +6,7 @@ using CalvaVo.FieldSoftware.Orion.Properties;
 
 namespace CalvaVo.FieldSoftware.Orion
 {
-    public class OrionMeWakeUpSender : IWakupSender
+    public class OrionMeWakeUpSender : IWakeupSender
     {
         /// <summary>
         /// Sends a wake-up burst and reports whether the endpoint answered, returning false on

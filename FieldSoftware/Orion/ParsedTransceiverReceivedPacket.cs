@@ -150,7 +150,7 @@ namespace CalvaVo.FieldSoftware.Orion
 		/// 1001 becomes 1000 when first, 1000 becomes 1001 when second; an already matching serial
 		/// is left alone.
 		/// </summary>
-		protected ParsedTransceiverReceivedPacket AdujstSerialNumber(bool isFirst)
+		protected ParsedTransceiverReceivedPacket AdjustSerialNumber(bool isFirst)
 		{
 			if (Source % 2 == 0 && !isFirst)
 			{

@@ -55,7 +55,7 @@ namespace CalvaVo.FieldSoftware.Orion
         /// Add status indicators 
         /// </summary>
         /// <param name="indicators"></param>
-        protected override void CollectStatusIncators(IList<StatusIndicator> indicators)
+        protected override void CollectStatusIndicators(IList<StatusIndicator> indicators)
         {
             if (Leak)
             {
@@ -67,7 +67,7 @@ namespace CalvaVo.FieldSoftware.Orion
                 indicators.Add(StatusIndicator.IndexChanged);
             }
 
-            base.CollectStatusIncators(indicators);
+            base.CollectStatusIndicators(indicators);
         }
 
         /// <summary>

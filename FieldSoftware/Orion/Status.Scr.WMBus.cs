@@ -51,7 +51,7 @@ namespace CalvaVo.FieldSoftware.Orion
         /// <summary>
         /// Collects the status indicators for this device.
         /// </summary>
-        protected override void CollectStatusIncators(IList<StatusIndicator> indicators)
+        protected override void CollectStatusIndicators(IList<StatusIndicator> indicators)
         {
             // Bad encoder is read by the base class but reported as an indicator only by this
             // subclass.
@@ -61,7 +61,7 @@ namespace CalvaVo.FieldSoftware.Orion
             if (EncoderError)
                 indicators.Add(StatusIndicator.EncoderError);
 
-            base.CollectStatusIncators(indicators);
+            base.CollectStatusIndicators(indicators);
         }
 
         /// <summary>

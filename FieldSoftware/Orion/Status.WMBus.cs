@@ -76,7 +76,7 @@ namespace CalvaVo.FieldSoftware.Orion
         /// <summary>
         /// Collects the status indicators for this device.
         /// </summary>
-        protected override void CollectStatusIncators(IList<StatusIndicator> indicators)
+        protected override void CollectStatusIndicators(IList<StatusIndicator> indicators)
         {
             // Only leak, low battery, overflow and reverse flow become indicators here; tamper, no
             // usage and bad encoder are left to the base or to subclasses.
@@ -92,7 +92,7 @@ namespace CalvaVo.FieldSoftware.Orion
             if (ReverseFlow)
                 indicators.Add(StatusIndicator.ReverseFlow);
 
-            base.CollectStatusIncators(indicators);
+            base.CollectStatusIndicators(indicators);
         }
 
         /// <summary>

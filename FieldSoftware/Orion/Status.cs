@@ -338,7 +338,7 @@ namespace CalvaVo.FieldSoftware.Orion
         /// Add status indicators 
         /// </summary>
         /// <param name="indicators"></param>
-        protected virtual void CollectStatusIncators(IList<StatusIndicator> indicators)
+        protected virtual void CollectStatusIndicators(IList<StatusIndicator> indicators)
         {
             // Gas endpoints report tamper as a magnetic tamper. Every other endpoint reports it as
             // a plain tamper.
@@ -376,7 +376,7 @@ namespace CalvaVo.FieldSoftware.Orion
             // A new list is built on every call, so changes to flags after this call are not
             // reflected in lists already returned.
             List<StatusIndicator> indicators = new List<StatusIndicator>();
-            CollectStatusIncators(indicators);
+            CollectStatusIndicators(indicators);
 
             return indicators;
         }

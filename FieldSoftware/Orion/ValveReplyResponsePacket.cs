@@ -39,7 +39,7 @@ namespace CalvaVo.FieldSoftware.Orion
                 // A zero byte means actuating, and any other byte means not actuating.
                 ValveActuating = packet.ReadByte() == 0 ? true : false;
             }
-            else if (ResponseId == ValveMessageType.SetMaintenanceIntervalRespose)
+            else if (ResponseId == ValveMessageType.SetMaintenanceIntervalResponse)
             {
                 ValveMaintenanceInterval = packet.ReadLittleEndianUInt16();
             }

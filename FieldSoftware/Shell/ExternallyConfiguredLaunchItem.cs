@@ -28,7 +28,7 @@ namespace CalvaVo.FieldSoftware.Shell
                 // by full path.
                 processName = new FileInfo(externalLocation).Name;
             }
-            Icon = GlobalResources.RegisterFileResoruce(reader.GetAttribute("icon"));
+            Icon = GlobalResources.RegisterFileResource(reader.GetAttribute("icon"));
             // Missing or non-numeric order falls back to 0.
             Order = reader.GetAttribute("order").ToInt32() ?? 0;
         }

@@ -338,9 +338,9 @@ namespace CalvaVo.FieldSoftware.View
 
                     this.chkReverseFlow.DataBindings.Add(new Binding("Checked", bsDataContext, "ReverseFlow", true, DataSourceUpdateMode.Never));
 
-                    // The member name is spelled "EncdoerRemoval" and binding looks it up by that
+                    // The member name is spelled "EncoderRemoval" and binding looks it up by that
                     // exact string; renaming either side breaks the binding.
-                    this.chkEmptyPipe.DataBindings.Add(new Binding("Checked", bsDataContext, "EncdoerRemoval", true, DataSourceUpdateMode.Never));
+                    this.chkEmptyPipe.DataBindings.Add(new Binding("Checked", bsDataContext, "EncoderRemoval", true, DataSourceUpdateMode.Never));
                     this.chkEmptyPipe.DataBindings.Add(new Binding("Text", bsDataContext, "EncoderRemovalText", true, DataSourceUpdateMode.Never));
 
                     this.chkLeak.DataBindings.Add(new Binding("Checked", bsDataContext, "Leak", true, DataSourceUpdateMode.Never));

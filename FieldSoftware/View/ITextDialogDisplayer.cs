@@ -12,6 +12,6 @@ namespace CalvaVo.FieldSoftware.View
         /// This overload lets the caller adjust the dialog, for example by adding menus, before it
         /// is shown.
         /// </summary>
-        TextDialogResult ShowOn(ISynchronizer synchrnoizer, string text, string caption, Action<ITextDialog> modifyDialog);
+        TextDialogResult ShowOn(ISynchronizer synchronizer, string text, string caption, Action<ITextDialog> modifyDialog);
     }
 }

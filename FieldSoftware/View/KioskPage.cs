@@ -22,7 +22,7 @@ namespace CalvaVo.FieldSoftware.View
 
         #region IKioskPage Members
 
-        public object LanuchItemDataSource
+        public object LaunchItemDataSource
         {
             set
             {

@@ -47,10 +47,10 @@ namespace CalvaVo.FieldSoftware.View
             });
         }
 
-        public TextDialogResult ShowOn(ISynchronizer synchrnoizer, string text, string caption, Action<ITextDialog> modifyDialog)
+        public TextDialogResult ShowOn(ISynchronizer synchronizer, string text, string caption, Action<ITextDialog> modifyDialog)
         {
             var result = TextDialogResult.Cancel;
-            DialogDisplay.RunOn(synchrnoizer, () =>
+            DialogDisplay.RunOn(synchronizer, () =>
             {
                 using (var dialog = dialogFactory())
                 {
@@ -61,7 +61,7 @@ namespace CalvaVo.FieldSoftware.View
                     var textDialog = dialog as TextDialog;
                     if (textDialog != null)
                     {
-                        textDialog.DialogOwner = DialogDisplay.OwnerOf(synchrnoizer);
+                        textDialog.DialogOwner = DialogDisplay.OwnerOf(synchronizer);
                     }
 
                     if (modifyDialog != null)

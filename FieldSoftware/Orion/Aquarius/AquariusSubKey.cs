@@ -22,7 +22,7 @@ namespace CalvaVo.FieldSoftware.Orion.Aquarius
 
     /// <summary>
     /// Sub-keys of the FirmwareUpdateStart parameter, numbered from 1 in the order
-    /// OrionCellularV5IRCommunications.EnterBootlooder writes them.
+    /// OrionCellularV5IRCommunications.EnterBootloader writes them.
     /// </summary>
     public static class FirmwareUpdateStartSubKey
     {

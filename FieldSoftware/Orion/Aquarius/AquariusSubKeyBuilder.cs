@@ -49,7 +49,7 @@ namespace CalvaVo.FieldSoftware.Orion.Aquarius
             {
                 KeyValue = key.Value,
                 Value = value,
-                Length = CalcualteFieldLength(value)
+                Length = CalculateFieldLength(value)
             });
             return this;
         }
@@ -57,7 +57,7 @@ namespace CalvaVo.FieldSoftware.Orion.Aquarius
         /// <summary>
         /// Runs the action on a scratch stream only to count the bytes it would write.
         /// </summary>
-        private ushort CalcualteFieldLength(Action<StreamBase> action)
+        private ushort CalculateFieldLength(Action<StreamBase> action)
         {
             using (var memory = new System.IO.MemoryStream())
             {

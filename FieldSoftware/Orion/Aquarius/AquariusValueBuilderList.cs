@@ -42,7 +42,7 @@ namespace CalvaVo.FieldSoftware.Orion.Aquarius
             {
                 KeyValue = (ushort)key,
                 Value = value,
-                Length = CalcualteFieldLength(value)
+                Length = CalculateFieldLength(value)
             });
             return this;
         }
@@ -66,7 +66,7 @@ namespace CalvaVo.FieldSoftware.Orion.Aquarius
             {
                 KeyValue = (ushort)key,
                 Value = subKeyBuilder.Build,
-                Length = CalcualteFieldLength(subKeyBuilder.Build)
+                Length = CalculateFieldLength(subKeyBuilder.Build)
             });
 
             return this;
@@ -76,7 +76,7 @@ namespace CalvaVo.FieldSoftware.Orion.Aquarius
         /// Runs the action against a scratch memory stream to count bytes; a count above 65535
         /// wraps in the ushort cast.
         /// </summary>
-        private ushort CalcualteFieldLength(Action<StreamBase> action)
+        private ushort CalculateFieldLength(Action<StreamBase> action)
         {
             using (var memory = new System.IO.MemoryStream())
             {

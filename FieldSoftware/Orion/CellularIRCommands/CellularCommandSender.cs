@@ -91,7 +91,7 @@ namespace CalvaVo.FieldSoftware.Orion.CellularIRCommands
 
         protected T SendRequest<T>(byte messageType, Action<Stream> buildPayload, Func<Stream, T> formatResponse, int retries, int readAttempts)
         {
-            var request = new OrionCelluarIRRequest(this.Coms, retries, readAttempts);
+            var request = new OrionCellularIRRequest(this.Coms, retries, readAttempts);
             request.MessageType = messageType;
             // The payload is written before GetResponse, so it has to be complete by the time the
             // callback returns.

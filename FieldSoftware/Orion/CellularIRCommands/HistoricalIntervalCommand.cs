@@ -58,7 +58,7 @@ namespace CalvaVo.FieldSoftware.Orion.CellularIRCommands
         /// </summary>
         public IEnumerable<OrionCellularProfileRead> Get(Unit unit, ushort startIndex, byte count)
         {
-            OrionCelluarIRRequest request = new OrionCelluarIRRequest(Coms);
+            OrionCellularIRRequest request = new OrionCellularIRRequest(Coms);
             request.MessageType = GetCommand;
             var payload = request.GetRequestStream();
             payload.WriteByte((byte)unit);

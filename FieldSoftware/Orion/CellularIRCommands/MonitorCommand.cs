@@ -22,7 +22,7 @@ namespace CalvaVo.FieldSoftware.Orion.CellularIRCommands
 		/// <returns>The Set Response</returns>
 		public SetResponse Enter()
 		{ 
-			var request = new OrionCelluarIRRequest(coms);
+			var request = new OrionCellularIRRequest(coms);
 			request.MessageType = EnterCommand;
 			// No request stream is opened here, so the request carries no payload.
 			var response = request.GetResponse();

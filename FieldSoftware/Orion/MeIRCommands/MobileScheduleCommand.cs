@@ -9,9 +9,9 @@ namespace CalvaVo.FieldSoftware.Orion.MeIRCommands
     /// </summary>
     public class MobileScheduleCommand
     {
-        //The following are based on the Orion Cellular Command Table v1.15, Dev 11, #293 example code
-        private const byte GetMobileSchedul = 0x0D;
-        private const byte SetMobileSchedul = 0x0E;
+        //The following are based on the Orion Cellular Command Table v1.15
+        private const byte GetMobileSchedule = 0x0D;
+        private const byte SetMobileSchedule = 0x0E;
 
         private readonly IRawCommunications comLayer;
 
@@ -26,14 +26,14 @@ namespace CalvaVo.FieldSoftware.Orion.MeIRCommands
             // a "Message Timeout."
             // Create the request
             OrionMeIRRequest request = new OrionMeIRRequest(this.comLayer);
-            request.MessageType = GetMobileSchedul; //Dev #307
+            request.MessageType = GetMobileSchedule;
             var response = request.GetResponse(); // Get the response
 
             // The reply must echo the request's message type. Any other type throws rather than
             // parsing bytes that belong to a different command.
-            if (response.MessageType != GetMobileSchedul)
+            if (response.MessageType != GetMobileSchedule)
                 throw new ApplicationException(
-                    string.Format(Resources.IR_Command_Message_Type_Mismatch, GetMobileSchedul));
+                    string.Format(Resources.IR_Command_Message_Type_Mismatch, GetMobileSchedule));
 
             // Return the schedule
             var responseStream = response.GetResponseStream();
@@ -47,7 +47,7 @@ namespace CalvaVo.FieldSoftware.Orion.MeIRCommands
         {
             // Create the request
             OrionMeIRRequest request = new OrionMeIRRequest(this.comLayer);
-            request.MessageType = SetMobileSchedul; //Dev #291Add
+            request.MessageType = SetMobileSchedule;
 
             // The payload is the schedule serialized by MobileScheduleData.WriteTo.
             var writeStream = request.GetRequestStream();
@@ -58,9 +58,9 @@ namespace CalvaVo.FieldSoftware.Orion.MeIRCommands
             // Get the response
             var response = request.GetResponse();
 
-            if (response.MessageType != SetMobileSchedul)
+            if (response.MessageType != SetMobileSchedule)
                 throw new ApplicationException(
-                    string.Format(Resources.IR_Command_Message_Type_Mismatch, SetMobileSchedul));
+                    string.Format(Resources.IR_Command_Message_Type_Mismatch, SetMobileSchedule));
 
             var responseStream = response.GetResponseStream();
             // The status is the first byte of the reply. ReadByte returns -1 on an empty stream,

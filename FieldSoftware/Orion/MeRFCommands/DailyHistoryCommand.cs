@@ -8,11 +8,11 @@ namespace CalvaVo.FieldSoftware.Orion.MeRFCommands
 {
     public class DailyHistoryCommand
     {
-        private ITransceiverProtocol protocal;
+        private ITransceiverProtocol protocol;
 
-        public DailyHistoryCommand(ITransceiverProtocol protocal)
+        public DailyHistoryCommand(ITransceiverProtocol protocol)
         {
-            this.protocal = protocal;
+            this.protocol = protocol;
         }
 
         /// <summary>
@@ -113,14 +113,14 @@ namespace CalvaVo.FieldSoftware.Orion.MeRFCommands
                         // removed and marked stale so the timeout cannot fire afterwards.
                         if (blocksRetrieved >= blocksToGet + 1)
                         {
-                            protocal.RemoveCallback(reference);
+                            protocol.RemoveCallback(reference);
                             reference.SetStale();
                         }
                     }
                 }
             };
-            protocal.RegisterCallback(reference);
-            protocal.SendCommand(command.ToPacket(), CommandDestination.Radio);
+            protocol.RegisterCallback(reference);
+            protocol.SendCommand(command.ToPacket(), CommandDestination.Radio);
         }
     }
 }

@@ -5,11 +5,11 @@ namespace CalvaVo.FieldSoftware.Orion.MeRFCommands
 {
     public class FlowRateStudyCommand
     {
-        private ITransceiverProtocol protocal;
+        private ITransceiverProtocol protocol;
 
-        public FlowRateStudyCommand(ITransceiverProtocol protocal)
+        public FlowRateStudyCommand(ITransceiverProtocol protocol)
         {
-            this.protocal = protocal;
+            this.protocol = protocol;
         }
 
         public FlowRateResultsReceivedPacket GetResults(uint serialNumber)
@@ -32,11 +32,11 @@ namespace CalvaVo.FieldSoftware.Orion.MeRFCommands
 
             // The callback is registered before sending so a fast reply cannot arrive before
             // anyone listens; either flow-curve or rest-zone results satisfy it.
-            protocal.RegisterAutoRemoveCallback(
+            protocol.RegisterAutoRemoveCallback(
                 packet => callback(packet as FlowRateResultsReceivedPacket),
                 packet => (packet.Source == serialNumber
                     && (packet.MessageType == CommandValue.FlowCurveDataResults || packet.MessageType == CommandValue.RestZoneResults)), onTimeout);
-            protocal.SendCommand(command.ToPacket(), CommandDestination.Radio);
+            protocol.SendCommand(command.ToPacket(), CommandDestination.Radio);
         }
 
         /// <summary>
@@ -50,7 +50,7 @@ namespace CalvaVo.FieldSoftware.Orion.MeRFCommands
                 var command = new TCommandGenerator(serialNumber, 52);
                 command.Payload.AddPadding(0, 4); // Add nothing in the payload
 
-                protocal.SendCommand(command.ToPacket(), CommandDestination.Radio);
+                protocol.SendCommand(command.ToPacket(), CommandDestination.Radio);
             });
         }
 
@@ -69,10 +69,10 @@ namespace CalvaVo.FieldSoftware.Orion.MeRFCommands
             var command = new TCommandGenerator(serialNumber, 51);
             command.Payload.AddPadding(0, 4); // Add nothing in the payload
 
-            protocal.RegisterAutoRemoveCallback(
+            protocol.RegisterAutoRemoveCallback(
                 packet => callback(packet as CommandAcknowledgeReceivedPacket),
                 packet => (packet.Source == serialNumber && packet.MessageType == CommandValue.Acknowledge), onTimeout);
-            protocal.SendCommand(command.ToPacket(), CommandDestination.Radio);
+            protocol.SendCommand(command.ToPacket(), CommandDestination.Radio);
         }
 
         public void StartAsync(uint serialNumber)
@@ -82,7 +82,7 @@ namespace CalvaVo.FieldSoftware.Orion.MeRFCommands
                 var command = new TCommandGenerator(serialNumber, 51);
                 command.Payload.AddPadding(0, 4); // Add nothing in the payload
 
-                protocal.SendCommand(command.ToPacket(), CommandDestination.Radio);
+                protocol.SendCommand(command.ToPacket(), CommandDestination.Radio);
             });
         }
     }

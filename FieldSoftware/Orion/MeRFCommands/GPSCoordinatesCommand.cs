@@ -8,10 +8,10 @@ namespace CalvaVo.FieldSoftware.Orion.MeRFCommands
 	/// </summary>
 	public class GPSCoordinatesCommand
 	{
-		ITransceiverProtocol protocal;
-		public GPSCoordinatesCommand(ITransceiverProtocol protocal)
+		ITransceiverProtocol protocol;
+		public GPSCoordinatesCommand(ITransceiverProtocol protocol)
 		{
-			this.protocal = protocal;
+			this.protocol = protocol;
 		}
 
 		public void Get(UInt32 serialNumber, Action<GPSCoordinatesReceivePacket> callback, Action onTimeout)
@@ -20,11 +20,11 @@ namespace CalvaVo.FieldSoftware.Orion.MeRFCommands
 			command.Payload.AddPadding(0, 4);
 
 			// Only a GPSCoordinates reply from the same serial number is passed to the callback.
-			protocal.RegisterAutoRemoveCallback(
+			protocol.RegisterAutoRemoveCallback(
 				(packet)=> callback(packet as GPSCoordinatesReceivePacket)
 				, (packet) => packet.Source == serialNumber && packet.MessageType == (byte)ParsedMessageType.GPSCoordinates, onTimeout);
 
-			protocal.SendCommand (command.ToPacket (), (byte)MobileCarrierType.Cellular);
+			protocol.SendCommand (command.ToPacket (), (byte)MobileCarrierType.Cellular);
 		}
 
 		/// <summary>
@@ -55,7 +55,7 @@ namespace CalvaVo.FieldSoftware.Orion.MeRFCommands
 				{
 					var command = new TCommandGenerator(serialNumber, (byte)CommandType.GPSCoordinates);
 					command.Payload.AddPadding(0, 4);
-					protocal.SendCommand (command.ToPacket (), (byte)MobileCarrierType.Cellular);
+					protocol.SendCommand (command.ToPacket (), (byte)MobileCarrierType.Cellular);
 				});
 		}
 	}

@@ -19,11 +19,11 @@ namespace CalvaVo.FieldSoftware.Orion.MeRFCommands
         /// </summary>
         public const int ReadingsPerBlock = 64;
 
-        private ITransceiverProtocol protocal;
+        private ITransceiverProtocol protocol;
 
-        public IntervalHistoryCommand(ITransceiverProtocol protocal)
+        public IntervalHistoryCommand(ITransceiverProtocol protocol)
         {
-            this.protocal = protocal;
+            this.protocol = protocol;
         }
 
         /// <summary>
@@ -94,14 +94,14 @@ namespace CalvaVo.FieldSoftware.Orion.MeRFCommands
                     reference.Reset();
                     if (blockNumbers.Count >= blocksToGet)
                     {
-                        protocal.RemoveCallback(reference);
+                        protocol.RemoveCallback(reference);
                         reference.SetStale();
                     }
                     callback(intervalPacket);
                 }
             };
-            protocal.RegisterCallback(reference);
-            protocal.SendCommand(command.ToPacket(), CommandDestination.Radio);
+            protocol.RegisterCallback(reference);
+            protocol.SendCommand(command.ToPacket(), CommandDestination.Radio);
         }
     }
 }

@@ -24,7 +24,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
         }
 
         /// <summary>
-        /// Raised by PreformRead; the page presenter answers it with a full read of the endpoint
+        /// Raised by PerformRead; the page presenter answers it with a full read of the endpoint
         /// (which may replace this presenter).
         /// </summary>
         public event EventHandler ReadRequested;
@@ -32,7 +32,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
         /// <summary>
         /// Reads the endpoint again after an action, so the view shows its new state.
         /// </summary>
-        protected void PreformRead()
+        protected void PerformRead()
         {
             var handler = ReadRequested;
             if (handler != null)

@@ -161,7 +161,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
                 model.WriteLog("Reading Change", settings.AddHeader);
                 // On success the method returns before the controls are unlocked, which leaves
                 // re-enabling them to the read that follows.
-                PreformRead();
+                PerformRead();
                 return;
             }
 

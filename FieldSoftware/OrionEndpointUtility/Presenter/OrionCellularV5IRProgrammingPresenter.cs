@@ -141,7 +141,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
 			{
 				this.model.WriteLog(@"Reading Change", settings.AddHeader);
 
-				this.PreformRead();
+				this.PerformRead();
 
 				return;
 			}

@@ -80,7 +80,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter {
                 /* this is the easiest way to ensure we update our IR Data from 
                 the latest state.  This was chosen because coms.SelectEndpoint 
                 is likely to be less readable and more errorprone */
-                this.PreformRead();
+                this.PerformRead();
             } else {
                 /* If any of the publically available actions and subsequent 
                 reads for the current coms class fail (registration, timeouts,

@@ -98,7 +98,7 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
 			// On success the read is left to unlock the controls; on failure they are unlocked
 			// here, and the reading is editable again where the endpoint type allows it.
 			if (success)
-				PreformRead();
+				PerformRead();
 			else
 			{
 				model.ActionsEnabled = true;

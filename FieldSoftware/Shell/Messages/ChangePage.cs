@@ -15,19 +15,19 @@ namespace CalvaVo.FieldSoftware.Shell.Messages
             PageName = pageName;
             // The single-argument form keeps history, which matches passing true to the other
             // constructor.
-            PerserveHistory = true;
+            PreserveHistory = true;
         }
 
         /// <summary>
         /// Initializes a new instance of the <see cref="ChangePage" /> class.
         /// </summary>
         /// <param name="pageName">Name of the page.</param>
-        /// <param name="perserveHistory">If true, the history will be perserved, if false when a page is displayed, all previous pages are removed from the history</param>
-        public ChangePage(string pageName, bool perserveHistory)
+        /// <param name="preserveHistory">If true, the history will be perserved, if false when a page is displayed, all previous pages are removed from the history</param>
+        public ChangePage(string pageName, bool preserveHistory)
         {
             PageName = pageName;
             // With false, every earlier page is removed from history once this page is displayed.
-            PerserveHistory = perserveHistory;
+            PreserveHistory = preserveHistory;
         }
 
         /// <summary>
@@ -39,6 +39,6 @@ namespace CalvaVo.FieldSoftware.Shell.Messages
         /// Gets or sets a value indicating whether the history is perserved. If false, when this page is displayed, all
         /// other pages will be removed from the history.
         /// </summary>
-        public bool PerserveHistory { get; set; }
+        public bool PreserveHistory { get; set; }
     }
 }

@@ -45,7 +45,7 @@ namespace CalvaVo.FieldSoftware.Shell.Presenter
             items = new BindingList<ILaunchItem>(launchItems.OrderBy(item => item.Order).ToList());
             // The view binds to this same list, so items updated in place by OnActivated show once
             // the view is invalidated.
-            view.LanuchItemDataSource = items;
+            view.LaunchItemDataSource = items;
 
             // Establish event callbacks with mediator
             mediator.Subscribe<LeftSoftKeyPressed>(OnLeftSoftKeyPressed);

@@ -137,7 +137,7 @@ namespace CalvaVo.FieldSoftware.Shell.Presenter
 
     private void OnChangeMenuPage(ChangePage args)
     {
-        SetPage( args.PageName, args.PerserveHistory );
+        SetPage( args.PageName, args.PreserveHistory );
     }
 
     private void OnClearBackHistory(ClearBackHistory args)
@@ -173,7 +173,7 @@ namespace CalvaVo.FieldSoftware.Shell.Presenter
         }
     }
 
-    private void SetPage(string pageName, bool perserveHistory)
+    private void SetPage(string pageName, bool preserveHistory)
     {
         // An unknown name shows an error and leaves the current page and history unchanged.
         if (!((LazyDictionary<string, IInstanceBuilder>)container.Model.Get(typeof(IPagePresenter))).ContainsKey(pageName))
@@ -189,7 +189,7 @@ namespace CalvaVo.FieldSoftware.Shell.Presenter
 
             // Only the page being left goes into history, and only when asked; the first page
             // never does.
-            if (perserveHistory) backStack.Push(new HistoryEntry(currentMenuName));
+            if (preserveHistory) backStack.Push(new HistoryEntry(currentMenuName));
         }
 
         currentMenuName = pageName;

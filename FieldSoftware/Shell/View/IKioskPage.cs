@@ -11,7 +11,7 @@ namespace CalvaVo.FieldSoftware.Shell.View
    {
       #region Properties
 
-      object                  LanuchItemDataSource  { set; }
+      object                  LaunchItemDataSource  { set; }
 
       int                     SelectedMenuIndex     { get; }
 

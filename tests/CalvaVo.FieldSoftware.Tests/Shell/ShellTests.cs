@@ -297,7 +297,7 @@ namespace CalvaVo.FieldSoftware.Tests.Shell
                 return Show(text, caption, buttons);
             }
 
-            public TextDialogResult ShowOn(ISynchronizer synchrnoizer, string text, string caption, Action<ITextDialog> modifyDialog)
+            public TextDialogResult ShowOn(ISynchronizer synchronizer, string text, string caption, Action<ITextDialog> modifyDialog)
             {
                 Texts.Add(text);
                 return Answer;

@@ -11,7 +11,7 @@ namespace CalvaVo.FieldSoftware.Tests
         private readonly BlockingCollection<byte> incoming;
         private readonly BlockingCollection<byte> outgoing;
         private readonly object locker = new object();
-        private IWakupSender wakeupSender;
+        private IWakeupSender wakeupSender;
         private bool awake;
 
         public PipeLink(BlockingCollection<byte> incoming, BlockingCollection<byte> outgoing)
@@ -23,7 +23,7 @@ namespace CalvaVo.FieldSoftware.Tests
         public string Address { get { return "pipe"; } }
         public object Locker { get { return locker; } }
         public int WakeupDelay { get; set; }
-        public IWakupSender WakeupSender { set { wakeupSender = value; awake = false; } }
+        public IWakeupSender WakeupSender { set { wakeupSender = value; awake = false; } }
 
         public int ReadByte()
         {

@@ -133,7 +133,7 @@ namespace CalvaVo.FieldSoftware.Tests.V5
         {
             private readonly PipeStream toProgram = new PipeStream();
             private readonly object locker = new object();
-            private IWakupSender wakeupSender = new NullWakeupSender();
+            private IWakeupSender wakeupSender = new NullWakeupSender();
             private DateTime lastActivity = DateTime.MinValue;
 
             public PipeCommunications()
@@ -149,7 +149,7 @@ namespace CalvaVo.FieldSoftware.Tests.V5
             public string Address { get { return "pipe"; } }
             public object Locker { get { return this.locker; } }
             public int WakeupDelay { get; set; }
-            public IWakupSender WakeupSender { set { this.wakeupSender = value; } }
+            public IWakeupSender WakeupSender { set { this.wakeupSender = value; } }
 
             public int ReadByte()
             {

@@ -8,28 +8,28 @@ namespace CalvaVo.FieldSoftware.Communications
     /// <summary>
     /// IR request with a little-endian length field and a trailing checksum.
     /// </summary>
-    public class ExtendedIRReqeust : IRRequest
+    public class ExtendedIRRequest : IRRequest
     {
-        public ExtendedIRReqeust(IRawCommunications comLayer, byte requestHeader, byte responseHeader) : this(comLayer, requestHeader, responseHeader, 1, 1) { }
+        public ExtendedIRRequest(IRawCommunications comLayer, byte requestHeader, byte responseHeader) : this(comLayer, requestHeader, responseHeader, 1, 1) { }
 
-        public ExtendedIRReqeust(IRawCommunications comLayer, byte requestHeader, byte responseHeader, int attempts, int readAttempts)
+        public ExtendedIRRequest(IRawCommunications comLayer, byte requestHeader, byte responseHeader, int attempts, int readAttempts)
             : base(comLayer, requestHeader, responseHeader, attempts, readAttempts) { }
 
         public override byte[] BuildPacket()
         {
-            var rolingchecksumstrem = new RollingChecksumStream();
-            rolingchecksumstrem.WriteByte(this.requestHeader);
+            var rollingChecksumStream = new RollingChecksumStream();
+            rollingChecksumStream.WriteByte(this.requestHeader);
             // Length counts the payload plus three bytes: the zero byte, the message type and the
             // checksum.
             var length = (ushort)(this.requestStream.Length + 3);
-            rolingchecksumstrem.WriteLittleEndian(length);
+            rollingChecksumStream.WriteLittleEndian(length);
             // Fixed zero byte between length and message type.
-            rolingchecksumstrem.WriteByte(0);
-            rolingchecksumstrem.WriteByte(this.MessageType);
-            global::System.IO.StreamExtensions.CopyTo(this.requestStream, rolingchecksumstrem);
+            rollingChecksumStream.WriteByte(0);
+            rollingChecksumStream.WriteByte(this.MessageType);
+            global::System.IO.StreamExtensions.CopyTo(this.requestStream, rollingChecksumStream);
             // Checksum covers every byte written before it, header included.
-            rolingchecksumstrem.WriteCheckSum();
-            return rolingchecksumstrem.ToArray();
+            rollingChecksumStream.WriteCheckSum();
+            return rollingChecksumStream.ToArray();
         }
 
         protected override IResponse CreateResponse(byte[] payload)

@@ -5,7 +5,7 @@ namespace CalvaVo.FieldSoftware.Orion
     /// <summary>
     /// IR Request for Orion Celluar
     /// </summary>
-    public class OrionCelluarIRRequest : ExtendedIRReqeust
+    public class OrionCellularIRRequest : ExtendedIRRequest
     {
         #region constructors
 
@@ -13,12 +13,12 @@ namespace CalvaVo.FieldSoftware.Orion
         /// Both constructors pass the same byte pair to the base request; keep them identical so
         /// either overload talks to the device the same way.
         /// </summary>
-        public OrionCelluarIRRequest(IRawCommunications communications)
+        public OrionCellularIRRequest(IRawCommunications communications)
             : base(communications, (byte)0xb4, (byte)0x4b)
         {
         }
 
-        public OrionCelluarIRRequest(IRawCommunications communications, int attempts, int readAttempts)
+        public OrionCellularIRRequest(IRawCommunications communications, int attempts, int readAttempts)
             : base(communications, (byte)0xb4, (byte)0x4b, attempts, readAttempts)
         {
         }
