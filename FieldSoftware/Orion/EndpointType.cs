@@ -4,7 +4,7 @@ namespace CalvaVo.FieldSoftware.Orion
     /// Uses int so negative values can exist. Negative values are types with no non-negative code.
     /// Values 12 and 19 are unassigned. Dual types are the single type plus 10, except Valve.
     /// </summary>
-    public enum EndpointType : int //changed from byte to int - Dev#291
+    public enum EndpointType : int
     {
         // Base register and Solid types, which BootloaderFileLoader maps to legacy bootloader
         // files; no status carries a code for them.

@@ -11,7 +11,7 @@ namespace CalvaVo.FieldSoftware.Orion.MeIRCommands
     /// </summary>
     public class BatteryFuelGaugeCommand
     {
-        //The following are based on the Orion Cellular Command Table v1.15, Dev 11, #293 example code
+        //The following are based on the Orion Cellular Command Table v1.15
         private const byte GetBatteryFuelGauge = 0x51;
         private const byte SetBatteryFuelGauge = 0x52;
 

@@ -85,7 +85,7 @@ namespace CalvaVo.FieldSoftware.Tests.IRProgramming
         }
 
         /// <summary>
-        /// The ME IR framing: B4 L T body CS on the way out (the body is sent: the CopyTo slip),
+        /// The ME IR framing: B4 L T body CS on the way out (the body is sent),
         /// 4B L T body CS back; a wrong checksum or a missing header fails at once, a silent line
         /// is retried and then times out.
         /// </summary>

@@ -9,7 +9,7 @@ namespace CalvaVo.FieldSoftware.Orion.IRCommands.Valve
     /// </summary>
     internal class ValvePositionCommand
     {
-        //The following are based on the Orion Cellular Command Table v1.15, Dev 11, #293 example code
+        //The following are based on the Orion Cellular Command Table v1.15
         private const byte GetCommand = 0x1F;
         private const byte SetCommand = 0x20;
         private const byte SetHomeCommand = 0x30;
