@@ -133,11 +133,11 @@ namespace CalvaVo.FieldSoftware.Orion
 
          if (lowNibble == '-')
          {
-            value |= 0xF;
+            value |= negative;
          }
          else if (lowNibble == '.')
          {
-            value |= 0xD;
+            value |= decimalPoint;
          }
          else if (lowNibble >= '0' && lowNibble <= '9')
          {
@@ -197,11 +197,11 @@ namespace CalvaVo.FieldSoftware.Orion
 
       private char ParseNibble(byte value)
       {
-         if (value == 0xF)
+         if (value == negative)
          {
             return '-';
          }
-         if (value == 0xD)
+         if (value == decimalPoint)
          {
             return '.';
          }

@@ -19,10 +19,9 @@ namespace CalvaVo.FieldSoftware.Orion
 		private IResponseReader responseReader;
 
 		/// <summary>
-		/// The reader is built with header 0x78, the same value as ResponseHeader; change both
-		/// together.
+		/// The reader is built with header ResponseHeader.
 		/// </summary>
-		public OrionCeIRRequest(IRawCommunications comLayer, int responseLength) : this(comLayer, new OrionCeIRResponseReader(comLayer, 0x78, responseLength)) { }
+		public OrionCeIRRequest(IRawCommunications comLayer, int responseLength) : this(comLayer, new OrionCeIRResponseReader(comLayer, ResponseHeader, responseLength)) { }
 
 		public OrionCeIRRequest(IRawCommunications comLayer, IResponseReader responseReader)
 		{
