@@ -32,8 +32,8 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
 
 			model = new ChangeMeterTypeAndUnitsViewModel
 			{
-				MeterSizeAndTypeDataSource = EnumExtensions2.ToFieldItem<MeterSizeAndType>().ToList(),
-				UnitOfMeasureDataSource = EnumExtensions2.ToFieldItem<UnitOfMeasure>().ToList(),
+				MeterSizeAndTypeDataSource = EnumExtensions.ToFieldItem<MeterSizeAndType>(Resources.ResourceManager, Resources.Culture).ToList(),
+				UnitOfMeasureDataSource = EnumExtensions.ToFieldItem<UnitOfMeasure>(Resources.ResourceManager, Resources.Culture).ToList(),
 				Synchronizer = view
 			};
 
