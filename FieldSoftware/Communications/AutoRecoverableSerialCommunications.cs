@@ -80,10 +80,7 @@ namespace CalvaVo.FieldSoftware.Communications
                         Thread.Sleep(1000); // WaitForReattach
                         lock (this.Locker)
                         {
-                            if (this.serialPort != null)
-                            {
-                                this.ReleaseSerialPort();
-                            }
+                            this.ReleaseSerialPort();
                         }
                         Thread.Sleep(1000); // GiveSerialPortSomeTimeToBe ready again
                         // The port is reopened only if its name is listed again; otherwise
@@ -92,10 +89,7 @@ namespace CalvaVo.FieldSoftware.Communications
                         {
                             if (Array.IndexOf(SerialPort.GetPortNames(), this.portName) != -1)
                             {
-                                if (this.serialPort != null)
-                                {
-                                    this.ReleaseSerialPort();
-                                }
+                                this.ReleaseSerialPort();
                                 this.serialPort = new DisposableSerialPort(this.portName, this.baudRate, this.parity, this.dataBits, this.stopBits);
                                 this.serialPort.Open();
                                 this.serialPort.DataReceived += OnSerialPortDataReceived;
@@ -107,10 +101,7 @@ namespace CalvaVo.FieldSoftware.Communications
                         // Any failure while reopening leaves the port released and null.
                         lock (this.Locker)
                         {
-                            if (this.serialPort != null)
-                            {
-                                this.ReleaseSerialPort();
-                            }
+                            this.ReleaseSerialPort();
                         }
                     }
                 });
@@ -156,10 +147,14 @@ namespace CalvaVo.FieldSoftware.Communications
 
         /// <summary>
         /// Each step is guarded separately so a failing unsubscribe or Close still lets the rest
-        /// run. serialPort always ends up null.
+        /// run. serialPort always ends up null; without a port there is nothing to release.
         /// </summary>
         void ReleaseSerialPort()
         {
+            if (this.serialPort == null)
+            {
+                return;
+            }
             try { this.serialPort.DataReceived -= OnSerialPortDataReceived; }
             catch { }
             try { this.serialPort.Close(); }
