@@ -84,7 +84,8 @@ namespace CalvaVo.FieldSoftware.Model
             if (this.LoadFromFile(path) == false)
             {
                 // Reached when the file is missing or unreadable, so defaults are applied to a
-                // fresh empty store.
+                // fresh empty store. Only a missing file is written: an unreadable one is left as
+                // it is, so its settings are not lost.
                 this.values = new LazyDictionary<string, string>(key => string.Empty);
 
                 Settings.DefaultAssignments.ForEach(item => item.Value(this));
@@ -93,7 +94,10 @@ namespace CalvaVo.FieldSoftware.Model
                 {
                     // A failed save here is swallowed so that reading a setting never throws
                     // because the folder cannot be written.
-                    this.Save();
+                    if (path.Exists == false)
+                    {
+                        this.Save();
+                    }
                 }
                 catch { }
             }

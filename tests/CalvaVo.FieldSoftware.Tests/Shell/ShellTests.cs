@@ -250,6 +250,11 @@ namespace CalvaVo.FieldSoftware.Tests.Shell
             }
             Assert.Empty(new ModelSettings(new Mediator()).DeviceSettings);
             Assert.DoesNotContain("Device[", File.ReadAllText(file));
+
+            // A file that cannot be read gives the defaults, and is left as it is.
+            File.WriteAllText(file, "<Settings><Setting name=");
+            Assert.Empty(new ModelSettings(new Mediator()).DeviceSettings);
+            Assert.Equal("<Settings><Setting name=", File.ReadAllText(file));
         }
 
         /// <summary>
