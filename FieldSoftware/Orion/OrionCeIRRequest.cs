@@ -85,8 +85,8 @@ namespace CalvaVo.FieldSoftware.Orion
 					{
 						// Short pause before each write, including the first.
 						Thread.Sleep(20);
-						comLayer.Write(data);
 						attempts += 1;
+						comLayer.Write(data);
 						response = new OrionCeIRResponse(responseReader.ReadResponse(), MessageType);
 					}
 					catch (TimeoutException) { }

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Text;
+using System.Threading.Tasks;
 using CalvaVo.FieldSoftware.Orion;
 using EndpointStandIn;
 using Xunit;
@@ -51,6 +52,17 @@ namespace CalvaVo.FieldSoftware.Tests.Ce
             link = new ScriptedLink();
             link.Feed(new byte[] { 0x00, 0x78, 0x12, 0x34, 0x02, 0xAA, 0xBB, 0x78 });
             Assert.Equal(new byte[] { 0x12, 0x34, 0x02, 0xAA, 0xBB }, new OrionCeVariableIRResponseReader(link, 0x78).ReadResponse());
+
+            // Writes that time out count as attempts too: after three the caller gets the timeout.
+            var stalled = Task.Run(() => new OrionCeIRRequest(new StalledLink(), 3) { MessageType = 8 }.GetResponse());
+            Assert.Same(stalled, Task.WhenAny(stalled, Task.Delay(5000)).Result);
+            Assert.IsType<TimeoutException>(stalled.Exception.InnerException);
+        }
+
+        /// <summary>A port whose every write times out.</summary>
+        private sealed class StalledLink : ScriptedLink, CalvaVo.FieldSoftware.Communications.IRawCommunications
+        {
+            void CalvaVo.FieldSoftware.Communications.IRawCommunications.Write(byte[] buffer) { throw new TimeoutException(); }
         }
 
         [Fact]
