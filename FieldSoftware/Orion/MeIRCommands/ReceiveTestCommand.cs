@@ -45,16 +45,15 @@ namespace CalvaVo.FieldSoftware.Orion.MeIRCommands
       }
 
       /// <summary>
-      /// No message type is set here, since this reads an unsolicited reply rather than answering a
+      /// Nothing is sent here, since this reads an unsolicited reply rather than answering a
       /// command.
       /// </summary>
       public ReceiveTestAsyncMessage GetAsyncReply()
       {
-         OrionMeIRRequest request = new OrionMeIRRequest(comLayer);
+         IResponse response = new IRResponse(new IRResponseReader(comLayer, OrionMeIRRequest.ResponseHeader).ReadResponse());
 
-         Stream stream = request.GetRequestStream();
+         Stream stream = response.GetResponseStream();
 
-         // The message is built from the request's stream object, not from a response stream.
          ReceiveTestAsyncMessage message = new ReceiveTestAsyncMessage(stream);
 
          return message;

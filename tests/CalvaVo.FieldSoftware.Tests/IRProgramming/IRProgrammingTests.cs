@@ -5,6 +5,7 @@ using System.Linq;
 using CalvaVo.FieldSoftware.Communications;
 using CalvaVo.FieldSoftware.Model;
 using CalvaVo.FieldSoftware.Orion;
+using CalvaVo.FieldSoftware.Orion.MeIRCommands;
 using CalvaVo.FieldSoftware.OrionEndpointUtility;
 using CalvaVo.FieldSoftware.OrionEndpointUtility.Model;
 using CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter;
@@ -120,6 +121,12 @@ namespace CalvaVo.FieldSoftware.Tests.IRProgramming
             var silent = new SilentLink();
             Assert.Throws<TimeoutException>(() => new IRResponseReader(silent, 0x4B, 3).ReadResponse());
             Assert.Equal(3, silent.Reads);
+
+            // The receive test's result comes later as a reply of its own: RSSI, then link quality.
+            link = new ScriptedLink();
+            link.Feed(new byte[] { 0x4B, 0x04, 0x82, 0x50, 0x20, 0x41 });
+            var result = new ReceiveTestCommand(link).GetAsyncReply();
+            Assert.Equal(new byte[] { 0x50, 0x20 }, new[] { result.RSSI, result.LinkQual });
         }
 
         /// <summary>
