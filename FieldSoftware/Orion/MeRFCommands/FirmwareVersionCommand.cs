@@ -17,8 +17,8 @@ namespace CalvaVo.FieldSoftware.Orion.MeRFCommands
         public FirmwareVersionReceivedPacket GetVersion(UInt32 serialNumber)
         {
             FirmwareVersionReceivedPacket versionPacket = null;
-            // The wait runs up to 16 seconds; on timeout null is returned and the callback stays
-            // registered until a matching reply arrives.
+            // The wait runs up to 16 seconds; on timeout null is returned and the callback is
+            // removed.
             var waitHandle = new ManualResetEvent(false);
 
             this.GetVersion(
@@ -43,7 +43,8 @@ namespace CalvaVo.FieldSoftware.Orion.MeRFCommands
 
             this.transComs.RegisterAutoRemoveCallback(
                 packet => callback(packet as FirmwareVersionReceivedPacket),
-                packet => packet.Source == serialNumber && packet.MessageType == 0x0D);
+                packet => packet.Source == serialNumber && packet.MessageType == 0x0D,
+                onTimeout);
                 
             this.transComs.SendCommand(commandGen.ToPacket(), (byte)254);
         }

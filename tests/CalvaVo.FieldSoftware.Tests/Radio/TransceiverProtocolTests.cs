@@ -129,6 +129,11 @@ namespace CalvaVo.FieldSoftware.Tests.Radio
                 Assert.NotNull(version);
                 Assert.Equal(3, version.Major);
                 Assert.Equal(12, version.Minor);
+
+                // No endpoint answers: the caller's timeout action runs after CallbackTimeout.
+                var timedOut = new ManualResetEvent(false);
+                new OrionMeRFCommunications(link.Protocol).GetVersion(40999999, value => { }, () => timedOut.Set());
+                Assert.True(timedOut.WaitOne(TransceiverProtocol.CallbackTimeout + 4000));
             }
         }
 
