@@ -12,7 +12,7 @@ namespace CalvaVo.FieldSoftware.Orion
         /// </summary>
         public OrionCellularProfileRead(IOStream stream)
         {
-            this.ReadingDate = OrionMeTime.ToOrionMeTime(stream.ReadLittleEndianUInt32());
+            this.ReadingDate = OrionCellularTime.ToOrionCellularTime(stream.ReadLittleEndianUInt32());
             this.FullReading = stream.ReadLittleEndianUInt32();
             this.RawMeterStatus = stream.ReadLittleEndianUInt32();
             this.EndpointStatus = stream.ReadLittleEndianUInt16();

@@ -29,6 +29,15 @@ namespace CalvaVo.FieldSoftware.Tests.V5
         }
 
         [Fact]
+        public void CellularProfileReadsCountTheirTimeFrom2010()
+        {
+            var record = new byte[24];
+            BitConverter.GetBytes(3600u).CopyTo(record, 0);
+            var read = new OrionCellularProfileRead(new MemoryStream(record));
+            Assert.Equal(new DateTime(2010, 1, 1, 1, 0, 0, DateTimeKind.Utc), read.ReadingDate);
+        }
+
+        [Fact]
         public void BuiltPacketCarriesModeIntegrityAndLengthAndReadsBackForEachIntegrityKind()
         {
             var kinds = new IPacketIntegrityStrategy[] { new ChecksumIntegrityStrategy(), new CRC16IntegrityStrategy(), new CRC32IntegrityStrategy() };
