@@ -190,11 +190,10 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.View
 
         private void btnForceRead_Click(object sender, EventArgs e)
         {
-            Events.CallThreadedEvent(programEventKey, sender, e);
-            // EndEdit runs only after the Program handlers are dispatched, so pending edits in the
-            // reading box are pushed into the bound data item after the event is raised, not
-            // before.
+            // Pending edits in the reading box are pushed into the bound data item before the
+            // Program handlers are dispatched.
             bsDataContext.EndEdit();
+            Events.CallThreadedEvent(programEventKey, sender, e);
         }
 
         private void btnStart_Click(object sender, EventArgs e)
