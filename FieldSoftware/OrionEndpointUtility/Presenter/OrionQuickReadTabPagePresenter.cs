@@ -416,8 +416,15 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
         /// </summary>
         protected override void DisposeManaged()
         {
-            // The togglers are disposed first so their radio callbacks are removed before the view
-            // and model are torn down.
+            // The duration timer is stopped first, so no tick reaches a toggler that is gone. The
+            // togglers are disposed next so their radio callbacks are removed before the view and
+            // model are torn down.
+            if (durationTimer != null)
+            {
+                durationTimer.SafeDispose();
+                durationTimer = null;
+            }
+
             if (meCommunications != null)
             {
                 meCommunications.SafeDispose();
@@ -428,12 +435,6 @@ namespace CalvaVo.FieldSoftware.OrionEndpointUtility.Presenter
             {
                 ceCommunications.SafeDispose();
                 ceCommunications = null;
-            }
-
-            if (durationTimer != null)
-            {
-                durationTimer.SafeDispose();
-                durationTimer = null;
             }
 
             if (this.view != null)
