@@ -279,7 +279,7 @@ namespace CalvaVo.FieldSoftware.Orion
         {
             /* Create the command */
             var builder = this.CreateBuilder();
-            // This writes the V4 format, while the read in GetOperatingMode parses V5.
+            // FormatV4 writes the same codes (0 to 10) that ParseV5 reads in GetOperatingMode.
             builder.Parameters.Add(AquariusDataKey.OperatingMode, (stream) =>
             {
                 stream.WriteUInt16(OperatingModeEx.FormatV4(value));
